@@ -1,0 +1,8 @@
+using UnityEngine;
+using Puzzle;
+
+// ギミック
+public class GimmickBase : PuzzleObjectBase {
+	public GimmickBase() : base() {
+	}
+}

@@ -1,0 +1,27 @@
+using UnityEngine;
+using PuzzleConfig;
+
+namespace GimmickEvent
+{
+    public class GimmickCollidePlayerSpike : GimmickEventBase
+    {
+        //=========================================================================
+        // オーバーライド
+        //=========================================================================
+        
+        public override bool Begin( CEventInfo _info, GimmickEventController _ctrl )
+        {
+            // 死亡判定.
+            PuzzleStageController.PuzzleObjectData player_pod = _info.effected_pzl_obj_data;
+            if( !PuzzleStageController.CanDead( player_pod ) )
+            {   return true;   }
+
+            // プレイヤーが死亡.
+            PuzzleStageController pzl_ctrl = AbstractManager<PuzzleStageController>.GetInstance();
+            pzl_ctrl.SetDeath( player_pod,
+                    PuzzleManager.DeathType.DeathSpike, CharaAnimController.eAnimParamVal.IsOnBall, false );
+
+            return true;
+        }
+    }
+}

@@ -1,0 +1,39 @@
+public static class ResCodeDefine
+{
+	public const int ERROR_CODE_ERR_REQPRM_COUNT = -1;
+	public const int ERROR_CODE_ERR_REQPRM_VALUE = -2;
+	public const int ERROR_CODE_ERR_DB_LOAD = -3;
+	public const int ERROR_CODE_MAINTENANCE = 1;
+	public const int ERROR_CODE_MAINTENANCE_EMERGENCY = 2;
+	public const int ERROR_CODE_OLD_VERSION = 3;
+	public const int ERROR_CODE_NAME_NG = 4;
+	public const int ERROR_CODE_SEARCH_ID_FAILD = 5;
+	public const int ERROR_CODE_FRIEND_REQ_FAILD = 6;
+	public const int ERROR_CODE_HEART_MAX = 7;
+	public const int ERROR_CODE_KEY_NG = 8;
+	public const int ERROR_CODE_NO_USER_STATUS = 9;
+	public const int ERROR_CODE_NO_USER_MASTERS = 10;
+	public const int ERROR_CODE_STONE_NOT_ENOUGH = 11;
+	public const int ERROR_CODE_NO_MAIL_ACTIVE = 12;
+	public const int ERROR_CODE_NO_AVAILABLE_NAME = 13;
+	public const int ERROR_CODE_HEART_SHORTAGE = 14;
+	public const int ERROR_CODE_KEY_STAGE_NG = 15;
+	public const int ERROR_CODE_NO_PROGRESS = 16;
+	public const int ERROR_CODE_GOLD_NOT_ENOUGH = 17;
+	public const int ERROR_CODE_NOT_EXIST_ITEM = 18;
+	public const int ERROR_CODE_SETTLEMENT_NONE = 19;
+	public const int ERROR_CODE_SETTLEMENT_INVALID = 20;
+	public const int ERROR_CODE_NO_USER_STONE = 21;
+	public const int ERROR_CODE_NO_USER_PUZZLE_ITEM_LIST = 22;
+	public const int ERROR_CODE_PUZZLE_ITEM_NOT_ENOUGH = 23;
+	public const int ERROR_CODE_NO_STAGE_MASTER = 24;
+	public const int ERROR_CODE_NO_WORLD_MASTER = 25;
+	public const int ERROR_CODE_NO_USER_NORMAL_STAGE_PROGRESS = 26;
+	public const int ERROR_CODE_OPEN_GATE_NOT_ENOUGH_PROGRESS = 27;
+	public const int ERROR_CODE_OPEN_GATE_OPENED = 28;
+	public const int ERROR_CODE_NO_GATE_MASTER = 29;
+	public const int ERROR_CODE_STAR_NOT_ENOUGH = 30;
+	public const int ERROR_CODE_EVENT_NOT_OPEN = 31;
+	public const int ERROR_CODE_COIN_NOT_ENOUGH = 32;
+	public const int ERROR_CODE_NO_DEFINE = 99;
+}

@@ -1,0 +1,1 @@
+public delegate bool CmdFunc(CValue[] _args, ScriptInterpreter _owner, object _generic);
