@@ -1,0 +1,69 @@
+// Stand-in of the Facebook SDK for Unity: FB, the sign-in state (no network; a login ends cancelled unless a test has set an account).
+using System;
+
+public static class FB
+{
+	static string s_test_user_id;
+	static string s_test_user_name;
+	static string s_test_access_token;
+	static DateTime s_test_expires_at;
+
+	public static bool IsInitialized { get; private set; }
+	public static bool IsLoggedIn { get; private set; }
+	public static string UserId { get; private set; } = "";
+	public static string UserName { get; private set; } = "";
+	public static string AccessToken { get; private set; } = "";
+	// UTC
+	public static DateTime AccessTokenExpiresAt { get; private set; } = DateTime.MinValue;
+
+	public static void Init(Action _on_init_complete)
+	{
+		IsInitialized = true;
+		if (_on_init_complete != null) {
+			_on_init_complete();
+		}
+	}
+
+	// Answers at once: the account a test has set, else cancelled by the user.
+	public static void Login(string _scope, Action<FBResult> _callback)
+	{
+		FBResult result = new FBResult();
+		if (s_test_user_id == null) {
+			result.Cancelled = true;
+			result.Error = "cancelled";
+		} else {
+			IsLoggedIn = true;
+			UserId = s_test_user_id;
+			UserName = s_test_user_name;
+			AccessToken = s_test_access_token;
+			AccessTokenExpiresAt = s_test_expires_at;
+			result.Text = "{\"user_id\":\"" + UserId + "\",\"access_token\":\"" + AccessToken + "\"}";
+		}
+		if (_callback != null) {
+			_callback(result);
+		}
+	}
+
+	public static void Logout()
+	{
+		IsLoggedIn = false;
+		UserId = UserName = AccessToken = "";
+		AccessTokenExpiresAt = DateTime.MinValue;
+	}
+
+	// For tests only: the account the next logins sign in to (null id: logins are cancelled again).
+	public static void SetAccountForTest(string _user_id, string _user_name, string _access_token, DateTime _expires_at_utc)
+	{
+		s_test_user_id = _user_id;
+		s_test_user_name = _user_name;
+		s_test_access_token = _access_token;
+		s_test_expires_at = _expires_at_utc;
+	}
+}
+
+public class FBResult
+{
+	public string Error;
+	public string Text;
+	public bool Cancelled;
+}
