@@ -55,7 +55,7 @@ namespace SNS
 				break;
 
 			case eProvider.TWITTER:
-				Twitter.API.GetAccessToken(TW_CONSUMER_KEY, TW_CONSUMER_SECRET, (bool _success, Twitter.AccessTokenResponse _response) =>
+				Twitter.API.Authorize(TW_CONSUMER_KEY, TW_CONSUMER_SECRET, (bool _success, Twitter.AccessTokenResponse _response) =>
 				{
 					if( _success && _response != null && string.IsNullOrEmpty(_response.UserId) == false )
 					{
@@ -80,7 +80,7 @@ namespace SNS
 			{
 				if( FB.IsLoggedIn )
 				{
-					Succeeded(eProvider.FACEBOOK, FB.UserId, FB.AccessToken, string.Empty, string.Empty);
+					Succeeded(eProvider.FACEBOOK, FB.UserId, FB.AccessToken, string.Empty, FB.UserName);
 				}
 				else
 				{
