@@ -9,12 +9,12 @@ public class TimeManager : AbstractManager<TimeManager>
 	//============================================================
 	// メンバー変数宣言
 	//============================================================
-	private static float	sm_elapsed_time	= 0.0f;			// 起動からの経過時間(スケールなし)
+	private static double	sm_elapsed_time	= 0.0;			// 起動からの経過時間(スケールなし)
 
 	private float			m_time_scale	= 1.0f;			// ゲーム内の時間スケール
 	private Stack<float>	m_setting_stack	= new Stack<float>();
 	private long			m_server_time	= System.DateTimeOffset.UtcNow.ToUnixTimeSeconds();
-	private float			m_server_time_received_at = 0.0f;	// サーバー時間を受け取った時の経過時間
+	private double			m_server_time_received_at = 0.0;	// サーバー時間を受け取った時の経過時間
 
 	//============================================================
 	// ゲッター
@@ -33,7 +33,7 @@ public class TimeManager : AbstractManager<TimeManager>
 	public static float DeltaRealTime { get { return Time.deltaTime; } }
 
 	// 起動からの経過時間(スケールなし)
-	public static float ElapsedTime { get { return sm_elapsed_time; } }
+	public static float ElapsedTime { get { return (float)sm_elapsed_time; } }
 
 	// 時間スケール
 	public float TimeScale

@@ -62,6 +62,6 @@ public static class MathHelper
 	{
 		float cross = _from.x * _to.y - _from.y * _to.x;
 		float dot = _from.x * _to.x + _from.y * _to.y;
-		return Mathf.Atan2( cross, dot ) * Mathf.Rad2Deg;
+		return (float)System.Math.Atan2( cross, dot ) * Mathf.Rad2Deg;
 	}
 }
