@@ -268,7 +268,7 @@ namespace UnityEngine
 				if (!more)
 				{
 					c.m_Stack.Pop();
-					if (c.m_Stack.Count == 0) { StopCoroutine(c); return; }
+					if (c.m_Stack.Count == 0) { StopCoroutine(c); ResumeWaiters(c); return; }
 					continue;
 				}
 				object cur = top.Current;
@@ -277,6 +277,13 @@ namespace UnityEngine
 				c.m_WaitFrame = Time.frameCount;
 				return;
 			}
+		}
+
+		// a coroutine waiting for one that just ended goes on in the same frame
+		static void ResumeWaiters(Coroutine done)
+		{
+			foreach (Coroutine w in s_Coroutines.ToArray())
+				if (!w.m_Done && w.m_Wait == done && Time.frameCount > w.m_WaitFrame && w.m_Owner.m_GameObject.IsLive) Step(w);
 		}
 
 		static bool Ready(Coroutine c)

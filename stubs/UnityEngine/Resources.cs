@@ -45,13 +45,12 @@ namespace UnityEngine
 
 		static Object LoadUncached(string path, Type type)
 		{
-			string name = path.Substring(path.LastIndexOf('/') + 1);
 			if (type.IsAssignableFrom(typeof(GameObject)) || typeof(Component).IsAssignableFrom(type))
 			{
 				string prefab = FindFile(path, ".prefab");
 				if (prefab != null)
 				{
-					GameObject go = PrefabLoader.Parse(File.ReadAllText(prefab), name);
+					GameObject go = PrefabLoader.Parse(File.ReadAllText(prefab), Path.GetFileNameWithoutExtension(prefab));
 					return typeof(Component).IsAssignableFrom(type) ? go.GetComponent(type) : go;
 				}
 			}
@@ -59,13 +58,13 @@ namespace UnityEngine
 				foreach (string ext in s_TextExt)
 				{
 					string f = FindFile(path, ext);
-					if (f != null) return new TextAsset { name = name, m_Bytes = File.ReadAllBytes(f) };
+					if (f != null) return new TextAsset { name = Path.GetFileNameWithoutExtension(f), m_Bytes = File.ReadAllBytes(f) };
 				}
 			if (type != typeof(Object) && typeof(Object).IsAssignableFrom(type) && !type.IsAbstract && !typeof(Component).IsAssignableFrom(type)
 				&& type != typeof(GameObject) && FindFile(path, ".*") != null)
 			{
 				var o = (Object)Activator.CreateInstance(type, true);
-				o.name = name;
+				o.name = Path.GetFileNameWithoutExtension(FindFile(path, ".*"));
 				return o;
 			}
 			return null;
