@@ -22,7 +22,7 @@ namespace MsgPack
 		{
 			var buffer = new ArrayBufferWriter<byte>();
 			var writer = new MessagePackWriter(buffer);
-			Write(ref writer, o, o == null ? typeof(object) : o.GetType());
+			Write(ref writer, o, o == null ? typeof(object) : o.GetType(), 0);
 			writer.Flush();
 			return buffer.WrittenSpan.ToArray();
 		}
@@ -33,8 +33,11 @@ namespace MsgPack
 			return (T)Read(ref reader, typeof(T));
 		}
 
-		static void Write(ref MessagePackWriter w, object v, Type declared)
+		static void Write(ref MessagePackWriter w, object v, Type declared, int depth)
 		{
+			if (++depth > 64) {
+				throw new InvalidOperationException("nested too deep (a reference cycle?) at " + declared);
+			}
 			if (v == null) {
 				w.WriteNil();
 				return;
@@ -44,7 +47,7 @@ namespace MsgPack
 				var buffer = new ArrayBufferWriter<byte>();
 				var inner = new MessagePackWriter(buffer);
 				inner.Write(t.FullName + ", " + t.Assembly.GetName().Name);
-				Write(ref inner, v, t);
+				Write(ref inner, v, t, depth);
 				inner.Flush();
 				w.WriteExtensionFormatHeader(new ExtensionHeader(TYPED_VALUE, (uint)buffer.WrittenCount));
 				w.WriteRaw(buffer.WrittenSpan);
@@ -77,27 +80,27 @@ namespace MsgPack
 				Type elem = t.GetElementType();
 				w.WriteArrayHeader(a.Length);
 				foreach (object e in a) {
-					Write(ref w, e, elem);
+					Write(ref w, e, elem, depth);
 				}
 			} else if (v is IDictionary d) {
 				Type[] args = GenericArgs(t, typeof(IDictionary<,>));
 				w.WriteMapHeader(d.Count);
 				foreach (DictionaryEntry e in d) {
-					Write(ref w, e.Key, args[0]);
-					Write(ref w, e.Value, args[1]);
+					Write(ref w, e.Key, args[0], depth);
+					Write(ref w, e.Value, args[1], depth);
 				}
 			} else if (v is IList l) {
 				Type elem = GenericArgs(t, typeof(IList<>))[0];
 				w.WriteArrayHeader(l.Count);
 				foreach (object e in l) {
-					Write(ref w, e, elem);
+					Write(ref w, e, elem, depth);
 				}
 			} else {
 				var fields = Fields(t);
 				w.WriteMapHeader(fields.Length);
 				foreach (var f in fields) {
 					w.Write(f.Key);
-					Write(ref w, f.Value.GetValue(v), f.Value.FieldType);
+					Write(ref w, f.Value.GetValue(v), f.Value.FieldType, depth);
 				}
 			}
 		}
