@@ -22,11 +22,14 @@ namespace Eclair
 		// _is_utc: true reads the DateTime as UTC (a local one is converted first), false as the Japan time wall clock
 		public static long DateTimeToUnixTime(DateTime _date_time, bool _is_utc = false)
 		{
+			long ticks;
 			if (_is_utc) {
 				DateTime utc = _date_time.Kind == DateTimeKind.Local ? _date_time.ToUniversalTime() : _date_time;
-				return (long)Math.Floor((utc.Ticks - UnixEpoch.Ticks) / (double)TimeSpan.TicksPerSecond);
+				ticks = utc.Ticks - UnixEpoch.Ticks;
+			} else {
+				ticks = _date_time.Ticks - UnixEpochJST.Ticks;
 			}
-			return (long)Math.Floor((_date_time.Ticks - UnixEpochJST.Ticks) / (double)TimeSpan.TicksPerSecond);
+			return ticks >= 0 ? ticks / TimeSpan.TicksPerSecond : -((-ticks + TimeSpan.TicksPerSecond - 1) / TimeSpan.TicksPerSecond);
 		}
 	}
 }
