@@ -60,7 +60,7 @@ namespace UnityEngine
 
 		internal override void EngineAwake() { Engine.CallMessage(this, "Awake"); }
 		internal override void EngineEnable() { Engine.CallMessage(this, "OnEnable"); }
-		internal override void EngineDisable() { Engine.CallMessage(this, "OnDisable"); StopAllCoroutines(); }
+		internal override void EngineDisable() { Engine.CallMessage(this, "OnDisable"); }
 		internal override void EngineDestroy() { StopAllCoroutines(); Engine.CallMessage(this, "OnDestroy"); }
 
 		public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine); }

@@ -136,6 +136,8 @@ namespace UnityEngine
 				if (on && !b.m_EnableCalled) { b.m_EnableCalled = true; b.EngineEnable(); }
 				else if (!on && b.m_EnableCalled) { b.m_EnableCalled = false; b.EngineDisable(); }
 			}
+			// an inactive object's coroutines end (a disabled behaviour's go on)
+			if (c is MonoBehaviour mb && mb.m_Coroutines.Count > 0 && !c.m_Destroyed && !c.m_GameObject.IsLive) mb.StopAllCoroutines();
 		}
 
 		internal static void Reparent(Transform t, Transform p)

@@ -22,9 +22,7 @@ namespace UnityEngine
 		{
 			this.name = name;
 			m_InScene = inScene;
-			Engine.s_PendingGameObject = this;
-			m_Transform = new Transform();
-			m_Transform.m_GameObject = this;
+			m_Transform = (Transform)Engine.Create(this, typeof(Transform));
 			m_Components.Add(m_Transform);
 			if (inScene) Engine.Register(this);
 		}
