@@ -319,6 +319,8 @@ namespace UnityEngine
 
 		internal static void RunFrame()
 		{
+			foreach (GameObject go in s_Objects)
+				if (go.IsLive) foreach (Component c in go.m_Components) if (c is Animator a && a.m_Enabled) a.Tick();
 			foreach (MonoBehaviour mb in LiveBehaviours())
 			{
 				if (mb.m_Started || !Runs(mb)) continue;
