@@ -49,10 +49,7 @@ namespace UnityEngine
 		// runs one frame: deferred callbacks, Start, Update, coroutines, LateUpdate, end-of-frame destruction
 		public static void Frame(float deltaTime)
 		{
-			Time.s_FrameCount++;
-			Time.s_DeltaTime = deltaTime;
-			Time.s_Time += deltaTime * Time.timeScale;
-			Time.s_Unscaled += deltaTime;
+			Time.NextFrame(deltaTime);
 			Input.NextFrame();
 			List<Action> due = new List<Action>();
 			lock (s_Lock)
@@ -78,6 +75,17 @@ namespace UnityEngine
 		public static void SetMousePosition(Vector3 position) { Input.s_MousePosFed = position; }
 		public static void SetMouseButton(int button, bool down) { Input.s_MouseFed[button] = down; }
 		public static void SetKey(KeyCode key, bool down) { if (down) Input.s_KeysFed.Add(key); else Input.s_KeysFed.Remove(key); }
+
+		// the application going to the background (true) or coming back (false): OnApplicationPause to every live script
+		public static void ApplicationPause(bool paused)
+		{
+			foreach (GameObject go in RootObjects())
+				foreach (MonoBehaviour mb in go.GetComponentsInChildren<MonoBehaviour>())
+				{
+					System.Reflection.MethodInfo m = Engine.FindMethod(mb.GetType(), "OnApplicationPause", true, typeof(bool));
+					if (m != null) Engine.Invoke(mb, m, paused, true);
+				}
+		}
 
 		// the live scene's root objects, in creation order
 		public static List<GameObject> RootObjects()

@@ -18,10 +18,19 @@ namespace UnityEngine
 		public static float unscaledDeltaTime => s_DeltaTime;
 		public static float time { get { return s_Time; } }
 		public static float unscaledTime => s_Unscaled;
-		public static float realtimeSinceStartup => (float)s_Clock.Elapsed.TotalSeconds;
+		// the frames' own time (so fast runs see the same durations), moving on within a frame by the real time spent
+		public static float realtimeSinceStartup => s_Unscaled + (float)Math.Min(s_Clock.Elapsed.TotalSeconds, 1.0 / 60.0);
 		public static int frameCount => s_FrameCount;
 		public static float timeScale { get; set; } = 1f;
 		internal static void Reset() { s_Time = s_DeltaTime = s_Unscaled = 0; s_FrameCount = 0; timeScale = 1f; s_Clock.Restart(); }
+		internal static void NextFrame(float dt)
+		{
+			s_FrameCount++;
+			s_DeltaTime = dt;
+			s_Time += dt * timeScale;
+			s_Unscaled += dt;
+			s_Clock.Restart();
+		}
 	}
 
 	public struct Touch
