@@ -280,6 +280,13 @@ namespace UnityEngine
 			FillObject(c, c.gameObject, depth, done, 0);
 		}
 
+		// the game's managers (AbstractManager<T>) are one of a kind: never made up as blank children
+		static bool IsSingleton(Type t)
+		{
+			for (; t != null; t = t.BaseType) if (t.IsGenericType && t.Name.StartsWith("AbstractManager")) return true;
+			return false;
+		}
+
 		static void FillObject(object o, GameObject go, int depth, HashSet<Component> done, int nest)
 		{
 			if (nest > 5) return;
@@ -296,7 +303,7 @@ namespace UnityEngine
 					if (v == null) f.SetValue(o, v = Cloner.NewInstance(t));
 					FillObject(v, go, depth, done, nest + 1);
 				}
-				else if ((t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t) && !t.IsAbstract) && (v as Object) == null && depth < 3)
+				else if ((t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t) && !t.IsAbstract && !IsSingleton(t)) && (v as Object) == null && depth < 3)
 				{
 					var child = new GameObject(f.Name, false);
 					child.m_Transform.m_Parent = go.m_Transform;
