@@ -90,7 +90,11 @@ public sealed class StandInPlayer : IDisposable
 		var starts = types.SelectMany(t => t.GetMethods(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 			.Select(m => (m, a: m.GetCustomAttribute<RuntimeInitializeOnLoadMethodAttribute>())).Where(x => x.a != null)
 			.OrderBy(x => x.a.loadType == RuntimeInitializeLoadType.BeforeSceneLoad ? 0 : 1).ToList();
-		foreach (var (m, _) in starts) m.Invoke(null, null);
+		foreach (var (m, _) in starts)
+		{
+			try { m.Invoke(null, null); }
+			catch (TargetInvocationException e) { UnityEngine.Debug.LogException(e.InnerException); }
+		}
 		m_Clock.Restart();
 		m_Frames = 0;
 	}

@@ -197,12 +197,7 @@ namespace UnityEngine
 			catch (TargetInvocationException e) { LogException(e.InnerException); return null; }
 		}
 
-		internal static void LogException(Exception e)
-		{
-			System.Threading.Interlocked.Increment(ref PlayerHost.s_ExceptionCount);
-			PlayerHost.LastException = e;
-			Debug.LogException(e);
-		}
+		internal static void LogException(Exception e) { Debug.LogException(e); }
 
 		internal static object CallMessage(MonoBehaviour mb, string name)
 		{

@@ -19,7 +19,7 @@ namespace UnityEngine
 		public static bool QuitRequested => s_QuitRequested;
 		// HTTP requests in flight (WWW increments and decrements it with Interlocked)
 		public static int PendingIO;
-		// exceptions thrown by scripts into the engine (logged and swallowed, as Unity does)
+		// exceptions logged since Init: thrown by scripts into the engine (logged and swallowed, as Unity does) or by Debug.LogException
 		public static int ExceptionCount => s_ExceptionCount;
 		public static Exception LastException { get; internal set; }
 		// run by Init before anything else, so the other stand-ins can clear their static state

@@ -116,7 +116,12 @@ namespace UnityEngine
 		public static void LogWarning(object message) { PlayerHost.Out.WriteLine("Warning: " + message); }
 		public static void LogError(object message) { PlayerHost.Out.WriteLine("Error: " + message); }
 		public static void LogErrorFormat(string format, params object[] args) { LogError(string.Format(format, args)); }
-		public static void LogException(Exception e) { PlayerHost.Out.WriteLine("Exception: " + e); }
+		public static void LogException(Exception e)
+		{
+			System.Threading.Interlocked.Increment(ref PlayerHost.s_ExceptionCount);
+			PlayerHost.LastException = e;
+			PlayerHost.Out.WriteLine("Exception: " + e);
+		}
 		public static void Break() { }
 		public static void Assert(bool condition) { if (!condition) LogError("Assertion failed"); }
 		public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
