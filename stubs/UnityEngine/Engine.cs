@@ -94,7 +94,7 @@ namespace UnityEngine
 				c.m_GameObject = go;
 				return c;
 			}
-			catch (TargetInvocationException e) { throw e.InnerException; }
+			catch (TargetInvocationException e) { System.Runtime.ExceptionServices.ExceptionDispatchInfo.Throw(e.InnerException); throw; }
 			finally { s_PendingGameObject = prev; }
 		}
 
