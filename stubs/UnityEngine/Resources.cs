@@ -36,21 +36,12 @@ namespace UnityEngine
 		public static Object Load(string path, Type systemTypeInstance)
 		{
 			Type type = systemTypeInstance ?? typeof(Object);
-			string key = type.FullName + "|" + path.ToLowerInvariant();
-			if (s_Cache.TryGetValue(key, out Object cached) && cached != null) return cached;
-			Object o = LoadUncached(path, type);
-			if (o != null) s_Cache[key] = o;
-			return o;
-		}
-
-		static Object LoadUncached(string path, Type type)
-		{
 			if (type.IsAssignableFrom(typeof(GameObject)) || typeof(Component).IsAssignableFrom(type))
 			{
 				string prefab = FindFile(path, ".prefab");
 				if (prefab != null)
 				{
-					GameObject go = PrefabLoader.Parse(File.ReadAllText(prefab), Path.GetFileNameWithoutExtension(prefab));
+					var go = (GameObject)Cached(prefab, () => PrefabLoader.Parse(File.ReadAllText(prefab), Path.GetFileNameWithoutExtension(prefab)));
 					return typeof(Component).IsAssignableFrom(type) ? go.GetComponent(type) : go;
 				}
 			}
@@ -58,16 +49,24 @@ namespace UnityEngine
 				foreach (string ext in s_TextExt)
 				{
 					string f = FindFile(path, ext);
-					if (f != null) return new TextAsset { name = Path.GetFileNameWithoutExtension(f), m_Bytes = File.ReadAllBytes(f) };
+					if (f != null) return Cached(f, () => new TextAsset { name = Path.GetFileNameWithoutExtension(f), m_Bytes = File.ReadAllBytes(f) });
 				}
 			if (type != typeof(Object) && typeof(Object).IsAssignableFrom(type) && !type.IsAbstract && !typeof(Component).IsAssignableFrom(type)
-				&& type != typeof(GameObject) && FindFile(path, ".*") != null)
-			{
-				var o = (Object)Activator.CreateInstance(type, true);
-				o.name = Path.GetFileNameWithoutExtension(FindFile(path, ".*"));
-				return o;
-			}
+				&& type != typeof(GameObject) && FindFile(path, ".*") is string any)
+				return Cached(any + "|" + type.FullName, () =>
+				{
+					var o = (Object)Activator.CreateInstance(type, true);
+					o.name = Path.GetFileNameWithoutExtension(any);
+					return o;
+				});
 			return null;
+		}
+
+		// one asset object a file, as long as it is loaded and not destroyed
+		static Object Cached(string key, Func<Object> load)
+		{
+			if (s_Cache.TryGetValue(key, out Object o) && o != null) return o;
+			return s_Cache[key] = load();
 		}
 
 		// the file <path><ext> under the overlay folder or the resources folder, names matched ignoring case;
