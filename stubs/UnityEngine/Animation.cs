@@ -62,6 +62,8 @@ namespace UnityEngine
 		public bool applyRootMotion { get; set; }
 
 		internal override void EngineEnable() { m_StateTime = 0f; AnimEvent.Fire(this, m_Events, "enable", null); }
+		// as Unity 5 does, a disabled Animator starts again from its defaults
+		internal override void EngineDisable() { m_Params.Clear(); m_StateHash = 0; }
 
 		public static int StringToHash(string name)
 		{
@@ -72,8 +74,10 @@ namespace UnityEngine
 		}
 		static string NameOf(int hash) { lock (s_Names) return s_Names.TryGetValue(hash, out string n) ? n : hash.ToString(CultureInfo.InvariantCulture); }
 
+		// a parameter set to the value it has starts no transition (triggers always do)
 		void Set(int hash, object value, string text)
 		{
+			if (text != null && (m_Params.TryGetValue(hash, out object old) ? old.Equals(value) : value.Equals(Activator.CreateInstance(value.GetType())))) return;
 			m_Params[hash] = value;
 			m_StateHash = hash;
 			m_StateTime = 0f;
