@@ -8,7 +8,7 @@ namespace UnityEngine
 {
 	internal static class Engine
 	{
-		internal static bool s_BuildingTemplate;
+		[ThreadStatic] internal static bool s_BuildingTemplate;
 		[ThreadStatic] internal static GameObject s_PendingGameObject;
 		internal static readonly List<GameObject> s_Objects = new List<GameObject>();
 		static readonly List<Coroutine> s_Coroutines = new List<Coroutine>();
