@@ -13,7 +13,8 @@ namespace UnityEngine
 		static readonly object s_Lock = new object();
 
 		// where Debug.Log and Application.OpenURL write (standard output unless a test sets it)
-		public static TextWriter Out { get; set; } = Console.Out;
+		public static TextWriter Out { get { return s_Out; } set { s_Out = TextWriter.Synchronized(value ?? TextWriter.Null); } }
+		static TextWriter s_Out = Console.Out;
 		public static string ResourcesRoot { get; private set; }
 		public static string ResourcesOverlay { get; private set; }
 		public static bool QuitRequested => s_QuitRequested;
