@@ -6,6 +6,7 @@ namespace UnityEngine.EventSystems
 
 namespace UnityEngine.UI
 {
+	[RequireComponent(typeof(RectTransform))]
 	public class Graphic : EventSystems.UIBehaviour
 	{
 		[SerializeField] Color m_Color = Color.white;
@@ -14,11 +15,7 @@ namespace UnityEngine.UI
 		public virtual Color color { get { return m_Color; } set { m_Color = value; } }
 		public virtual Material material { get { return m_Material; } set { m_Material = value; } }
 
-		// a UI object's transform is a RectTransform; one is added to an object that lacks it
-		public RectTransform rectTransform
-		{
-			get { return transform as RectTransform ?? GetComponent<RectTransform>() ?? gameObject.AddComponent<RectTransform>(); }
-		}
+		public RectTransform rectTransform { get { return transform as RectTransform; } }
 
 		public virtual void SetNativeSize() { }
 	}

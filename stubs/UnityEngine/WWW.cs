@@ -12,11 +12,15 @@ namespace UnityEngine
 	public class WWW : CustomYieldInstruction, IDisposable
 	{
 		static readonly HttpClient s_client = new HttpClient { Timeout = Timeout.InfiniteTimeSpan };
+		static int s_game;		// counts PlayerHost resets: an answer to a request of an earlier game leaves PendingIO alone
+
+		static WWW() { PlayerHost.Resetting += () => Interlocked.Increment(ref s_game); }
 
 		readonly string m_url;
 		readonly CancellationTokenSource m_cancel = new CancellationTokenSource();
 		Task<(byte[] bytes, string error)> m_task;
 		int m_pending;		// 1 while the request counts in PlayerHost.PendingIO
+		int m_game;
 		bool m_done, m_disposed;
 		byte[] m_bytes = new byte[0];
 		string m_error;
@@ -109,6 +113,7 @@ namespace UnityEngine
 		void Begin(Func<Task<(byte[], string)>> _work)
 		{
 			m_pending = 1;
+			m_game = s_game;
 			Interlocked.Increment(ref PlayerHost.PendingIO);
 			m_task = Task.Run(_work);
 			m_task.ContinueWith(_ => Release());
@@ -118,7 +123,7 @@ namespace UnityEngine
 		// decrements PendingIO once, when the answer arrived or the request was dropped
 		void Release()
 		{
-			if (Interlocked.Exchange(ref m_pending, 0) == 1) Interlocked.Decrement(ref PlayerHost.PendingIO);
+			if (Interlocked.Exchange(ref m_pending, 0) == 1 && m_game == s_game) Interlocked.Decrement(ref PlayerHost.PendingIO);
 		}
 
 		// on a later frame: done once the answer is there
