@@ -136,6 +136,8 @@ namespace UnityEngine
 				if (on && !b.m_EnableCalled) { b.m_EnableCalled = true; b.EngineEnable(); }
 				else if (!on && b.m_EnableCalled) { b.m_EnableCalled = false; b.EngineDisable(); }
 			}
+			// an inactive object's coroutines end (a disabled behaviour's go on)
+			if (c is MonoBehaviour mb && mb.m_Coroutines.Count > 0 && !c.m_Destroyed && !c.m_GameObject.IsLive) mb.StopAllCoroutines();
 		}
 
 		internal static void Reparent(Transform t, Transform p)
@@ -317,6 +319,8 @@ namespace UnityEngine
 
 		internal static void RunFrame()
 		{
+			foreach (GameObject go in s_Objects)
+				if (go.IsLive) foreach (Component c in go.m_Components) if (c is Animator a && a.m_Enabled) a.Tick();
 			foreach (MonoBehaviour mb in LiveBehaviours())
 			{
 				if (mb.m_Started || !Runs(mb)) continue;
