@@ -11,7 +11,7 @@ namespace UnityEngine
 {
 	public class WWW : CustomYieldInstruction, IDisposable
 	{
-		static readonly HttpClient s_client = new HttpClient { Timeout = Timeout.InfiniteTimeSpan };
+		static readonly HttpClient s_client = new HttpClient(new HttpClientHandler { UseProxy = false }) { Timeout = Timeout.InfiniteTimeSpan };
 		static int s_game;		// counts PlayerHost resets: an answer to a request of an earlier game leaves PendingIO alone
 
 		static WWW() { PlayerHost.Resetting += () => Interlocked.Increment(ref s_game); }
