@@ -1,0 +1,13 @@
+// Stand-in of NGUI: UIRect, the base of widgets and panels.
+using UnityEngine;
+
+public abstract class UIRect : MonoBehaviour
+{
+	public Transform cachedTransform { get { return transform; } }
+
+	public abstract float alpha { get; set; }
+
+	protected virtual void OnStart() { }
+
+	protected void Start() { OnStart(); }
+}
