@@ -67,6 +67,6 @@ public static class ExtensionMethods
 	/// </summary>
 	public static int GetArrayLength( this Array _array )
 	{
-		return Utility.GetArrayLength( _array );
+		return ( _array == null ) ? 0 : _array.Length;
 	}
 }
