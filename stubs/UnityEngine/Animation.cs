@@ -117,6 +117,8 @@ namespace UnityEngine
 		public float length { get; set; } = 1f;
 		public float frameRate { get; set; } = 60f;
 		public WrapMode wrapMode { get; set; }
+		// poses the object at that time of the clip; there are no curves here
+		public void SampleAnimation(GameObject go, float time) { }
 	}
 
 	public enum WrapMode { Default = 0, Once = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
@@ -157,7 +159,20 @@ namespace UnityEngine
 			if (i >= 0) { m_Clips.RemoveAt(i); m_ClipNames.RemoveAt(i); }
 		}
 		public int GetClipCount() { return m_Clips.Count; }
-		public AnimationClip GetClip(string name) { int i = m_ClipNames.IndexOf(name); return i >= 0 ? m_Clips[i] : null; }
+		// the clips a placeholder prefab gives (`clips = [in, out]`), each under its own name
+		internal AnimationClip[] clips
+		{
+			get { return m_Clips.ToArray(); }
+			set { m_Clips = new List<AnimationClip>(value ?? new AnimationClip[0]); m_ClipNames = m_Clips.ConvertAll(c => c?.name); }
+		}
+		// by the name it was added under, else by the clip's own name (the clips of a placeholder prefab)
+		public AnimationClip GetClip(string name)
+		{
+			int i = m_ClipNames.IndexOf(name);
+			if (i >= 0) return m_Clips[i];
+			if (clip != null && clip.name == name) return clip;
+			return m_Clips.Find(c => c != null && c.name == name);
+		}
 
 		// plays for one frame, then fires the clip's events
 		public bool Play() { return clip != null && Play(clip.name); }

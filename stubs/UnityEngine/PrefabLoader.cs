@@ -242,6 +242,12 @@ namespace UnityEngine
 		static Object Reference(string text, Type type, GameObject root)
 		{
 			if (text.StartsWith("res:")) return Resources.Load(text.Substring(4), type);
+			if (type != typeof(GameObject) && type != typeof(Object) && !typeof(Component).IsAssignableFrom(type))
+			{
+				var asset = (Object)Activator.CreateInstance(type, true);   // an asset field takes a name: a blank asset
+				asset.name = text;
+				return asset;
+			}
 			string path = text, comp = null;
 			int colon = text.LastIndexOf(':');
 			if (colon >= 0) { path = text.Substring(0, colon).Trim(); comp = text.Substring(colon + 1).Trim(); }
