@@ -118,7 +118,7 @@ public sealed class StandInPlayer : IDisposable
 	// runs one command to its end (frames included); false once the player quits
 	public bool Execute(string command)
 	{
-		foreach (bool _ in Command(command)) Frame();
+		foreach (bool _ in Checked(command)) Frame();
 		return !Quit;
 	}
 
@@ -145,11 +145,27 @@ public sealed class StandInPlayer : IDisposable
 		{
 			if (current == null)
 			{
-				if (queue.TryTake(out string line)) current = Command(line).GetEnumerator();
+				if (queue.TryTake(out string line)) current = Checked(line).GetEnumerator();
 				else if (queue.IsCompleted) break;
 			}
 			if (current != null && !current.MoveNext()) { current.Dispose(); current = null; continue; }
 			Frame();
+		}
+	}
+
+	// the command, or a word about its bad arguments
+	IEnumerable<bool> Checked(string line)
+	{
+		using IEnumerator<bool> e = Command(line).GetEnumerator();
+		while (true)
+		{
+			try { if (!e.MoveNext()) yield break; }
+			catch (Exception x) when (x is FormatException || x is IndexOutOfRangeException || x is OverflowException)
+			{
+				Output.WriteLine("bad command: " + line.Trim());
+				yield break;
+			}
+			yield return true;
 		}
 	}
 
