@@ -157,16 +157,16 @@ public class ScriptInterpreter
 		return tag;
 	}
 
-	// 引用符なしの語：整数、小数、それ以外は文字列
+	// 引用符なしの語：整数、小数、それ以外は文字列（"007" のように数値に戻すと変わる語は文字列のまま）
 	private static CValue ParseToken(string _token)
 	{
 		int i;
-		if( int.TryParse(_token, NumberStyles.Integer, CultureInfo.InvariantCulture, out i) )
+		if( int.TryParse(_token, NumberStyles.Integer, CultureInfo.InvariantCulture, out i) && i.ToString(CultureInfo.InvariantCulture) == _token )
 		{
 			return new CValue(i);
 		}
 		float f;
-		if( float.TryParse(_token, NumberStyles.Float, CultureInfo.InvariantCulture, out f) )
+		if( _token.IndexOfAny(new char[] { '.', 'e', 'E' }) >= 0 && float.TryParse(_token, NumberStyles.Float, CultureInfo.InvariantCulture, out f) )
 		{
 			return new CValue(f);
 		}
