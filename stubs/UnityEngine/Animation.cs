@@ -62,6 +62,8 @@ namespace UnityEngine
 		public bool applyRootMotion { get; set; }
 
 		internal override void EngineEnable() { m_StateTime = 0f; AnimEvent.Fire(this, m_Events, "enable", null); }
+		// as Unity 5 does, a disabled Animator starts again from its defaults
+		internal override void EngineDisable() { m_Params.Clear(); m_StateHash = 0; }
 
 		public static int StringToHash(string name)
 		{
@@ -72,8 +74,10 @@ namespace UnityEngine
 		}
 		static string NameOf(int hash) { lock (s_Names) return s_Names.TryGetValue(hash, out string n) ? n : hash.ToString(CultureInfo.InvariantCulture); }
 
+		// a parameter set to the value it has starts no transition (triggers always do)
 		void Set(int hash, object value, string text)
 		{
+			if (text != null && (m_Params.TryGetValue(hash, out object old) ? old.Equals(value) : value.Equals(Activator.CreateInstance(value.GetType())))) return;
 			m_Params[hash] = value;
 			m_StateHash = hash;
 			m_StateTime = 0f;
@@ -113,6 +117,8 @@ namespace UnityEngine
 		public float length { get; set; } = 1f;
 		public float frameRate { get; set; } = 60f;
 		public WrapMode wrapMode { get; set; }
+		// poses the object at that time of the clip; there are no curves here
+		public void SampleAnimation(GameObject go, float time) { }
 	}
 
 	public enum WrapMode { Default = 0, Once = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
@@ -153,7 +159,20 @@ namespace UnityEngine
 			if (i >= 0) { m_Clips.RemoveAt(i); m_ClipNames.RemoveAt(i); }
 		}
 		public int GetClipCount() { return m_Clips.Count; }
-		public AnimationClip GetClip(string name) { int i = m_ClipNames.IndexOf(name); return i >= 0 ? m_Clips[i] : null; }
+		// the clips a placeholder prefab gives (`clips = [in, out]`), each under its own name
+		internal AnimationClip[] clips
+		{
+			get { return m_Clips.ToArray(); }
+			set { m_Clips = new List<AnimationClip>(value ?? new AnimationClip[0]); m_ClipNames = m_Clips.ConvertAll(c => c?.name); }
+		}
+		// by the name it was added under, else by the clip's own name (the clips of a placeholder prefab)
+		public AnimationClip GetClip(string name)
+		{
+			int i = m_ClipNames.IndexOf(name);
+			if (i >= 0) return m_Clips[i];
+			if (clip != null && clip.name == name) return clip;
+			return m_Clips.Find(c => c != null && c.name == name);
+		}
 
 		// plays for one frame, then fires the clip's events
 		public bool Play() { return clip != null && Play(clip.name); }

@@ -8,7 +8,7 @@ namespace UnityEngine
 {
 	internal static class Engine
 	{
-		internal static bool s_BuildingTemplate;
+		[ThreadStatic] internal static bool s_BuildingTemplate;
 		[ThreadStatic] internal static GameObject s_PendingGameObject;
 		internal static readonly List<GameObject> s_Objects = new List<GameObject>();
 		static readonly List<Coroutine> s_Coroutines = new List<Coroutine>();
@@ -94,7 +94,7 @@ namespace UnityEngine
 				c.m_GameObject = go;
 				return c;
 			}
-			catch (TargetInvocationException e) { throw e.InnerException; }
+			catch (TargetInvocationException e) { System.Runtime.ExceptionServices.ExceptionDispatchInfo.Throw(e.InnerException); throw; }
 			finally { s_PendingGameObject = prev; }
 		}
 
@@ -136,6 +136,8 @@ namespace UnityEngine
 				if (on && !b.m_EnableCalled) { b.m_EnableCalled = true; b.EngineEnable(); }
 				else if (!on && b.m_EnableCalled) { b.m_EnableCalled = false; b.EngineDisable(); }
 			}
+			// an inactive object's coroutines end (a disabled behaviour's go on)
+			if (c is MonoBehaviour mb && mb.m_Coroutines.Count > 0 && !c.m_Destroyed && !c.m_GameObject.IsLive) mb.StopAllCoroutines();
 		}
 
 		internal static void Reparent(Transform t, Transform p)
@@ -195,12 +197,7 @@ namespace UnityEngine
 			catch (TargetInvocationException e) { LogException(e.InnerException); return null; }
 		}
 
-		internal static void LogException(Exception e)
-		{
-			System.Threading.Interlocked.Increment(ref PlayerHost.s_ExceptionCount);
-			PlayerHost.LastException = e;
-			Debug.LogException(e);
-		}
+		internal static void LogException(Exception e) { Debug.LogException(e); }
 
 		internal static object CallMessage(MonoBehaviour mb, string name)
 		{
@@ -268,7 +265,7 @@ namespace UnityEngine
 				if (!more)
 				{
 					c.m_Stack.Pop();
-					if (c.m_Stack.Count == 0) { StopCoroutine(c); return; }
+					if (c.m_Stack.Count == 0) { StopCoroutine(c); ResumeWaiters(c); return; }
 					continue;
 				}
 				object cur = top.Current;
@@ -277,6 +274,13 @@ namespace UnityEngine
 				c.m_WaitFrame = Time.frameCount;
 				return;
 			}
+		}
+
+		// a coroutine waiting for one that just ended goes on in the same frame
+		static void ResumeWaiters(Coroutine done)
+		{
+			foreach (Coroutine w in s_Coroutines.ToArray())
+				if (!w.m_Done && w.m_Wait == done && Time.frameCount > w.m_WaitFrame && w.m_Owner.m_GameObject.IsLive) Step(w);
 		}
 
 		static bool Ready(Coroutine c)
@@ -310,6 +314,8 @@ namespace UnityEngine
 
 		internal static void RunFrame()
 		{
+			foreach (GameObject go in s_Objects)
+				if (go.IsLive) foreach (Component c in go.m_Components) if (c is Animator a && a.m_Enabled) a.Tick();
 			foreach (MonoBehaviour mb in LiveBehaviours())
 			{
 				if (mb.m_Started || !Runs(mb)) continue;
