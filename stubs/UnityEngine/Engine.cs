@@ -136,6 +136,8 @@ namespace UnityEngine
 				if (on && !b.m_EnableCalled) { b.m_EnableCalled = true; b.EngineEnable(); }
 				else if (!on && b.m_EnableCalled) { b.m_EnableCalled = false; b.EngineDisable(); }
 			}
+			// an inactive object's coroutines end (a disabled behaviour's go on)
+			if (c is MonoBehaviour mb && mb.m_Coroutines.Count > 0 && !c.m_Destroyed && !c.m_GameObject.IsLive) mb.StopAllCoroutines();
 		}
 
 		internal static void Reparent(Transform t, Transform p)
@@ -268,7 +270,7 @@ namespace UnityEngine
 				if (!more)
 				{
 					c.m_Stack.Pop();
-					if (c.m_Stack.Count == 0) { StopCoroutine(c); return; }
+					if (c.m_Stack.Count == 0) { StopCoroutine(c); ResumeWaiters(c); return; }
 					continue;
 				}
 				object cur = top.Current;
@@ -277,6 +279,13 @@ namespace UnityEngine
 				c.m_WaitFrame = Time.frameCount;
 				return;
 			}
+		}
+
+		// a coroutine waiting for one that just ended goes on in the same frame
+		static void ResumeWaiters(Coroutine done)
+		{
+			foreach (Coroutine w in s_Coroutines.ToArray())
+				if (!w.m_Done && w.m_Wait == done && Time.frameCount > w.m_WaitFrame && w.m_Owner.m_GameObject.IsLive) Step(w);
 		}
 
 		static bool Ready(Coroutine c)
@@ -310,6 +319,8 @@ namespace UnityEngine
 
 		internal static void RunFrame()
 		{
+			foreach (GameObject go in s_Objects)
+				if (go.IsLive) foreach (Component c in go.m_Components) if (c is Animator a && a.m_Enabled) a.Tick();
 			foreach (MonoBehaviour mb in LiveBehaviours())
 			{
 				if (mb.m_Started || !Runs(mb)) continue;
