@@ -128,7 +128,7 @@ namespace GameServer
 				return Obj("information_masters", m_conf["notices"].AsArray().Select(x => x.AsObject()).Select(n => Obj(
 					"id", N(n, "id"), "type", N(n, "type"), "title", S(n, "title"), "description", S(n, "description"),
 					"image_file_name", S(n, "image_file_name"),
-					"publish_datetime", Obj("date", q.Date.AddDays(N(n, "days_ago") * -1).ToString(DATE_FORMAT), "timezone_type", 3, "timezone", "UTC"))).ToList());
+					"publish_datetime", Obj("date", q.Date.AddDays(N(n, "days_ago") * -1).ToString(DATE_FORMAT), "timezone_type", 3, "timezone", TimeZoneInfo.Local.Id))).ToList());
 			case "mail/get_list.php":
 				u.mails.RemoveAll(m => m.limit <= q.Now);
 				return Obj("user_mail_list", u.mails.Select(m => Obj("id", m.id, "title", m.title, "limit_datetime", Date(m.limit),
