@@ -80,7 +80,7 @@ namespace GameServer
 			{
 				// a user known to the client but not to this run (no store file): login adopts it afresh
 				if (_path != "user/login.php" || id <= 0 || key.Length == 0) throw new ApiError(NO_USER, "User not found.");
-				u = NewUser(id, key, "Player", 0);
+				u = NewUser(id, key, "Player", 1001);
 			}
 			if (u.key != key) throw new ApiError(KEY_NG, "Authentication failed.");
 			return u;
@@ -128,7 +128,7 @@ namespace GameServer
 				return Obj("information_masters", m_conf["notices"].AsArray().Select(x => x.AsObject()).Select(n => Obj(
 					"id", N(n, "id"), "type", N(n, "type"), "title", S(n, "title"), "description", S(n, "description"),
 					"image_file_name", S(n, "image_file_name"),
-					"publish_datetime", Obj("date", q.Date.AddDays(N(n, "days_ago") * -1).ToString(DATE_FORMAT), "timezone_type", 3, "timezone", TimeZoneInfo.Local.Id))).ToList());
+					"publish_datetime", Obj("date", q.Date.AddDays(N(n, "days_ago") * -1).ToString(DATE_FORMAT, CultureInfo.InvariantCulture), "timezone_type", 3, "timezone", TimeZoneInfo.Local.Id))).ToList());
 			case "mail/get_list.php":
 				u.mails.RemoveAll(m => m.limit <= q.Now);
 				return Obj("user_mail_list", u.mails.Select(m => Obj("id", m.id, "title", m.title, "limit_datetime", Date(m.limit),
@@ -148,7 +148,6 @@ namespace GameServer
 				AddMail(target, S(m, "title"), string.Format(S(m, "message"), u.name), N(m_conf, "present_reward_masters_id"), q.Now);
 				u.present_to.Add(target.id);
 				u.present_send_type = 2;	// SENT
-				u.present_day = q.Date.ToString("yyyy-MM-dd");
 				return Obj();
 			}
 
@@ -281,12 +280,12 @@ namespace GameServer
 		Dictionary<string, object> Login(Req q)
 		{
 			User u = q.User;
-			string today = q.Date.ToString("yyyy-MM-dd");
+			string today = q.Date.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture);
 			int bonus_flag = 0, reward = 0;
 			if (u.last_login != today)
 			{
 				// first login of the day: login bonus by mail, the day's present may be sent again
-				u.continuity = u.last_login == q.Date.AddDays(-1).ToString("yyyy-MM-dd") ? u.continuity + 1 : 1;
+				u.continuity = u.last_login == q.Date.AddDays(-1).ToString("yyyy-MM-dd", CultureInfo.InvariantCulture) ? u.continuity + 1 : 1;
 				u.login_count++;
 				u.last_login = today;
 				JsonObject term = Table("event_login_bonus_term_masters").FirstOrDefault(x => IsOpen(x, q.Date));

@@ -27,7 +27,7 @@ namespace GameServer
 		public int latest_world;
 		public List<Mail> mails = new List<Mail>();
 		public int mail_seq;
-		public string last_login = "", present_day = "";
+		public string last_login = "";
 		public int login_count, continuity, present_send_type;
 		public List<int> present_to = new List<int>();
 		public Dictionary<int, EventRecord> events = new Dictionary<int, EventRecord>();
