@@ -68,6 +68,11 @@ namespace GameServer
 				env["res"] = e.Res;
 				env["msg"] = e.Message;
 			}
+			catch (Exception e)
+			{
+				env["res"] = NO_DEFINE;
+				env["msg"] = e.GetType().Name + ": " + e.Message;
+			}
 			return env;
 		}
 
@@ -505,7 +510,8 @@ namespace GameServer
 			int coin = 0;
 			foreach (string s in q.S("submission_item_masters_id_csv").Split(',', StringSplitOptions.RemoveEmptyEntries))
 			{
-				JsonObject item = Row("submission_item_masters", int.Parse(s, CultureInfo.InvariantCulture));
+				int id;
+				JsonObject item = int.TryParse(s, out id) ? Row("submission_item_masters", id) : null;
 				if (item == null) throw new ApiError(NOT_EXIST_ITEM, "No such item.");
 				coin += N(item, "spend_coin_number");
 			}
