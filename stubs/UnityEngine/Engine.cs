@@ -8,7 +8,7 @@ namespace UnityEngine
 {
 	internal static class Engine
 	{
-		internal static bool s_BuildingTemplate;
+		[ThreadStatic] internal static bool s_BuildingTemplate;
 		[ThreadStatic] internal static GameObject s_PendingGameObject;
 		internal static readonly List<GameObject> s_Objects = new List<GameObject>();
 		static readonly List<Coroutine> s_Coroutines = new List<Coroutine>();
@@ -94,7 +94,7 @@ namespace UnityEngine
 				c.m_GameObject = go;
 				return c;
 			}
-			catch (TargetInvocationException e) { throw e.InnerException; }
+			catch (TargetInvocationException e) { System.Runtime.ExceptionServices.ExceptionDispatchInfo.Throw(e.InnerException); throw; }
 			finally { s_PendingGameObject = prev; }
 		}
 
@@ -197,12 +197,7 @@ namespace UnityEngine
 			catch (TargetInvocationException e) { LogException(e.InnerException); return null; }
 		}
 
-		internal static void LogException(Exception e)
-		{
-			System.Threading.Interlocked.Increment(ref PlayerHost.s_ExceptionCount);
-			PlayerHost.LastException = e;
-			Debug.LogException(e);
-		}
+		internal static void LogException(Exception e) { Debug.LogException(e); }
 
 		internal static object CallMessage(MonoBehaviour mb, string name)
 		{
