@@ -56,15 +56,12 @@ public sealed class PlayerOptions
 public sealed class StandInPlayer : IDisposable
 {
 	public const float FrameTime = 1f / 60f;
-	// starts the game server stand-in on a port (set by whoever links it in; TODO: the GameServer project)
-	public static Func<int, IDisposable> ServerStarter;
-
 	public PlayerOptions Options { get; }
 	public TextWriter Output { get; }
 	public bool Quit { get; private set; }
 	readonly Stopwatch m_Clock = new Stopwatch();
 	long m_Frames;
-	IDisposable m_Server;
+	GameServer.Server m_Server;
 
 	public StandInPlayer(PlayerOptions options, TextWriter output = null)
 	{
@@ -81,8 +78,8 @@ public sealed class StandInPlayer : IDisposable
 			Options.ResourcesOverlay == null ? null : Path.GetFullPath(Options.ResourcesOverlay));
 		if (Options.ServerPort > 0)
 		{
-			if (ServerStarter != null) m_Server = ServerStarter(Options.ServerPort);
-			else Output.WriteLine("Warning: no game server stand-in linked; --server-port ignored");
+			m_Server = new GameServer.Server();
+			m_Server.Start(Options.ServerPort);
 		}
 		Assembly game = Assembly.Load("Game");
 		Type[] types;
@@ -355,7 +352,7 @@ public sealed class StandInPlayer : IDisposable
 
 	public void Dispose()
 	{
-		m_Server?.Dispose();
+		m_Server?.Stop();
 		m_Server = null;
 	}
 }
