@@ -1,0 +1,66 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+// One game run: the server stand-in on a free loopback port, a fresh sandbox, the Player in fast mode.
+public sealed class GameRun : IDisposable
+{
+	public readonly GameServer.Server Server;
+	public readonly string Sandbox;
+	public readonly StringWriter Log = new StringWriter();
+	public StandInPlayer Player { get; private set; }
+	readonly string m_Root;
+	readonly bool m_OwnServer;
+
+	public GameRun(GameServer.Server _server = null, string _sandbox = null)
+	{
+		m_Root = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+		Sandbox = _sandbox ?? Path.Combine(m_Root, "sandbox");
+		m_OwnServer = _server == null;
+		Server = _server ?? new GameServer.Server();
+		if (m_OwnServer) Server.Start(0);
+		string overlay = Path.Combine(m_Root, "overlay");
+		Directory.CreateDirectory(overlay);
+		File.WriteAllText(Path.Combine(overlay, "ServerSetting.txt"), "api_url=" + Server.BaseUrl + "\ndownload_url=" + Server.BaseUrl + "\n");
+		Player = new StandInPlayer(new PlayerOptions { Sandbox = Sandbox, Fast = true, ResourcesOverlay = overlay }, Log);
+		Player.Start();
+	}
+
+	// runs one Player command
+	public void Do(string _command)
+	{
+		Player.Execute(_command);
+	}
+
+	// runs frames until the condition holds; fails after the given number of frames
+	public void WaitFor(Func<bool> _cond, string _what, int _max_frames = 6000)
+	{
+		for (int i = 0; i < _max_frames && !Player.Quit; i++)
+		{
+			if (_cond()) return;
+			Player.Frame();
+		}
+		Assert.Fail("timed out waiting for " + _what + "\n" + Player.Screen() + "\n" + Tail());
+	}
+
+	public static T Find<T>() where T : UnityEngine.Object
+	{
+		return (T)UnityEngine.Object.FindObjectOfType(typeof(T));
+	}
+
+	public string Tail(int _chars = 4000)
+	{
+		string s = Log.ToString();
+		return s.Length > _chars ? s.Substring(s.Length - _chars) : s;
+	}
+
+	public void Dispose()
+	{
+		Player.Dispose();
+		if (m_OwnServer) Server.Stop();
+		try { Directory.Delete(m_Root, true); } catch (IOException) { }
+	}
+}
