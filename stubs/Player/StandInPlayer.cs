@@ -56,15 +56,12 @@ public sealed class PlayerOptions
 public sealed class StandInPlayer : IDisposable
 {
 	public const float FrameTime = 1f / 60f;
-	// starts the game server stand-in on a port (set by whoever links it in; TODO: the GameServer project)
-	public static Func<int, IDisposable> ServerStarter;
-
 	public PlayerOptions Options { get; }
 	public TextWriter Output { get; }
 	public bool Quit { get; private set; }
 	readonly Stopwatch m_Clock = new Stopwatch();
 	long m_Frames;
-	IDisposable m_Server;
+	GameServer.Server m_Server;
 
 	public StandInPlayer(PlayerOptions options, TextWriter output = null)
 	{
@@ -81,8 +78,8 @@ public sealed class StandInPlayer : IDisposable
 			Options.ResourcesOverlay == null ? null : Path.GetFullPath(Options.ResourcesOverlay));
 		if (Options.ServerPort > 0)
 		{
-			if (ServerStarter != null) m_Server = ServerStarter(Options.ServerPort);
-			else Output.WriteLine("Warning: no game server stand-in linked; --server-port ignored");
+			m_Server = new GameServer.Server();
+			m_Server.Start(Options.ServerPort);
 		}
 		Assembly game = Assembly.Load("Game");
 		Type[] types;
@@ -118,7 +115,7 @@ public sealed class StandInPlayer : IDisposable
 	// runs one command to its end (frames included); false once the player quits
 	public bool Execute(string command)
 	{
-		foreach (bool _ in Command(command)) Frame();
+		foreach (bool _ in Checked(command)) Frame();
 		return !Quit;
 	}
 
@@ -145,11 +142,27 @@ public sealed class StandInPlayer : IDisposable
 		{
 			if (current == null)
 			{
-				if (queue.TryTake(out string line)) current = Command(line).GetEnumerator();
+				if (queue.TryTake(out string line)) current = Checked(line).GetEnumerator();
 				else if (queue.IsCompleted) break;
 			}
 			if (current != null && !current.MoveNext()) { current.Dispose(); current = null; continue; }
 			Frame();
+		}
+	}
+
+	// the command, or a word about its bad arguments
+	IEnumerable<bool> Checked(string line)
+	{
+		using IEnumerator<bool> e = Command(line).GetEnumerator();
+		while (true)
+		{
+			try { if (!e.MoveNext()) yield break; }
+			catch (Exception x) when (x is FormatException || x is IndexOutOfRangeException || x is OverflowException)
+			{
+				Output.WriteLine("bad command: " + line.Trim());
+				yield break;
+			}
+			yield return true;
 		}
 	}
 
@@ -339,7 +352,7 @@ public sealed class StandInPlayer : IDisposable
 
 	public void Dispose()
 	{
-		m_Server?.Dispose();
+		m_Server?.Stop();
 		m_Server = null;
 	}
 }
