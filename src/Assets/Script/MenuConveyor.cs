@@ -390,7 +390,7 @@ public class MenuConveyor : CustomMonoBehaviour
 		//	起動中のオブジェクト数を保存
 		float half_range	= 0.5f * this.ActiveRange;
 		int acv_cont_num	= Mathf.CeilToInt( this.ActiveRange / full_size );
-		int over_cont_num	= this.ObjectNum - acv_cont_num;
+		int over_cont_num	= Mathf.Max( this.ObjectNum - acv_cont_num, 0 );
 
 		//	オバーフロー防止で値を丸める
 		int actv_idx_min	= Mathf.Clamp( (int)( ( last_pos - half_range ) / this.m_ObjectSize ), 0, over_cont_num );
