@@ -934,6 +934,8 @@ public class PuzzleConfig : IConfig
 		OnUndo = 7,
 		OnGoOutside = 8,
 		Num = 9,
+		Max = Num,
+		AllControll = 10,
 	}
 
 	public enum Layer
@@ -1026,6 +1028,7 @@ public class PuzzleConfig : IConfig
 	public enum TurnDirection
 	{
 		None = 0,
+		NONE = None,
 		Left = 1,
 		Right = 2,
 	}
@@ -1033,6 +1036,8 @@ public class PuzzleConfig : IConfig
 	public enum eMode
 	{
 		PLAY = 0,
+		NORMAL = PLAY,
+		NONE = PLAY,
 		HELP = 1,
 		AUTO_CLEAR = 2,
 		REPLAY = 3,

@@ -64,7 +64,7 @@ public class AdManager : AbstractManager<AdManager>
 
 
     // 広告再生
-    public bool ShowV4VC(bool _is_popup_result)
+    public bool ShowV4VC(bool _is_popup_result = false)
     {
         // 動画が再生可能か確認する
         bool is_video_available = AdColony.IsVideoAvailable(ZONE_ID);

@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using PuzzleConfig;
+using static PuzzleConfig;
 
 namespace GimmickEvent
 {
@@ -26,7 +26,7 @@ namespace GimmickEvent
         {
             PuzzleStageController.PuzzleObjectData pod = _info.running_gimmick_data;
             IntVector2 depart_area = PuzzleStageController.ConvertTurnedAreaToArea
-                ( PuzzleConfig.PuzzleConfig.ConvertCoordinateToArea( pod.PuzzleObject.CachedTransform.localPosition ) );
+                ( PuzzleConfig.ConvertCoordinateToArea( pod.PuzzleObject.CachedTransform.localPosition ) );
             IntVector2 release_area = _info.ctrl_gmk_param.cur_touch_area;
 
             // 事前誘導のための矢印配置.

@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using PuzzleConfig;
+using static PuzzleConfig;
 
 namespace GimmickEvent
 {
@@ -98,7 +98,7 @@ namespace GimmickEvent
         public PuzzleStageController.PuzzleObjectData CatchObject( CEventInfo _info, GimmickEventController _ctrl )
         {
             PuzzleStageController.PuzzleObjectData gmk_pod = _info.running_gimmick_data;
-            IntVector2 view_dir = PuzzleConfig.PuzzleConfig.ConvertEffectDirToVector( gmk_pod.EffStatus.effect_direct );
+            IntVector2 view_dir = PuzzleConfig.ConvertEffectDirToVector( gmk_pod.EffStatus.effect_direct );
             PuzzleStageController.PuzzleObjectData tgt_pod = GimmickEventUtil.SearchPuzzleObjectData
             (
                 gmk_pod.CurrentArea,

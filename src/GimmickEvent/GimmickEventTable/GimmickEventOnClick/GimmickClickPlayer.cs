@@ -1,5 +1,5 @@
 using UnityEngine;
-using PuzzleConfig;
+using static PuzzleConfig;
 
 namespace GimmickEvent
 {

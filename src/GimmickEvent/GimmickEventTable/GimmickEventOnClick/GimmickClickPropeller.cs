@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using PuzzleConfig;
+using static PuzzleConfig;
 
 namespace GimmickEvent
 {

@@ -203,6 +203,7 @@ public class PuzzleSolutionConfig : IConfig
 	public enum eInputType
 	{
 		None = 0,		// 指定なし
+		NONE = None,
 		Turn,			// ターン + 回転方向
 		Move,			// 足から X 移動
 		Gimmick,		// ギミックタッチエリア

@@ -18,6 +18,7 @@ public class MenuPuzzleResultBase : MenuContentBase
 	public enum eSelect
 	{
 		NONE = 0,	// なし.
+		None = NONE,
 		BACK,		// 戻る.
 		PLAY,		// もう一度.
 		NEXT,		// 次のパズルへ.
@@ -28,8 +29,10 @@ public class MenuPuzzleResultBase : MenuContentBase
 	public enum eMissionState
 	{
 		UNACHIEVED,		// 未達成.
+		Not = UNACHIEVED,
 		JUST_ACHIEVED,	// 達成した瞬間.
 		ACHIEVED,		// 達成.
+		Achived = ACHIEVED,
 	}
 
 	[Serializable]
@@ -161,7 +164,7 @@ public class MenuPuzzleResultBase : MenuContentBase
 
 	}
 
-	public static eMode ConvertPlayModeToResultMode(PuzzleConfig.eMode _mode, bool _is_clear)
+	public static eMode ConvertPlayModeToResultMode(PuzzleConfig.eMode _mode, bool _is_clear = true)
 	{
 		eMode result_mode = eMode.CLEAR;
 		switch(_mode)
