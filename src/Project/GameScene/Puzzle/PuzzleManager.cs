@@ -99,6 +99,7 @@ public class PuzzleManager : SceneBase
 	private bool m_is_goal = false;
 	private bool m_is_reserve_check_goal = false;
 	private bool m_is_showed_video = false;
+	private int m_reserved_incomplete = -1;
 
 	private IntVector2 m_move_condition = DEFAULT_MOVE_CONDITION;
 	private PuzzleConfig.TurnDirection m_turn_condition = PuzzleConfig.TurnDirection.None;
@@ -238,6 +239,21 @@ public class PuzzleManager : SceneBase
 			UpdateMission(PuzzleConfig.MissionType.TimeLimit, delta);
 		}
 
+		if (m_state == State.Play && !IsRunningPuzzleTask)
+		{
+			// プレイ開始時の盤面を記録
+			if (m_undo_mngr.Count <= 0)
+			{
+				UpdatePuzzleReturnData();
+			}
+			// 中断時に失敗していた場合は続きから
+			if (m_reserved_incomplete >= 0)
+			{
+				AddIncompleteTask((IncompleteType)m_reserved_incomplete);
+				m_reserved_incomplete = -1;
+			}
+		}
+
 		if (m_is_reserve_check_goal && !IsRunningPuzzleTask)
 		{
 			IsGoal();
@@ -335,6 +351,7 @@ public class PuzzleManager : SceneBase
 
 	public void SetupItem()
 	{
+		m_extend_undo_num = PlayData.PlayerData.UndoNum;
 		if (PuzzleUI == null) { return; }
 
 		m_item_id_array = PuzzleUI.SetupItemUI(StageMastersID, StageCategory, m_all_gimmick_id_array);
@@ -379,10 +396,7 @@ public class PuzzleManager : SceneBase
 
 		if (PuzzleUI != null) { PuzzleUI.SetupOpeningPlate(m_clear_info.clear_cond); }
 
-		// 最初の盤面を記録
 		m_undo_mngr.Clear();
-		m_undo_mngr.Push(CreateUndoInfo());
-
 		NotifyProgress(true);
 	}
 
@@ -398,7 +412,7 @@ public class PuzzleManager : SceneBase
 		PlayTime = _data.play_time;
 		m_turn_limit_extension = _data.turn_limit_extension;
 		m_remain_life = _data.remain_life_num;
-		m_extend_undo_num = _data.extend_undo_num;
+		ExtendUndoNum = _data.extend_undo_num;
 		SubmissionItemIDArray = _data.submission_item_id_array;
 		IsRefrectedSubmissionItem = _data.is_refrected_submission_item;
 		if (_data.clear_info != null) { m_clear_cond = _data.clear_info; }
@@ -445,11 +459,11 @@ public class PuzzleManager : SceneBase
 		{
 			if (ReturnData.phase == GameSaveData.ePuzzlePhase.TURN_OVER)
 			{
-				AddIncompleteTask(IncompleteType.TURN_OVER);
+				m_reserved_incomplete = (int)IncompleteType.TURN_OVER;
 			}
 			else if (ReturnData.phase == GameSaveData.ePuzzlePhase.EMPTY_LIFE)
 			{
-				AddIncompleteTask(IncompleteType.EMPTY_LIFE);
+				m_reserved_incomplete = (int)IncompleteType.EMPTY_LIFE;
 			}
 		}
 
@@ -1382,7 +1396,6 @@ public class PuzzleManager : SceneBase
 		PlayTime = 0f;
 		m_turn_limit_extension = 0;
 		m_remain_life = PuzzleConfig.REMAIN_LIFE_NUM;
-		m_extend_undo_num = PlayData.PlayerData.UndoNum;
 		m_is_death = false;
 		m_is_goal = false;
 		m_is_reserve_check_goal = false;
