@@ -8,7 +8,7 @@ namespace UnityEngine
 {
 	internal static class Engine
 	{
-		internal static bool s_BuildingTemplate;
+		[ThreadStatic] internal static bool s_BuildingTemplate;
 		[ThreadStatic] internal static GameObject s_PendingGameObject;
 		internal static readonly List<GameObject> s_Objects = new List<GameObject>();
 		static readonly List<Coroutine> s_Coroutines = new List<Coroutine>();
@@ -94,7 +94,7 @@ namespace UnityEngine
 				c.m_GameObject = go;
 				return c;
 			}
-			catch (TargetInvocationException e) { throw e.InnerException; }
+			catch (TargetInvocationException e) { System.Runtime.ExceptionServices.ExceptionDispatchInfo.Throw(e.InnerException); throw; }
 			finally { s_PendingGameObject = prev; }
 		}
 
@@ -136,6 +136,8 @@ namespace UnityEngine
 				if (on && !b.m_EnableCalled) { b.m_EnableCalled = true; b.EngineEnable(); }
 				else if (!on && b.m_EnableCalled) { b.m_EnableCalled = false; b.EngineDisable(); }
 			}
+			// an inactive object's coroutines end (a disabled behaviour's go on)
+			if (c is MonoBehaviour mb && mb.m_Coroutines.Count > 0 && !c.m_Destroyed && !c.m_GameObject.IsLive) mb.StopAllCoroutines();
 		}
 
 		internal static void Reparent(Transform t, Transform p)
@@ -195,12 +197,7 @@ namespace UnityEngine
 			catch (TargetInvocationException e) { LogException(e.InnerException); return null; }
 		}
 
-		internal static void LogException(Exception e)
-		{
-			System.Threading.Interlocked.Increment(ref PlayerHost.s_ExceptionCount);
-			PlayerHost.LastException = e;
-			Debug.LogException(e);
-		}
+		internal static void LogException(Exception e) { Debug.LogException(e); }
 
 		internal static object CallMessage(MonoBehaviour mb, string name)
 		{
@@ -317,6 +314,8 @@ namespace UnityEngine
 
 		internal static void RunFrame()
 		{
+			foreach (GameObject go in s_Objects)
+				if (go.IsLive) foreach (Component c in go.m_Components) if (c is Animator a && a.m_Enabled) a.Tick();
 			foreach (MonoBehaviour mb in LiveBehaviours())
 			{
 				if (mb.m_Started || !Runs(mb)) continue;

@@ -13,13 +13,14 @@ namespace UnityEngine
 		static readonly object s_Lock = new object();
 
 		// where Debug.Log and Application.OpenURL write (standard output unless a test sets it)
-		public static TextWriter Out { get; set; } = Console.Out;
+		public static TextWriter Out { get { return s_Out; } set { s_Out = TextWriter.Synchronized(value ?? TextWriter.Null); } }
+		static TextWriter s_Out = Console.Out;
 		public static string ResourcesRoot { get; private set; }
 		public static string ResourcesOverlay { get; private set; }
 		public static bool QuitRequested => s_QuitRequested;
 		// HTTP requests in flight (WWW increments and decrements it with Interlocked)
 		public static int PendingIO;
-		// exceptions thrown by scripts into the engine (logged and swallowed, as Unity does)
+		// exceptions logged since Init: thrown by scripts into the engine (logged and swallowed, as Unity does) or by Debug.LogException
 		public static int ExceptionCount => s_ExceptionCount;
 		public static Exception LastException { get; internal set; }
 		// run by Init before anything else, so the other stand-ins can clear their static state
@@ -49,10 +50,7 @@ namespace UnityEngine
 		// runs one frame: deferred callbacks, Start, Update, coroutines, LateUpdate, end-of-frame destruction
 		public static void Frame(float deltaTime)
 		{
-			Time.s_FrameCount++;
-			Time.s_DeltaTime = deltaTime;
-			Time.s_Time += deltaTime * Time.timeScale;
-			Time.s_Unscaled += deltaTime;
+			Time.NextFrame(deltaTime);
 			Input.NextFrame();
 			List<Action> due = new List<Action>();
 			lock (s_Lock)
@@ -78,6 +76,17 @@ namespace UnityEngine
 		public static void SetMousePosition(Vector3 position) { Input.s_MousePosFed = position; }
 		public static void SetMouseButton(int button, bool down) { Input.s_MouseFed[button] = down; }
 		public static void SetKey(KeyCode key, bool down) { if (down) Input.s_KeysFed.Add(key); else Input.s_KeysFed.Remove(key); }
+
+		// the application going to the background (true) or coming back (false): OnApplicationPause to every live script
+		public static void ApplicationPause(bool paused)
+		{
+			foreach (GameObject go in RootObjects())
+				foreach (MonoBehaviour mb in go.GetComponentsInChildren<MonoBehaviour>())
+				{
+					System.Reflection.MethodInfo m = Engine.FindMethod(mb.GetType(), "OnApplicationPause", true, typeof(bool));
+					if (m != null) Engine.Invoke(mb, m, paused, true);
+				}
+		}
 
 		// the live scene's root objects, in creation order
 		public static List<GameObject> RootObjects()

@@ -242,6 +242,12 @@ namespace UnityEngine
 		static Object Reference(string text, Type type, GameObject root)
 		{
 			if (text.StartsWith("res:")) return Resources.Load(text.Substring(4), type);
+			if (type != typeof(GameObject) && type != typeof(Object) && !typeof(Component).IsAssignableFrom(type))
+			{
+				var asset = (Object)Activator.CreateInstance(type, true);   // an asset field takes a name: a blank asset
+				asset.name = text;
+				return asset;
+			}
 			string path = text, comp = null;
 			int colon = text.LastIndexOf(':');
 			if (colon >= 0) { path = text.Substring(0, colon).Trim(); comp = text.Substring(colon + 1).Trim(); }
@@ -280,6 +286,13 @@ namespace UnityEngine
 			FillObject(c, c.gameObject, depth, done, 0);
 		}
 
+		// the game's managers (AbstractManager<T>) are one of a kind: never made up as blank children
+		static bool IsSingleton(Type t)
+		{
+			for (; t != null; t = t.BaseType) if (t.IsGenericType && t.Name.StartsWith("AbstractManager")) return true;
+			return false;
+		}
+
 		static void FillObject(object o, GameObject go, int depth, HashSet<Component> done, int nest)
 		{
 			if (nest > 5) return;
@@ -296,7 +309,7 @@ namespace UnityEngine
 					if (v == null) f.SetValue(o, v = Cloner.NewInstance(t));
 					FillObject(v, go, depth, done, nest + 1);
 				}
-				else if ((t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t) && !t.IsAbstract) && (v as Object) == null && depth < 3)
+				else if ((t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t) && !t.IsAbstract && !IsSingleton(t)) && (v as Object) == null && depth < 3)
 				{
 					var child = new GameObject(f.Name, false);
 					child.m_Transform.m_Parent = go.m_Transform;
