@@ -957,6 +957,8 @@ public class PuzzleConfig : IConfig
 		Num = 7,
 	}
 
+	public static class eMission { public const MissionType NONE = MissionType.None; }
+
 	[System.Flags]
 	public enum MoveAttr
 	{
