@@ -1273,7 +1273,8 @@ public class PuzzleManager : SceneBase
 		{
 			return;
 		}
-		if (_is_push)
+		// 盤面の記録はプレイ中のみ(失敗時は保存だけ)
+		if (_is_push && m_state == State.Play)
 		{
 			m_undo_mngr.Push(CreateUndoInfo());
 		}
