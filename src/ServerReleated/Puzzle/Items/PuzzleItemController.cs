@@ -1,5 +1,3 @@
-using System.Collections;
-
 /// <summary>
 /// パズルアイテムの使用を制御する
 /// </summary>
@@ -7,39 +5,22 @@ public class PuzzleItemController
 {
 	private PuzzleItemBase m_item = null;
 	private bool m_is_reserved_fall = false;
-	private bool m_is_using = false;
 
-	//! 使用中のアイテムがあるか
-	public bool IsSetupItem{ get{ return m_item != null; } }
-
-	//! 使用中(UpdateUseItem実行中)か
-	public bool IsUsing{ get{ return m_is_using; } }
+	//! アイテムの種類からアイテムを作る
+	public PuzzleItemController( PuzzleItemConfig.eItemType _type )
+	{
+		m_item = CreateItem( _type );
+		if( m_item != null )
+		{
+			m_item.SetController( this );
+		}
+	}
 
 	//! エリア選択が必要か
 	public bool IsNeedAreaSelect{ get{ return m_item != null && m_item.IsNeedAreaSelect; } }
 
 	//! 選択中のエリア
 	public IntVector2[] SelectAreaArray{ get{ return m_item != null ? m_item.SelectAreaArray : null; } }
-
-	//! アイテムの種類からアイテムを作る
-	public bool SetupItem( PuzzleItemConfig.eItemType _type )
-	{
-		m_item = CreateItem( _type );
-		m_is_reserved_fall = false;
-		m_is_using = false;
-		if( m_item != null )
-		{
-			m_item.SetController( this );
-		}
-		return m_item != null;
-	}
-
-	//! アイテムをやめる
-	public void Cancel()
-	{
-		m_item = null;
-		m_is_using = false;
-	}
 
 	//! 対象エリアを渡す
 	public void SetTargetArea( IntVector2 _area, bool _is_drag )
@@ -56,37 +37,20 @@ public class PuzzleItemController
 		return m_item != null && m_item.IsReadyUse();
 	}
 
-	//! 使用開始(終わるまで毎フレーム実行し、予約された落下を行ってから _on_end を呼ぶ)
-	public bool Use( System.Action _on_end )
+	//! 使用(毎フレーム呼ぶ。終わったら予約された落下を行って true)
+	public bool UpdateUseItem()
 	{
-		if( !IsReadyUse() || m_is_using )
+		if( m_item != null && !m_item.UpdateUseItem() )
 		{
 			return false;
 		}
-		m_is_using = true;
-		AbstractManager<PuzzleStageController>.GetInstance().StartCoroutine( UpdateUse( _on_end ) );
-		return true;
-	}
-
-	private IEnumerator UpdateUse( System.Action _on_end )
-	{
-		PuzzleItemBase item = m_item;
-		while( !item.UpdateUseItem() )
-		{
-			yield return null;
-		}
-
-		m_is_using = false;
 		m_item = null;
 		if( m_is_reserved_fall )
 		{
 			m_is_reserved_fall = false;
 			PuzzleManager.GetInstance().FallPuzzleObject();
 		}
-		if( _on_end != null )
-		{
-			_on_end();
-		}
+		return true;
 	}
 
 	//! 落下処理の予約
