@@ -143,7 +143,7 @@ public class PuzzleItemWarpHole : PuzzleItemBase
 			}
 
 			// リソース開放
-			GameResourceManager.Unload(hdl);
+			GameResourceManager.Unload(eResType.Effect, "eo1170");
 		});
 	}
 

@@ -35,6 +35,7 @@ namespace GimmickEvent
                 PRM_BGN_COUNT,
                 rand_bgn_cnt
             );
+            PuzzleStageController.GetInstance().AddTurnEvent( ObjectHandle, OnTurnEvent );
 
             return true;
         }

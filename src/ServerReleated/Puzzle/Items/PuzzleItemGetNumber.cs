@@ -15,7 +15,7 @@ public class PuzzleItemGetNumber : PuzzleItemBase
 		var data = p_stage_ctrl.PuzzleObjectList.FirstOrDefault( x => x.ObjType == type );
 		if( data == null )
 		{
-			return false;
+			return true;
 		}
 
 		// 数字を取る

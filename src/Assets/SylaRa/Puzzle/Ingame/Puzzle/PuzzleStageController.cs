@@ -322,6 +322,16 @@ public class PuzzleStageController : AbstractManager<PuzzleStageController>
 			return null;
 		}
 
+		// 回転で書き換えるので複製する(元のレイアウトはリトライで使う)
+		PuzzleConfig.LayoutInfo layout = new PuzzleConfig.LayoutInfo();
+		layout.pzl_obj_id = _layout.pzl_obj_id;
+		layout.area = _layout.area;
+		layout.direction = _layout.direction;
+		layout.group_id = _layout.group_id;
+		layout.generic_param = _layout.generic_param;
+		layout.eff_param = _layout.eff_param;
+		_layout = layout;
+
 		PuzzleObjectData pod = new PuzzleObjectData();
 		pod.ID = _layout.pzl_obj_id;
 		pod.ObjectHandle = m_next_handle++;
@@ -715,6 +725,8 @@ public class PuzzleStageController : AbstractManager<PuzzleStageController>
 			IntVector2 a = pod.CurrentArea;
 			pod.CurrentArea = is_left ? new IntVector2(a.y, len - 1 - a.x) : new IntVector2(len - 1 - a.y, a.x);
 			pod.EffStatus.effect_direct = PuzzleConfig.CalculateEffectDirect(pod.EffStatus.effect_direct, m_turn_dir);
+			pod.LayoutInfo.eff_param = pod.EffStatus;
+			pod.LayoutInfo.direction = PuzzleConfig.TurnGimmickDirection(pod.LayoutInfo.direction, m_turn_dir);
 			if (!pod.IsExcluded) { GetTable(pod.Layer).SetData(pod, pod.CurrentArea); }
 		}
 		SetTurnNum(sm_turn_num + (is_left ? 1 : 3));
@@ -799,6 +811,8 @@ public class PuzzleStageController : AbstractManager<PuzzleStageController>
 		}
 		HideReachableArea(true);
 		if (DeathEvent != null) { DeathEvent(_pod, _type); }
+		PuzzleManager pm = PuzzleManager.GetInstance();
+		if (pm != null) { pm.SetDeath(_type); }
 	}
 	#endregion
 

@@ -162,7 +162,7 @@ public abstract class PuzzleObjectBase : CustomMonoBehaviour
 	{
 		GameResourceManager.Load(eResType.Gimmick, _name, eResGroup.None, (Object x) =>
 		{
-			if (x != null && this != null)
+			if (x as GameObject != null && this != null)
 			{
 				GameObject holder = Utility.CreateGameObject("GimmickObject", transform);
 

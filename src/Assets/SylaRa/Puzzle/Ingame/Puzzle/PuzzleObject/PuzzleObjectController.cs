@@ -167,7 +167,7 @@ public class PuzzleObjectController : CustomMonoBehaviour
 		Vector3 to = PuzzleConfig.ConvertAreaToCoordinate(PuzzleStageController.ConvertAreaToTurnedArea(_to));
 		to.z = from.z;
     
-		m_move_setting = new MoveSetting(eMoveType.Lerp, from, to, _from, _to, _sec, _move_attr);
+		m_move_setting = new MoveSetting(_type, from, to, _from, _to, _sec, _move_attr);
 		m_move_param = new MoveParam();
     
 		OnPreMoveStart();
