@@ -44,15 +44,17 @@ public class CharaAnimController : MonoBehaviour {
 	private static readonly string[] PARAM_NAMES = { "Move", "Clear", "IsGrab", "IsPetrifaction" };
 	private static readonly string[] TOUCH_NAMES = { "TrgLike", "TrgDislike" };
 
-	[SerializeField]
-	private Animator m_Animator = null;
+	private Animator m_animator = null;
 
 	public Animator Animator {
 		get {
-			if( m_Animator == null ) {
-				m_Animator = gameObject.AddComponentWithoutDupli<Animator>();
+			if( m_animator == null ) {
+				m_animator = GetComponentInChildren<Animator>();
 			}
-			return m_Animator;
+			if( m_animator == null ) {
+				m_animator = gameObject.AddComponent<Animator>();
+			}
+			return m_animator;
 		}
 	}
 

@@ -349,6 +349,12 @@ public class PuzzleStageController : AbstractManager<PuzzleStageController>
 			go.SetActive(true);
 			pod.PuzzleObject = chara;
 			pod.Controller = go.AddComponentWithoutDupli<CharaController>();
+			// モデルにアニメ制御が無ければ付ける(キャラの移動で必ず使う)
+			chara.AddCreateModelEvent((x) => {
+				if (x.GimmickObject != null && x.GetComponentInChildren<CharaAnimController>() == null) {
+					x.GimmickObject.AddComponent<CharaAnimController>();
+				}
+			});
 		} else {
 			go = Utility.CreateGameObject("PuzzleObject", m_TransStageRoot);
 			pod.PuzzleObject = go.AddComponent<GimmickBase>();
@@ -677,6 +683,7 @@ public class PuzzleStageController : AbstractManager<PuzzleStageController>
 			if (pod.IsPlayerType && !pod.IsExcluded) { CheckAreaEffectCollide(pod); }
 		}
 		RemoveEffect(PuzzleConfig.EffLifeTime.UntilIdle);
+		RemoveEffect(PuzzleConfig.EffLifeTime.OneFrame);
 		m_state = State.Idle;
 	}
 	#endregion
@@ -748,12 +755,14 @@ public class PuzzleStageController : AbstractManager<PuzzleStageController>
 	#region Chara
 	public bool CanMoveArea(IntVector2 _area)
 	{
+		return MarkReachableArea() && IsReachableArea(_area);
+	}
+
+	// MarkReachableArea の後で使う
+	private bool IsReachableArea(IntVector2 _area)
+	{
 		PuzzleObjectData player = GetPlayerData();
-		if (!m_is_enable_player_move || player == null || player.IsExcluded || player.IsPetrified || player.IsHold || IsDead) {
-			return false;
-		}
-		if (_area == player.CurrentArea || !MarkReachableArea()) { return false; }
-		return m_path_finder.CanMoveArea(_area);
+		return _area != player.CurrentArea && m_path_finder.CanMoveArea(_area);
 	}
 
 	public void MoveChara(IntVector2 _area)
@@ -791,10 +800,14 @@ public class PuzzleStageController : AbstractManager<PuzzleStageController>
 		return !IsDead;
 	}
 
+	// プレイヤーが動けるなら到達可能なエリアに印をつける
 	private bool MarkReachableArea()
 	{
 		PuzzleObjectData player = GetPlayerData();
-		return player != null && !player.IsExcluded && m_path_finder.MarkReachableArea(m_tbl_front, m_tbl_back, m_tbl_effect, player.CurrentArea);
+		if (!m_is_enable_player_move || player == null || player.IsExcluded || player.IsPetrified || player.IsHold || IsDead) {
+			return false;
+		}
+		return m_path_finder.MarkReachableArea(m_tbl_front, m_tbl_back, m_tbl_effect, player.CurrentArea);
 	}
 
 	public void SetDeath(PuzzleObjectData _pod, PuzzleManager.DeathType _type, CharaAnimController.eAnimParamVal _anim, bool _is_out_of_stage)
@@ -1018,13 +1031,13 @@ public class PuzzleStageController : AbstractManager<PuzzleStageController>
 
 	public void ShowReachableAreaGuide()
 	{
-		if (m_StageGrid == null || !m_is_enable_player_move || IsDead || !MarkReachableArea()) { return; }
+		if (m_StageGrid == null || !MarkReachableArea()) { return; }
 		List<IntVector2> areas = new List<IntVector2>();
 		int len = PuzzleConfig.STAGE_LENGTH;
 		for (int y = 0; y < len; y++) {
 			for (int x = 0; x < len; x++) {
 				IntVector2 area = new IntVector2(x, y);
-				if (CanMoveArea(area)) { areas.Add(ConvertAreaToTurnedArea(area)); }
+				if (IsReachableArea(area)) { areas.Add(ConvertAreaToTurnedArea(area)); }
 			}
 		}
 		m_StageGrid.gameObject.SetActive(true);
