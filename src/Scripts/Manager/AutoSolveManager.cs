@@ -74,7 +74,8 @@ public class AutoSolveManager
 			{
 				continue;
 			}
-			CValue[] args = words.Skip(1).Select(x => new CValue(int.Parse(x, CultureInfo.InvariantCulture))).ToArray();
+			int val = 0;
+			CValue[] args = words.Skip(1).Select(x => new CValue(int.TryParse(x, NumberStyles.Integer, CultureInfo.InvariantCulture, out val) ? val : 0)).ToArray();
 			tag_func.Func(args, null, config);
 		}
 		SetSolution(config.SolutionArray);
