@@ -162,7 +162,8 @@ public class PuzzleStageController : AbstractManager<PuzzleStageController>
 			break;
 		case State.CharaMoving:
 			CharaController chara = GetCharaController();
-			if (m_is_end_run || chara == null || !chara.IsMoving()) {
+			bool is_shadow_moving = m_pod_dict.Values.Any(x => x.ObjType == PuzzleConfig.PuzzleObjectType.PlayerShadow && IsMovingObject(x.ObjectHandle));
+			if ((m_is_end_run || chara == null || !chara.IsMoving()) && !is_shadow_moving) {
 				m_is_end_run = false;
 				m_state = State.Falling;
 				MoveFreePuzzleObject();
@@ -776,8 +777,27 @@ public class PuzzleStageController : AbstractManager<PuzzleStageController>
 		m_is_end_run = false;
 		chara.OnChangeArea = OnCharaChangeArea;
 		chara.OnEndRun = (x) => { m_is_end_run = true; };
+		chara.OnBeginRun = MoveShadow;
 		m_state = State.CharaMoving;
 		chara.MoveWithPath(path);
+	}
+
+	// 影はプレイヤーの1歩ごとに同じ向きへ1歩進む
+	private void MoveShadow(IntVector2 _move)
+	{
+		foreach (PuzzleObjectData shadow in PuzzleObjectList.Where(x => x.ObjType == PuzzleConfig.PuzzleObjectType.PlayerShadow && !x.IsExcluded)) {
+			CharaController ctrl = shadow.Controller as CharaController;
+			if (ctrl == null || _move.x == 0 || shadow.IsHold || shadow.IsPetrified) { continue; }
+			PathFinder.PathInfo path = PathFinder.SearchNextAreaPath(m_tbl_front, m_tbl_back, m_tbl_effect, shadow.CurrentArea, new IntVector2(_move.x, 0));
+			if (path == null || !SetPuzzleObjectAreaData(shadow.ObjectHandle, path.Area, PuzzleConfig.Layer.Front)) { continue; }
+			path.Attr = PuzzleConfig.MoveAttr.Walk;
+			ctrl.OnChangeArea = (x) => {
+				RunMoveSameAreaWithPlayer(shadow.ObjectHandle);
+				CheckAreaEffectCollide(shadow);
+				return !IsDead;
+			};
+			ctrl.AddPath(path);
+		}
 	}
 
 	public void StopChara()
