@@ -1,5 +1,5 @@
 using UnityEngine;
-using PuzzleConfig;
+using static PuzzleConfig;
 
 namespace GimmickEvent
 {
@@ -35,6 +35,7 @@ namespace GimmickEvent
                 PRM_BGN_COUNT,
                 rand_bgn_cnt
             );
+            PuzzleStageController.GetInstance().AddTurnEvent( ObjectHandle, OnTurnEvent );
 
             return true;
         }
