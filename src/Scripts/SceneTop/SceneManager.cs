@@ -33,7 +33,7 @@ public class SceneManager : AbstractManager<SceneManager>
 
     private eState m_state = eState.Idle;
 
-    public void ChangeScene(eSceneType _type, ChangeSceneParamBase _param)
+    public void ChangeScene(eSceneType _type, ChangeSceneParamBase _param = null)
     {
         if (m_is_changing) { return; }
 
