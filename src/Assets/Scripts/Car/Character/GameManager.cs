@@ -30,7 +30,7 @@ public class GameManager : AbstractManager<GameManager> {
 
 		LoadResidentData();
 
-		while(GameResourceManager.IsLoadedGroup(eResGroup.Resident))
+		while(!GameResourceManager.IsLoadedGroup(eResGroup.Resident))
         {
             yield return null;
         }
