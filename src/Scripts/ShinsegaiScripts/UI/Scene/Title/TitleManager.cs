@@ -411,7 +411,7 @@ public class TitleManager : SceneBase {
 
 		// パズル復帰データの読み込み.
 		GameSaveData.PuzzleReturnData return_data = SaveData.LoadPuzzleReturnData();
-		if(return_data != null && return_data.phase != GameSaveData.PuzzleReturnData.Phase.NONE){
+		if(return_data != null && return_data.phase != GameSaveData.ePuzzlePhase.NONE){
 			AddTask(
 				new TitleTask.TitleTask_ReturnPuzzle(
 					return_data,
