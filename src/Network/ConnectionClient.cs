@@ -17,11 +17,12 @@ public class ConnectionClient
 	private WWWPostBaseModel post;
 	private float delay = 1.0f;
 
-	public void WWWPost(IWWWOperator operation, WWWPostBaseModel post, bool isShowConnection = true, float delay = 1.0f)
+	// enableProgress: 通信中アイコンを出す. isBackgroundCommunication: アイコンもエラー表示もなし. isJsonParse: 応答は常に JSON として解析される.
+	public void WWWPost(IWWWOperator operation, WWWPostBaseModel post, bool isShowConnection = true, float delay = 1.0f, bool enableProgress = true, bool isBackgroundCommunication = false, bool isJsonParse = true)
 	{
 		this.operation = operation;
 		this.post = post;
-		this.isShowConnection = isShowConnection;
+		this.isShowConnection = isShowConnection && enableProgress && !isBackgroundCommunication;
 		this.delay = delay;
 
 		__WWWPost(this.operation, this.post, this.isShowConnection, this.delay);
