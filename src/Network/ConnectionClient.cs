@@ -54,7 +54,7 @@ public class ConnectionClient
 			return;
 		}
 
-		if( transaction.State == eHttpState.OnFinish )
+		if( transaction.State == eHttpState.Success )
 		{
 			if (received.Header.servertime != 0)
 			{
