@@ -100,7 +100,7 @@ public abstract class WWWPostBaseModel
     /// </summary>
     public virtual void Response( HttpTransaction transaction, UnityEngine.WWW www )
     {
-        if( transaction.State == HttpTransaction.Code.Complete )
+        if( transaction.State == eHttpState.Success )
         {
             if( receive != null )
             {
