@@ -7,7 +7,7 @@ public class ErrorViewer
 
 	private static bool IsError(HttpTransaction transaction)
 	{
-		if (transaction.State == WWWTransaction.TransactionState.NoError)
+		if (transaction.State == eHttpState.Success)
 		{
 			return false;
 		}
