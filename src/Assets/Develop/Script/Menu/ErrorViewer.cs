@@ -25,7 +25,7 @@ public class ErrorViewer
 
 	public static Optional<MenuUtil.CommonWindowSetting> GetConnectionError(HttpTransaction transaction, WWWReceivedBaseModel.ReceivedHeader header)
 	{
-		Optional<MenuUtil.CommonWindowSetting> result = default(Optional<MenuUtil.CommonWindowSetting>);
+		Optional<MenuUtil.CommonWindowSetting> result = new Optional<MenuUtil.CommonWindowSetting>();
 		result.Invalide();
 		if (IsError(transaction))
 		{
