@@ -25,7 +25,7 @@ public class MenuRankingEventContent : MenuConveyorContentBase<EventRankerInfo,S
     private static readonly int LIST_CACE_SEC                 = 30;
 
     private string m_replay_text = null;
-    private StageInfo m_stage_info = null;
+    private StageInfo m_stage_info = default;
 
     #region ランキングリストキャッシュ
     

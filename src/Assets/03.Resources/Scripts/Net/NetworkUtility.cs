@@ -88,7 +88,7 @@ public class NetworkUtility
     /// </summary>
     public static APIStructures.StageInfo ConvertToStageInfo( IDictionary _dict, StageConfig.eCategory _ctgr )
     {
-        APIStructures.StageInfo info = null;
+        APIStructures.StageInfo info = default;
 
         IDictionary stage_info = WWWReceivedBaseModel.GetDictionary( _dict, "stage_info" );
         if( stage_info != null )

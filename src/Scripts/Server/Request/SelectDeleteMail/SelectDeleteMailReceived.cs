@@ -5,7 +5,7 @@ public class SelectDeleteMailReceived : WWWReceivedBaseModel
 	private APIStructures.MailDetail[] m_mail_detail_array;
 	private int m_coin_free = 0;
 	private int m_now_heart = 0;
-	private APIStructures.UserStones m_user_stones = null;
+	private APIStructures.UserStones m_user_stones = default;
 	private GameSaveData.ItemData[] m_user_puzzle_item_list = null;
 	private RewardData[] m_reward_masters = null;
 

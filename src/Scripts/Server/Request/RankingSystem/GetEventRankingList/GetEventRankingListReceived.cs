@@ -10,7 +10,7 @@ public class GetEventRankingListReceived : WWWReceivedBaseModel
 	private int m_gimmick_count = 0;
 	private System.DateTime m_update_datetime;
 	protected APIStructures.EventRankerInfo[] m_ranking_list = null;
-	protected APIStructures.StageInfo m_stage_info = null;
+	protected APIStructures.StageInfo m_stage_info = default;
 
 	public int OrderNo { get{ return this.m_order_no; } }
 	public string TopPlayHistoryText { get{ return this.m_top_play_history_text; } }

@@ -4,7 +4,7 @@ public class GetEventInfoReceived : WWWReceivedBaseModel
 {
 	protected int m_play_num = 0;
 	protected int m_clear_num = 0;
-	protected APIStructures.StageInfo stage_info = null;
+	protected APIStructures.StageInfo stage_info = default;
 	protected APIStructures.SimpleEventRankerInfo m_player_ranking_info = null;
 	protected int m_moves = 0;
 	protected int m_rotation_count = 0;
