@@ -14,7 +14,7 @@ public class PlayerStatus : IPlayData
 	// 未読のメールの数
 	private int m_mail_unread_count = 0;
 	// プレゼントの受け取り方
-	private APIStructures.ePresentSendType m_present_type = APIStructures.ePresentSendType.Nomal;
+	private APIStructures.ePresentSendType m_present_type = APIStructures.ePresentSendType.NONE;
 
 	// スタミナ変更時イベントリスト
 	private System.Collections.Generic.List<OnChangeStamina> m_on_change_stamina_list = new System.Collections.Generic.List<OnChangeStamina>();
