@@ -185,7 +185,7 @@ public abstract class MenuStageSelectBase : MenuBase
 		{
 			m_statusbar_state = statusbar.InOutFlag;
 
-			if (m_statusbar_state == MenuStatusBar.eInOutFlag.Without)
+			if (m_statusbar_state == MenuStatusBar.eInOutFlag.None)
 			{
 				statusbar.Open(MenuStatusBar.eInOutFlag.WithoutStar);
 			}
@@ -206,7 +206,7 @@ public abstract class MenuStageSelectBase : MenuBase
 		{
 			statusbar.SetDrawPriority(false);
 
-			if (m_statusbar_state == MenuStatusBar.eInOutFlag.Without)
+			if (m_statusbar_state == MenuStatusBar.eInOutFlag.None)
 			{
 				statusbar.Close();
 			}
