@@ -33,7 +33,7 @@ namespace FieldTask
 		public FieldTaskGetStageInfo(
 									int _world_masters_id,
 									int _stage_masters_id,
-									Action<int> _on_select_stage
+									Action<int> _on_select_stage = null
 									)
 		{
 			m_phase = ePhase.PRE_COMMUNICATE;
