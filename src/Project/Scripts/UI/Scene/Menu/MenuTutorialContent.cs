@@ -173,7 +173,7 @@ public class MenuTutorialContent : MenuContentBase
 	void LoadPage(TutorialConfig.eType _type, int _id, int _page)
 	{
 		string path = TutorialConfig.CreateTutotialPageName(_type, _id, _page);
-		GameResourceManager.Load<UnityEngine.Object>(eResType.TutorialPgae, path, eResGroup.TutorialPage, (x)=>{
+		GameResourceManager.Load(eResType.TutorialPgae, path, eResGroup.TutorialPage, (x)=>{
 			OnLoadEnd(_page, x);
 		});
 	}
