@@ -45,7 +45,7 @@ public class ShopItemSapphire : ConveyorItemBase<APIStructures.ProductInfoSapphi
 	{
 		m_LabelName.text = _info.Name;
 
-        DeviceLanguage.Language language = AbstractManager<ApplicationManager>.GetInstance().Language;
+        eLanguage language = AbstractManager<ApplicationManager>.GetInstance().Language;
         string price_str = GameUtility.GetPliceText(_info.Price, language);
 
 		m_LabelPlice.text = price_str;
