@@ -24,7 +24,7 @@ namespace FieldTask
 
 		public FieldTaskPresent()
 		{
-			if (PlayData.SNSStatus.AccountType != SaveDataDefine.SNSStatus.eAccountType.NONE)
+			if (PlayData.SNSStatus.AccountType != SNSStatus.eAccountType.NONE)
 			{
 				m_phase = ePhase.PRE_COMMUNICATE_GET_FRINEDS;
 			}

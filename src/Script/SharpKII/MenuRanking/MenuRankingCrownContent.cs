@@ -70,7 +70,7 @@ public class MenuRankingCrownContent : MenuConveyorContentBase<MenuRankingCrownC
     /// </summary>
     private void OnClickButtonFriend( CommonButton.ClickArg _arg ) {
         // SNS未連携.
-        if( PlayData.SNSStatus.AccountType == CommonDefine.eAccountType.MYPAGE_ID ) {
+        if( PlayData.SNSStatus.AccountType == SNSStatus.eAccountType.NONE ) {
             MenuUtil.ShowTextDialog( "need_connect_sns" );
             return;
         }

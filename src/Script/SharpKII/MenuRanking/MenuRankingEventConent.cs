@@ -64,7 +64,7 @@ public class MenuRankingEventContent : MenuConveyorContentBase<EventRankerInfo,S
     /// </summary>
     private void OnClickButtonFriend( CommonButton.ClickArg _arg ) {
         // SNS未連携.
-        if( PlayData.SNSStatus.AccountType == CommonDefine.eAccountType.MYPAGE_ID ) {
+        if( PlayData.SNSStatus.AccountType == SNSStatus.eAccountType.NONE ) {
             MenuUtil.ShowTextDialog( "need_connect_sns" );
             return;
         }
