@@ -266,6 +266,7 @@ public class ResourceManager : AbstractManager<ResourceManager>
     {
         if (string.IsNullOrEmpty(_name))
         {
+            if (_on_end != null) { _on_end(null); }    // 読むものがない: 失敗として返す
             return 0;
         }
 
