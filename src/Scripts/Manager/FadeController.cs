@@ -125,7 +125,7 @@ public class FadeController : MonoBehaviour
 		
 		m_cur_sec += TimeManager.DeltaRealTime;
 
-		float rate  = Mathf.Clamp01(m_cur_sec / m_fade_sec);
+		float rate  = (m_fade_sec > 0f) ? Mathf.Clamp01(m_cur_sec / m_fade_sec) : 1f;
 		float alpha = Mathf.Lerp(m_start_alpha, m_end_alpha, rate);
 		m_color.alpha = alpha;
 
