@@ -35,6 +35,7 @@ public class NetworkUtility
         CommunicatingIcon comm_icon = AbstractManager<CommunicatingIcon>.GetInstance();
         if( comm_icon == null || !( comm_icon.IsBusy ) )
         {
+            if( _on_end != null ) { _on_end(); }    // アイコンを出していない通信も終了を返す.
             return;
         }
 
