@@ -79,7 +79,7 @@ public abstract class WWWReceivedBaseModel : IWWWModel
         header.data_update = GetInteger( dict, "master_update" );
         
         // エラー時点で処理を終了する.
-        if( this.IsError( header.res ) )
+        if( this.IsError( header.resCode ) )
         {
             return;
         }
