@@ -33,6 +33,7 @@ public class MasterDownloader : MonoBehaviour
 		var client = new ConnectionClient();
 		var post	  = new GetDataBasePost();
 		client.OnSuccessEvent		  = GetDataBaseSuccess;
+		client.OnCancelEvent		  = (r) => Finish(false);
 		client.DontCheckMasterVersion = true;
 		client.IsDontRetry			  = false;
 		client.IsDontCancel			  = true;
