@@ -162,7 +162,7 @@ public class LoginReceived : WWWReceivedBaseModel
 		this.m_undo_num = GetInteger(user, "undo_num");
 
 		if ( user.Contains("infinity_heart_limit_datetime") &&
-		     !string.IsNullOrEmpty(user["infinity_heart_limit_datetime"].ToString()) )
+		     !string.IsNullOrEmpty(GetString(user, "infinity_heart_limit_datetime")) )
 		{
 			this.m_infinity_heart_limit_datetime = GetDateTime(user, "infinity_heart_limit_datetime");
 		}
