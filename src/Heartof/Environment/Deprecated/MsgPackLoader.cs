@@ -107,7 +107,7 @@ public static class MsgPackLoader
             Directory.CreateDirectory(dir_path);
         }
         // ファイルモードを追加か新規かを判別
-        FileMode mode = File.Exists(_full_path) ? FileMode.Append : FileMode.Create;
+        FileMode mode = FileMode.Create;  // 既存のファイルも新規に書き直す(追加では古い内容の後ろに書かれる)
 
         bool ret = true;
         try {
