@@ -35,6 +35,7 @@ public class NetworkUtility
         CommunicatingIcon comm_icon = AbstractManager<CommunicatingIcon>.GetInstance();
         if( comm_icon == null || !( comm_icon.IsBusy ) )
         {
+            if( _on_end != null ) { _on_end(); }    // アイコンを出していない通信も終了を返す.
             return;
         }
 
@@ -88,7 +89,7 @@ public class NetworkUtility
     /// </summary>
     public static APIStructures.StageInfo ConvertToStageInfo( IDictionary _dict, StageConfig.eCategory _ctgr )
     {
-        APIStructures.StageInfo info = null;
+        APIStructures.StageInfo info = default;
 
         IDictionary stage_info = WWWReceivedBaseModel.GetDictionary( _dict, "stage_info" );
         if( stage_info != null )
