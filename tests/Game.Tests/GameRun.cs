@@ -46,6 +46,14 @@ public sealed class GameRun : IDisposable
 		Assert.Fail("timed out waiting for " + _what + "\n" + Player.Screen() + "\n" + Tail());
 	}
 
+	// runs frames until the screen shows the text; returns the screen
+	public string WaitForScreen(string _text, int _max_frames = 6000)
+	{
+		string screen = null;
+		WaitFor(() => (screen = Player.Screen()).Contains(_text), "\"" + _text + "\" on the screen", _max_frames);
+		return screen;
+	}
+
 	public static T Find<T>() where T : UnityEngine.Object
 	{
 		return (T)UnityEngine.Object.FindObjectOfType(typeof(T));
