@@ -497,11 +497,7 @@ public class PuzzleManager : SceneBase
 		m_sub_task_mngr = new TaskManager();
 		CancelItem();
 
-		PuzzleStageController psc = AbstractManager<PuzzleStageController>.GetInstance();
-		foreach (PuzzleStageController.PuzzleObjectData pod in psc.PuzzleObjectList.ToArray())
-		{
-			psc.DeletePuzzleObject(pod.ObjectHandle);
-		}
+		AbstractManager<PuzzleStageController>.GetInstance().ClearPuzzleObject();
 		m_on_change_progress = null;
 
 		IsRefrectedSubmissionItem = false;
@@ -522,9 +518,10 @@ public class PuzzleManager : SceneBase
 	{
 		m_is_pause = _is_pause;
 
-		if (IsAutoSolve && PuzzleUI != null)
+		if (IsAutoSolve)
 		{
-			PuzzleUI.SetPauseAutoSolve(_is_pause);
+			if (m_as_mngr != null) { m_as_mngr.IsPause = _is_pause; }
+			if (PuzzleUI != null) { PuzzleUI.SetPauseAutoSolve(_is_pause); }
 		}
 	}
 
@@ -591,20 +588,17 @@ public class PuzzleManager : SceneBase
 	/// <summary>ステージを傾ける(傾けた角度を返す)</summary>
 	public float TiltStage(float _rot)
 	{
-		if (!IsControllable() || m_move_condition != DEFAULT_MOVE_CONDITION || (StartTurnLimit > 0 && RemainTurn <= 0))
+		// 回せないとき、条件と違う方向には傾けない
+		PuzzleConfig.TurnDirection dir = _rot > 0f ? PuzzleConfig.TurnDirection.Left : PuzzleConfig.TurnDirection.Right;
+		if (!IsControllable() || m_move_condition != DEFAULT_MOVE_CONDITION || (StartTurnLimit > 0 && RemainTurn <= 0)
+			|| (m_turn_condition != PuzzleConfig.TurnDirection.None && dir != m_turn_condition))
 		{
-			return 0f;
-		}
-
-		// 条件と違う方向には傾けない
-		if (m_turn_condition != PuzzleConfig.TurnDirection.None)
-		{
-			PuzzleConfig.TurnDirection dir = _rot > 0f ? PuzzleConfig.TurnDirection.Left : PuzzleConfig.TurnDirection.Right;
-			if (dir != m_turn_condition) { return 0f; }
+			return AbstractManager<PuzzleStageController>.GetInstance().TiltFrame(0f);
 		}
 
 		float tilt_max = GameDataManager.ParamData.SearchParameterFloat("pzl_rot_tilt_max");
-		return tilt_max > 0f ? Mathf.Clamp(_rot, -tilt_max, tilt_max) : _rot;
+		float rot = tilt_max > 0f ? Mathf.Clamp(_rot, -tilt_max, tilt_max) : _rot;
+		return AbstractManager<PuzzleStageController>.GetInstance().TiltFrame(rot);
 	}
 
 	/// <summary>ステージを回す(受け付けたらtrue)</summary>
@@ -1175,9 +1169,9 @@ public class PuzzleManager : SceneBase
 	{
 		if (!IsAutoSolve || m_on_change_as_progress == null) { return; }
 
-		int max = Mathf.Max(GameDataManager.PuzzleSolutionConfig.GetSolutionNum(), 0);
-		int cur = m_sln_creater.GetSolutionInfoArray().Length;
-		m_on_change_as_progress(max > 0 ? Mathf.Min(cur, max) : cur, max);
+		int max = m_as_mngr != null ? m_as_mngr.Count : 0;
+		int cur = m_as_mngr != null ? m_as_mngr.Index : 0;
+		m_on_change_as_progress(Mathf.Min(cur, max), max);
 	}
 
 	//========================================
@@ -1358,18 +1352,18 @@ public class PuzzleManager : SceneBase
 			return;
 		}
 
+		// 収集(盤面を作り直すときに数字玉などが参照する)
+		m_progress = _info.progress != null ? _info.progress.Clone() : new ClearElement();
+
 		// 盤面(作り直すとゴールなどが進捗イベントを登録し直す)
 		m_on_change_progress = null;
 		UndoManager.RebuildStage(AbstractManager<PuzzleStageController>.GetInstance(), _info);
+		NotifyProgress(true);
 
 		// 手数
 		m_moves_info.TurnNum = _info.turn_num;
 		m_moves_info.MoveNum = _info.move_num;
 		m_moves_info.GimmickNum = _info.gimmick_num;
-
-		// 収集
-		m_progress = _info.progress != null ? _info.progress.Clone() : new ClearElement();
-		NotifyProgress(true);
 
 		// ミッション
 		if (_is_restore_mission && _info.mission_value_array != null)

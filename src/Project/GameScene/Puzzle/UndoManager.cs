@@ -143,17 +143,11 @@ public class UndoManager
 
 	//========================================
 	// 記録から盤面を作り直す
-	// 作り直した後はOnCreateではなくOnUndoイベントで見た目を戻す
+	// OnUndoイベントを持つギミックはOnCreateの代わりにOnUndoで見た目を戻す
 	//----------------------------------------
 	public static void RebuildStage(PuzzleStageController _psc, UndoInfo _info)
 	{
 		if (_psc == null || _info == null) { return; }
-
-		// 今のオブジェクトをすべて削除
-		foreach (PuzzleStageController.PuzzleObjectData pod in _psc.PuzzleObjectList.ToArray())
-		{
-			_psc.DeletePuzzleObject(pod.ObjectHandle);
-		}
 
 		// 記録からレイアウトを作る
 		UndoObjectInfo[] obj_array = _info.object_array ?? new UndoObjectInfo[0];
@@ -168,25 +162,20 @@ public class UndoManager
 					eff_param = x.eff_param,
 				})
 			.ToArray();
-		_psc.BuildPuzzleObject(layout);
+		_psc.BuildPuzzleObject(layout, false);
+		_psc.SetTurnNum(Mathf.RoundToInt(_info.stage_rotation / 90f));
 
 		// ギミックのパラメータを戻す
+		GimmickParamContainer grobal_param = _psc.GrobalSharedParam;
+		grobal_param.SetParamDictionary(_info.grobal_param);
+
 		List<UndoObjectInfo> rest = new List<UndoObjectInfo>(obj_array);
-		GimmickParamContainer grobal_param = null;
 		List<PuzzleStageController.PuzzleObjectData> pod_list = _psc.PuzzleObjectList.ToList();
 		foreach (PuzzleStageController.PuzzleObjectData pod in pod_list)
 		{
 			PuzzleObjectBase pzl_obj = pod.PuzzleObject;
-			if (pzl_obj == null) { continue; }
-
-			if (grobal_param == null && pzl_obj.GrobalSharedParam != null)
-			{
-				grobal_param = pzl_obj.GrobalSharedParam;
-				grobal_param.SetParamDictionary(_info.grobal_param);
-			}
-
 			UndoObjectInfo obj = rest.FirstOrDefault(x => x.pzl_obj_id == pod.ID && x.area == pod.CurrentArea);
-			if (obj == null) { continue; }
+			if (obj == null || pzl_obj == null) { continue; }
 			rest.Remove(obj);
 
 			pzl_obj.SetUndoData(grobal_param, obj.local_param);
@@ -195,9 +184,12 @@ public class UndoManager
 		// 戻したことを各ギミックに通知
 		foreach (PuzzleStageController.PuzzleObjectData pod in pod_list)
 		{
-			if (pod.IsExistEvent(PuzzleConfig.GimmickEventType.OnUndo))
+			PuzzleConfig.GimmickEventType type = pod.IsExistEvent(PuzzleConfig.GimmickEventType.OnUndo)
+				? PuzzleConfig.GimmickEventType.OnUndo
+				: PuzzleConfig.GimmickEventType.OnCreate;
+			if (pod.IsExistEvent(type))
 			{
-				_psc.RunGimmick(pod, PuzzleConfig.GimmickEventType.OnUndo, null);
+				_psc.RunGimmick(pod, type, null);
 			}
 		}
 	}
