@@ -494,6 +494,7 @@ public class PuzzleManager : SceneBase
 	public void ResetPuzzle(bool _is_showed_video)
 	{
 		m_is_showed_video = _is_showed_video;
+		IsEnableAutoSave = true;
 		m_sub_task_mngr = new TaskManager();
 		CancelItem();
 
