@@ -115,7 +115,7 @@ namespace GimmickEvent
 
 
 			// 幅が増えたものを作成
-			var add_area_list = m_next_area_list.Where(x => !m_cur_area_list.Contains(x));
+			var add_area_list = m_next_area_list.Where(x => !m_cur_area_list.Contains(x)).ToList();
 			foreach (IntVector2 area in add_area_list)
 			{
 				psc.CreatePuzzleObjectData(sm_create_obj_id, area);
@@ -131,7 +131,7 @@ namespace GimmickEvent
 
 
 			m_cur_area_list.Clear();
-			m_cur_area_list.AddRange(add_area_list);
+			m_cur_area_list.AddRange(m_next_area_list);
 			m_next_area_list.Clear();
 			
 			if (create_num > 0)
