@@ -65,6 +65,45 @@ public sealed class GameRun : IDisposable
 		return s.Length > _chars ? s.Substring(s.Length - _chars) : s;
 	}
 
+	// taps the active CommonButton of that name once it takes taps (UI state, menu layer, fade and click interval)
+	public void Tap(string _name)
+	{
+		WaitFor(() => AbstractManager<UIStateController>.GetInstance().IsPastClickInterval() && Array.Exists(
+			UnityEngine.Object.FindObjectsOfType(typeof(CommonButton)), o => o.name == _name && ((CommonButton)o).gameObject.activeInHierarchy
+			&& ((CommonButton)o).IsEnableControl()), "button " + _name);
+		Do("click " + _name);
+	}
+
+	// a new user from the title: Start, master download, name entry, avatar, register and login, until the scene
+	// changes to the Field (the Field open when its scene prefab is there, else its load requested)
+	public void RegisterAndLogin(string _name = "Tester")
+	{
+		Tap("ButtonStart");
+		WaitForScreen("\"Data Update\"");
+		Tap("ButtonYes");
+		WaitFor(() => GameDataManager.IsExistsAllMasters(), "the masters");
+		Tap("ButtonStart");
+		WaitFor(() => Find<MenuNameEntryContent>() != null, "the name entry");
+		Do("input Input " + _name);
+		Tap("ButtonOK");
+		WaitFor(() => Find<MenuAvatarContent>() != null, "the avatar selection");
+		Tap("ButtonOK");
+		WaitForField();
+	}
+
+	// the scene changes to the Field: open if its prefab is there, else its load requested
+	public void WaitForField()
+	{
+		var scenes = AbstractManager<SceneManager>.GetInstance();
+		if (Resources.Load("English/Scene/SceneField") != null)
+			WaitFor(() => scenes.CurrentScene == SceneManager.eSceneType.Field && !FadeManager.IsFading() && !FadeManager.IsFadedOut(), "the Field");
+		else
+		{
+			var param = typeof(SceneManager).GetField("m_change_param", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+			WaitFor(() => Find<TitleManager>() == null && param.GetValue(scenes) is ChangeSceneParamBase p && p.next_scene_type == SceneManager.eSceneType.Field, "the change to the Field");
+		}
+	}
+
 	public void Dispose()
 	{
 		Player.Dispose();

@@ -11,4 +11,14 @@ public class TitleTests
 			Assert.DoesNotMatch(@"UserID\S* ""\d", screen);
 		}
 	}
+
+	[Fact]
+	public void NewUserRegistersAndLogsInToTheField()
+	{
+		using (var run = new GameRun())
+		{
+			run.RegisterAndLogin("Bob");
+			Assert.Equal("Bob", PlayData.PlayerData.Name);
+		}
+	}
 }
