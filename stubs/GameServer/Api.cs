@@ -52,7 +52,7 @@ namespace GameServer
 		Dictionary<string, object> Call(string _path, NameValueCollection _form)
 		{
 			long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
-			var req = new Req { Form = _form, Now = now, Date = DateTimeOffset.FromUnixTimeSeconds(now).LocalDateTime };
+			var req = new Req { Form = _form, Now = now, Date = JapanTime(now) };
 			var env = Obj("res", 0, "servertime", now, "msg", "", "master_update", MasterVersion);
 			try
 			{
@@ -658,12 +658,18 @@ namespace GameServer
 
 		static string Date(long _unix)
 		{
-			return DateTimeOffset.FromUnixTimeSeconds(_unix).LocalDateTime.ToString(DATE_FORMAT, CultureInfo.InvariantCulture);
+			return JapanTime(_unix).ToString(DATE_FORMAT, CultureInfo.InvariantCulture);
+		}
+
+		// the server's dates are on the Japan time wall clock, as the game reads them (Eclair.UnixTime)
+		static DateTime JapanTime(long _unix)
+		{
+			return DateTimeOffset.FromUnixTimeSeconds(_unix).ToOffset(TimeSpan.FromHours(9)).DateTime;
 		}
 
 		static bool SameMonth(long _unix, DateTime _date)
 		{
-			DateTime d = DateTimeOffset.FromUnixTimeSeconds(_unix).LocalDateTime;
+			DateTime d = JapanTime(_unix);
 			return d.Year == _date.Year && d.Month == _date.Month;
 		}
 	}

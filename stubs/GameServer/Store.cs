@@ -79,7 +79,7 @@ namespace GameServer
 		/// <summary>Reads master.json (filling "@now+Nd" / "@now-Nd" with dates around now) and server.json.</summary>
 		void LoadData()
 		{
-			DateTime now = DateTime.Now;
+			DateTime now = JapanTime(DateTimeOffset.UtcNow.ToUnixTimeSeconds());
 			string text = File.ReadAllText(Path.Combine(DataDir, "master.json"));
 			m_master_text = Regex.Replace(text, "\"@now([+-]\\d+)d\"",
 				m => "\"" + now.AddDays(int.Parse(m.Groups[1].Value)).ToString(DATE_FORMAT, CultureInfo.InvariantCulture) + "\"");
