@@ -104,6 +104,28 @@ public sealed class GameRun : IDisposable
 		}
 	}
 
+	// ends the game (as when the program quits) and starts it again on the same sandbox and server
+	public void Restart()
+	{
+		Player.Dispose();
+		Player = new StandInPlayer(Player.Options, Log);
+		Player.Start();
+	}
+
+	// a user past the prologue (stage 1 cleared on the server): registered, the game started again and logged in to
+	// the Field, the notice closed
+	public void RegisterPastPrologue()
+	{
+		RegisterAndLogin();
+		foreach (GameServer.User u in Server.Users.Values) u.clears[1] = new GameServer.Clear();
+		Restart();
+		Tap("ButtonStart");
+		WaitForField();
+		WaitFor(() => Find<MenuNewsContent>() != null, "the notice");
+		Tap("ButtonClose");
+		WaitFor(() => Find<CommonContentWindow>() == null, "the notice closed");
+	}
+
 	public void Dispose()
 	{
 		Player.Dispose();
