@@ -65,24 +65,34 @@ public sealed class GameRun : IDisposable
 		return s.Length > _chars ? s.Substring(s.Length - _chars) : s;
 	}
 
-	// taps the active CommonButton of that name once it takes taps (UI state, menu layer, fade and click interval)
-	public void Tap(string _name)
+	// taps (by its path) the active CommonButton of that name, or the first one the test picks, once it takes taps
+	// (UI state, menu layer, fade and click interval)
+	public void Tap(string _name, Func<CommonButton, bool> _which = null)
 	{
-		WaitFor(() => AbstractManager<UIStateController>.GetInstance().IsPastClickInterval() && Array.Exists(
-			UnityEngine.Object.FindObjectsOfType(typeof(CommonButton)), o => o.name == _name && ((CommonButton)o).gameObject.activeInHierarchy
-			&& ((CommonButton)o).IsEnableControl()), "button " + _name);
-		Do("click " + _name);
+		CommonButton button = null;
+		WaitFor(() => AbstractManager<UIStateController>.GetInstance().IsPastClickInterval() && (button = Array.Find(
+			Array.ConvertAll(UnityEngine.Object.FindObjectsOfType(typeof(CommonButton)), o => (CommonButton)o), b => (_name == null || b.name == _name)
+			&& b.gameObject.activeInHierarchy && b.IsEnableControl() && (_which == null || _which(b)))) != null, "button " + _name);
+		string path = button.name;
+		for (Transform t = button.transform.parent; t != null; t = t.parent) path = t.name + "/" + path;
+		Do("click " + path);
 	}
 
-	// a new user from the title: Start, master download, name entry, avatar, register and login, until the scene
+	// a new boot of the game on the same server and sandbox
+	public void Reboot()
+	{
+		Player.Dispose();
+		Player = new StandInPlayer(new PlayerOptions { Sandbox = Sandbox, Fast = true, ResourcesOverlay = Path.Combine(m_Root, "overlay") }, Log);
+		Player.Start();
+	}
+
+	// a new user from the title: Start, master download (then the name entry opens), name entry, avatar, register and login, until the scene
 	// changes to the Field (the Field open when its scene prefab is there, else its load requested)
 	public void RegisterAndLogin(string _name = "Tester")
 	{
 		Tap("ButtonStart");
 		WaitForScreen("\"Data Update\"");
 		Tap("ButtonYes");
-		WaitFor(() => GameDataManager.IsExistsAllMasters(), "the masters");
-		Tap("ButtonStart");
 		WaitFor(() => Find<MenuNameEntryContent>() != null, "the name entry");
 		Do("input Input " + _name);
 		Tap("ButtonOK");
