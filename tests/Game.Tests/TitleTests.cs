@@ -115,4 +115,91 @@ public class TitleTests
 			Assert.Equal(user.login_count, PlayData.LoginBonusStatus.LoginCount);
 		}
 	}
+
+	[Fact]
+	public void ClearCacheDeletesMastersAndStageFilesAndStartDownloadsAgain()
+	{
+		using (var run = new GameRun())
+		{
+			run.RegisterAndLogin();
+			run.Reboot();
+			string stages = Path.Combine(run.Sandbox, GameDataManager.PATH_PUZZLE_LAYOUT);
+			Directory.CreateDirectory(stages);
+			File.WriteAllText(Path.Combine(stages, "stg_001_0001.bytes"), "");
+			Assert.True(Directory.Exists(Path.Combine(run.Sandbox, "UnityCache")));
+			run.Tap("ButtonClearCache");
+			run.WaitForScreen("\"Delete the downloaded data?");
+			run.Tap("ButtonYes");
+			run.WaitFor(() => !GameDataManager.IsExistsAllMasters(), "the masters deleted");
+			Assert.False(Directory.Exists(stages));
+			Assert.False(Directory.Exists(Path.Combine(run.Sandbox, "UnityCache")));
+			run.Tap("ButtonStart");
+			run.WaitForScreen("\"Downloading the latest game data.\"");
+		}
+	}
+
+	[Fact]
+	public void SnsSignInCancelledLeavesUnlinkedAndALinkedAccountUnlinks()
+	{
+		using (var run = new GameRun())
+		{
+			run.RegisterAndLogin();
+			run.Reboot();
+			GameServer.User user = run.Server.Users.Values.Single();
+			run.Tap("ButtonFacebook");
+			run.Tap("ButtonFacebook");
+			Assert.Equal(SNSStatus.eAccountType.NONE, PlayData.SNSStatus.AccountType);
+			Assert.Equal(0, user.account_type);
+			try
+			{
+				FB.SetAccountForTest("fb-1", "Fay", "token", System.DateTime.UtcNow.AddDays(1));
+				run.Tap("ButtonFacebook");
+				run.WaitFor(() => PlayData.SNSStatus.AccountType == SNSStatus.eAccountType.FACE_BOOK, "the Facebook link");
+			}
+			finally { FB.SetAccountForTest(null, null, null, System.DateTime.MinValue); }
+			Assert.Equal("fb-1", user.account_id);
+			run.Tap("ButtonFacebook");
+			run.WaitForScreen("\"Unlink your Facebook account?\"");
+			run.Tap("ButtonYes");
+			run.WaitFor(() => PlayData.SNSStatus.AccountType == SNSStatus.eAccountType.NONE, "the unlink");
+			Assert.Equal(0, user.account_type);
+		}
+	}
+
+	[Fact]
+	public void BackKeyClosesAMenuElseAsksToQuitAndYesQuits()
+	{
+		using (var run = new GameRun())
+		{
+			run.Tap("ButtonClearCache");
+			run.WaitForScreen("\"Delete the downloaded data?");
+			run.WaitFor(() => AbstractManager<UIStateController>.GetInstance().IsPastClickInterval(), "the click interval");
+			run.Do("back");
+			run.WaitFor(() => !run.Player.Screen().Contains("Delete the downloaded data?"), "the menu closed");
+			run.WaitFor(() => FadeManager.IsFadedIn() && AbstractManager<UIStateController>.GetInstance().IsPastClickInterval(), "the title idle");
+			run.Do("back");
+			run.WaitForScreen("\"Quit the game?\"");
+			Assert.False(run.Player.Quit);
+			run.Tap("ButtonYes");
+			run.Do("frames 30");
+			Assert.True(run.Player.Quit);
+		}
+	}
+
+	[Fact]
+	public void StoppedServerShowsTheNetworkErrorAndATryOnceItIsBackSucceeds()
+	{
+		using (var run = new GameRun())
+		{
+			run.RegisterAndLogin();
+			run.Reboot();
+			run.Server.Stop();
+			run.Tap("ButtonStart");
+			run.WaitForScreen("\"Could not connect to the server.");
+			run.Tap("ButtonYes");
+			run.Server.Start(run.Server.Port);
+			run.Tap("ButtonStart");
+			run.WaitForField();
+		}
+	}
 }
