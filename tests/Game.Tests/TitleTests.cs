@@ -146,10 +146,13 @@ public class TitleTests
 			run.RegisterAndLogin();
 			run.Reboot();
 			GameServer.User user = run.Server.Users.Values.Single();
-			run.Tap("ButtonFacebook");
-			run.Tap("ButtonFacebook");
+			run.Tap("ButtonConvert");
+			run.WaitFor(Shows<MenuLinkSNSContent>, "the SNS link window");
+			run.Tap("ButtonTwitter");
+			run.Tap("ButtonTwitter");
 			Assert.Equal(SNSStatus.eAccountType.NONE, PlayData.SNSStatus.AccountType);
 			Assert.Equal(0, user.account_type);
+			run.Tap("ButtonClose");
 			try
 			{
 				FB.SetAccountForTest("fb-1", "Fay", "token", System.DateTime.UtcNow.AddDays(1));
