@@ -205,4 +205,37 @@ public class TitleTests
 			run.WaitForField();
 		}
 	}
+
+	[Fact]
+	public void AFailedMasterDownloadAsksAgain()
+	{
+		using (var run = new GameRun())
+		{
+			run.Server.Stop();
+			run.Tap("ButtonStart");
+			run.Tap("ButtonYes");
+			run.WaitFor(() => GameRun.Find<CommonTextWindow>()?.GetComponentInChildren<CommonButton>().IsEnableControl() == true, "the dialog again");
+			Assert.Contains("\"Data Update\"", run.Player.Screen());
+			Assert.False(GameDataManager.IsExistsAllMasters());
+			run.Server.Start(run.Server.Port);
+			run.Tap("ButtonYes");
+			run.WaitFor(Shows<MenuNameEntryContent>, "the name entry");
+		}
+	}
+
+	[Fact]
+	public void ClosingTheNameEntryReturnsToTheTitleUnregistered()
+	{
+		using (var run = new GameRun())
+		{
+			run.Tap("ButtonStart");
+			run.Tap("ButtonYes");
+			run.WaitFor(Shows<MenuNameEntryContent>, "the name entry");
+			run.Tap("ButtonClose");
+			run.WaitFor(() => !Shows<MenuNameEntryContent>(), "the name entry closed");
+			run.Tap("ButtonStart");
+			run.WaitFor(Shows<MenuNameEntryContent>, "the name entry again");
+			Assert.Empty(run.Server.Users);
+		}
+	}
 }
