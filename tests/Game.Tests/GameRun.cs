@@ -82,7 +82,9 @@ public sealed class GameRun : IDisposable
 		WaitForScreen("\"Data Update\"");
 		Tap("ButtonYes");
 		WaitFor(() => GameDataManager.IsExistsAllMasters(), "the masters");
-		Tap("ButtonStart");
+		// the end of the download goes on to the name entry by itself unless Start is tapped before
+		for (int i = 0; i < 60 && Find<MenuNameEntryContent>() == null; i++) Player.Frame();
+		if (Find<MenuNameEntryContent>() == null) Tap("ButtonStart");
 		WaitFor(() => Find<MenuNameEntryContent>() != null, "the name entry");
 		Do("input Input " + _name);
 		Tap("ButtonOK");
