@@ -26,6 +26,32 @@ public class FieldTests
 	}
 
 	[Fact]
+	public void StageSelectAndPlay()
+	{
+		GameServer.Server server;
+		using (var run = Revisit(out server, 1))
+		{
+			var req = Requests(run);
+			run.WaitFor(() => GameRun.Find<MenuNewsContent>() != null, "the notice");
+			run.Tap("ButtonYes");
+			TapField(run, 2);
+			run.WaitFor(() => GameRun.Find<MenuStageSelectMap>() != null, "the mini-map");
+			Assert.True(Requested(req, "stage/get_stage_info.php"));
+			run.Tap("ButtonSelect");
+			run.WaitForScreen("Mission3/Label \"Clear within 90 seconds\"");
+			Assert.True(System.IO.File.Exists(System.IO.Path.Combine(run.Sandbox, "GameData/Puzzle/Stage/stg_001_0002.bytes")));
+			run.Tap("Item1");
+			Assert.Equal(100, PlayData.PurchaseStatus.UseReservedCoin);
+			run.Tap("ButtonPlay");
+			run.WaitFor(PuzzleRequested, "the change to the Puzzle");
+			Assert.Contains(req, s => s.StartsWith("POST /stage/play.php") && s.Contains("stage_masters_id=2"));
+			Assert.Equal(4, PlayData.PlayerData.NowStamina);
+			Assert.Equal(400, PlayData.PurchaseStatus.CoinNum);
+		}
+		server.Stop();
+	}
+
+	[Fact]
 	public void FieldShowsOpenWorldsCloudsCharaAndStatus()
 	{
 		using (var run = new GameRun())
@@ -60,6 +86,38 @@ public class FieldTests
 			Assert.Contains(req, s => s.StartsWith("POST /stage/play.php") && s.Contains("stage_masters_id=1"));
 			Assert.Equal(4, PlayData.PlayerData.NowStamina);
 		}
+	}
+
+	// a user who has played before: registered in a first run (left at the prologue), given these clears on the
+	// server, then back from the title to the Field in a second run on the same sandbox; dispose the server after
+	static GameRun Revisit(out GameServer.Server _server, params int[] _cleared_world_ids)
+	{
+		_server = new GameServer.Server();
+		_server.Start(0);
+		string sandbox = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+		using (var first = new GameRun(_server, sandbox))
+		{
+			first.RegisterAndLogin();
+			first.WaitForScreen("TutorialPage_10010_01");
+		}
+		GameServer.User u = _server.Users.Values.Single();
+		foreach (int id in _cleared_world_ids)
+		{
+			u.clears[id] = new GameServer.Clear { moves = 10, bits = 1 };
+			u.latest_world = Math.Max(u.latest_world, id);
+		}
+		var run = new GameRun(_server, sandbox);
+		run.Tap("ButtonStart");
+		run.WaitForField();
+		return run;
+	}
+
+	// taps the field button of that world_masters id
+	static void TapField(GameRun _run, int _world_masters_id)
+	{
+		_run.WaitFor(() => FindAll<FieldButtonBase>().Any(b => b.ID == _world_masters_id), "field button " + _world_masters_id);
+		FindAll<FieldButtonBase>().First(b => b.ID == _world_masters_id).name = "Field" + _world_masters_id;
+		_run.Tap("Field" + _world_masters_id);
 	}
 
 	static T[] FindAll<T>() where T : UnityEngine.Object
