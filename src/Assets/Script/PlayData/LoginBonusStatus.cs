@@ -53,7 +53,8 @@ public class LoginBonusStatus : IPlayData
 		m_reward_masters_id = 0;
 		m_is_logining = false;
 
-		LastUpdateDatetime = Eclair.UnixTime.UnixTimeToDateTime(TimeManager.GetInstance().ServerTime);
+		// ログインで設定されるまでは日付更新のログインをしない(サーバー時刻未取得の0から進んだだけで送らない)
+		LastUpdateDatetime = System.DateTime.MaxValue;
 	}
 	
 	// 更新処理

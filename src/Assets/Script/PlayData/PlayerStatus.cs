@@ -175,7 +175,7 @@ public class PlayerStatus : IPlayData
 		m_data.possess_avatar_id_list = new System.Collections.Generic.List<int>(DEFAULT_AVATAR_ARRAY);
 
 		MaxStamina = 5;
-		GameDataManager.ParamData.SearchParameterInt("stm_max", 0, 5);
+		MaxStamina = GameDataManager.ParamData.SearchParameterInt("stm_max", 0, 5);
 		NowStamina = MaxStamina;
 		RecoveryTime = 1200;
 		StaminaRecoveryVal = 1;

@@ -446,11 +446,11 @@ public class FieldManager : SceneBase
 		}
 		go.transform.Reset(m_Objects.TransMenuWorldSelect);
 		MenuWorldSelect menu = go.GetComponent<MenuWorldSelect>();
-		menu.Setup(GameDataManager.StageConfig.WorldNum, m_friend_progress);
 		if(menu == null)
 		{
 			return;
 		}
+		menu.Setup(GameDataManager.StageConfig.WorldNum, m_friend_progress);
 		// メニュー開閉イベントの登録
 		menu.AddEventOpen(() =>
 		{
@@ -480,6 +480,7 @@ public class FieldManager : SceneBase
 		if (menu != null)
 		{
 			menu.transform.Reset(m_Objects.TransAnchorBottomSwitch);
+			menu.SetContent(MenuSetting.eContent.FIELD);
 		}
 
 		// リソースの解放
@@ -818,6 +819,7 @@ public class FieldManager : SceneBase
 		for (int i = 0; i < num; ++i)
 		{
 			FieldButtonBase btn = _buttons[i];
+			if (btn == null) continue;
 			if (btn.Category == FieldButtonBase.eCategory.STAGE)
 			{
 				m_stage_btn_pool.AddObjectToPool((StageButton)btn);
@@ -1075,7 +1077,7 @@ public class FieldManager : SceneBase
 			Vector2 dst_position = CalculateCoveyorPos(_world_no, BG_SIZE, BG_SIZE / 2.0f);
 			float dist = Mathf.Abs(dst_position.y - now_position.y);
 			float time = UIUtility.ANM_TIME_VERY_SLOW * (dist / BG_SIZE);
-			FocusWorld(_world_no, time, null);
+			FocusWorld(_world_no, time, _on_end);
 		}
 		else
 		{
@@ -1103,7 +1105,7 @@ public class FieldManager : SceneBase
 			}
 		}
 		if(cloud == null) {
-			_on_end();
+			if (_on_end != null) _on_end();
 			return;
 		}
 		cloud.Open(_on_end);

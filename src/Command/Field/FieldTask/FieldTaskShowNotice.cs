@@ -93,7 +93,7 @@ public class FieldTaskShowNotice : TaskBase {
 		m_phase = FieldTaskShowNotice.ePhase.PRE_SHOW_NOTICE;
 
 		// 更新日が新しい順にソート.
-		System.Array.Sort(m_notice_array, this.SortNoticeArray);
+		if (m_notice_array != null) System.Array.Sort(m_notice_array, this.SortNoticeArray);
 	}
 
 	// 通信が失敗した.

@@ -325,7 +325,7 @@ public class MenuStageSelect : MenuStageSelectBase
 		}
 
 		// アイテム説明表示の書き換え
-		m_label_item_title.text = GetSubMissionItemExplain(m_Mission[_index], pack.Value);
+		m_label_item_title.text = GetSubMissionItemExplain(m_Mission[_index], (pack != null) ? pack.Value : 0);
 		// 選択状態の切り替え
 		m_SelectedSubMission[_index] = !m_SelectedSubMission[_index];
 	}

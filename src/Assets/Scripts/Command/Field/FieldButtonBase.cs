@@ -74,7 +74,7 @@ public abstract class FieldButtonBase : MonoBehaviour {
 		// 再構築用に削除.
 		for(int i = 0; i < arr_length; i++) {
 			if(m_obj_icon_array[i] == null) {
-				return;
+				continue;
 			}
 			Destroy(m_obj_icon_array[i]);
 		}

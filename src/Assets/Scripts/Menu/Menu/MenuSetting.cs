@@ -116,8 +116,9 @@ public class MenuSetting : AbstractManager<MenuSetting>
 		OnChangeMailUnreadCount(PlayData.PlayerData.MailUnreadCount);
 	}
 
-	private void OnDestroy()
+	protected override void OnDestroy()
 	{
+		base.OnDestroy();
 		PlayData.PlayerData.SetMailUnreadCountEvent(null);
 	}
 

@@ -31,12 +31,12 @@ public class FieldTaskMoveChara : TaskBase {
 
 	public override bool Begin() {
 
+		UIStateController.PushAndDisable();
+
 		if (m_move_chr_dlg == null) {
 			m_is_move_end = true;
 			return true;
 		}
-
-		UIStateController.PushAndDisable();
 
 		// しばし待機.
 		m_move_chr_dlg(m_world_masters_id, ()=>{

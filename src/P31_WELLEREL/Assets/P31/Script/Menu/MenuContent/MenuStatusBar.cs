@@ -154,6 +154,8 @@ public class MenuStatusBar : AbstractManager<MenuStatusBar>
 		PlayData.StageStatus.OnChangeStarNum = null;
 		// クリスタルの変動イベントから外す
 		PlayData.PurchaseStatus.RemoveChangeSapphireNumEvent(SetSapphireNum);
+		PlayData.PurchaseStatus.RemoveChangeCoinNumEvent(SetCoinNum);
+		PlayData.PlayerData.SetChangeStaminaInfinityTimerEvent(null);
 
 		base.OnDestroy();
 	}
