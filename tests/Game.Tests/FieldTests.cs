@@ -26,10 +26,37 @@ public class FieldTests
 	}
 
 	[Fact]
+	public void BarrierOpensByStarsAndUnlocksTheNextWorld()
+	{
+		GameServer.Server server;
+		using (var run = Revisit(out server, 1, 1, 2, 3))
+		{
+			var req = Requests(run);
+			run.WaitFor(() => GameRun.Find<MenuNewsContent>() != null, "the notice");
+			run.Tap("ButtonYes");
+			TapField(run, 4);
+			string screen = run.WaitForScreen("RemainStar \"Open!\"");
+			Assert.Contains("ButtonStar/Need \"3 stars\"", screen);
+			run.Tap("ButtonStar");
+			run.WaitForScreen("The gate has opened!");
+			Assert.True(Requested(req, "stage/open_gate.php"));
+			run.Tap("ButtonYes");
+			run.WaitForScreen("PlateWorldOpen/Icon texture=world_icon_002");
+			Assert.Contains("PlateWorldOpen/WorldName \"Star Hill\"", run.Player.Screen());
+			Assert.Equal(5, PlayData.StageStatus.CurPhase);
+			Assert.Equal(30, PlayData.PurchaseStatus.SapphireNum);
+			run.Tap("PlateWorldOpen");
+			run.WaitFor(() => CharaAt(5), "the hero at stage 2-1");
+			Assert.Equal(0, PlayData.StageStatus.OpenWorldNo);
+		}
+		server.Stop();
+	}
+
+	[Fact]
 	public void StageSelectAndPlay()
 	{
 		GameServer.Server server;
-		using (var run = Revisit(out server, 1))
+		using (var run = Revisit(out server, 1, 1))
 		{
 			var req = Requests(run);
 			run.WaitFor(() => GameRun.Find<MenuNewsContent>() != null, "the notice");
@@ -90,7 +117,7 @@ public class FieldTests
 
 	// a user who has played before: registered in a first run (left at the prologue), given these clears on the
 	// server, then back from the title to the Field in a second run on the same sandbox; dispose the server after
-	static GameRun Revisit(out GameServer.Server _server, params int[] _cleared_world_ids)
+	static GameRun Revisit(out GameServer.Server _server, int _mission_bits, params int[] _cleared_world_ids)
 	{
 		_server = new GameServer.Server();
 		_server.Start(0);
@@ -103,7 +130,7 @@ public class FieldTests
 		GameServer.User u = _server.Users.Values.Single();
 		foreach (int id in _cleared_world_ids)
 		{
-			u.clears[id] = new GameServer.Clear { moves = 10, bits = 1 };
+			u.clears[id] = new GameServer.Clear { moves = 10, bits = _mission_bits };
 			u.latest_world = Math.Max(u.latest_world, id);
 		}
 		var run = new GameRun(_server, sandbox);
@@ -118,6 +145,15 @@ public class FieldTests
 		_run.WaitFor(() => FindAll<FieldButtonBase>().Any(b => b.ID == _world_masters_id), "field button " + _world_masters_id);
 		FindAll<FieldButtonBase>().First(b => b.ID == _world_masters_id).name = "Field" + _world_masters_id;
 		_run.Tap("Field" + _world_masters_id);
+	}
+
+	// the hero stands (full size) on the field button of that world_masters id
+	static bool CharaAt(int _world_masters_id)
+	{
+		GameObject chara = GameObject.Find("Scroll/Chara");
+		FieldButtonBase btn = FindAll<FieldButtonBase>().FirstOrDefault(b => b.ID == _world_masters_id);
+		return chara != null && btn != null && chara.transform.localScale.x == 58f
+			&& Mathf.Abs(chara.transform.position.x - btn.transform.position.x) < 1f && Mathf.Abs(chara.transform.position.y - btn.transform.position.y) < 50f;
 	}
 
 	static T[] FindAll<T>() where T : UnityEngine.Object

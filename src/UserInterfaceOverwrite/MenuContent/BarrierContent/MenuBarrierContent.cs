@@ -70,7 +70,11 @@ public class MenuBarrierContent : MenuContentBase
 		m_OpenButtonStar.LabelNeedNum.text = string.Format(need_str_base, this.m_need_star);
 
 		// サファイアボタンの開放条件テキスト設定
-		m_need_sapphire = GameDataManager.ParamData.SearchParameterInt("brr_open_coin");
+		// (価格はゲートマスターのもの、無ければパラメータ)
+		WorldMasters world_master = GameDataManager.StageConfig.SeachStageData(_phase);
+		GateMasters gate_master = (world_master != null) ? GameDataManager.BarrierStageConfig.SearchBarrierInfo(world_master.MastersId) : null;
+		m_need_sapphire = (gate_master != null) ? gate_master.UseStoneNumber : GameDataManager.ParamData.SearchParameterInt("brr_open_coin");
+		m_need_coin = (gate_master != null) ? gate_master.NeedCoinNumber : 0;
 		m_OpenButtonSapphire.LabelNeedNum.text = string.Format(need_str_base, m_need_sapphire);
 
 		// 開放条件を満たすまでの残り星数
