@@ -28,8 +28,7 @@ public class FieldTests
 	[Fact]
 	public void BarrierOpensByStarsAndUnlocksTheNextWorld()
 	{
-		GameServer.Server server;
-		using (var run = Revisit(out server, 1, 1, 2, 3))
+		using (var run = Revisit(1, 1, 2, 3))
 		{
 			var req = Requests(run);
 			run.WaitFor(() => GameRun.Find<MenuNewsContent>() != null, "the notice");
@@ -49,14 +48,12 @@ public class FieldTests
 			run.WaitFor(() => CharaAt(5), "the hero at stage 2-1");
 			Assert.Equal(0, PlayData.StageStatus.OpenWorldNo);
 		}
-		server.Stop();
 	}
 
 	[Fact]
 	public void StageSelectAndPlay()
 	{
-		GameServer.Server server;
-		using (var run = Revisit(out server, 1, 1))
+		using (var run = Revisit(1, 1))
 		{
 			var req = Requests(run);
 			run.WaitFor(() => GameRun.Find<MenuNewsContent>() != null, "the notice");
@@ -75,7 +72,6 @@ public class FieldTests
 			Assert.Equal(4, PlayData.PlayerData.NowStamina);
 			Assert.Equal(400, PlayData.PurchaseStatus.CoinNum);
 		}
-		server.Stop();
 	}
 
 	[Fact]
@@ -115,25 +111,20 @@ public class FieldTests
 		}
 	}
 
-	// a user who has played before: registered in a first run (left at the prologue), given these clears on the
-	// server, then back from the title to the Field in a second run on the same sandbox; dispose the server after
-	static GameRun Revisit(out GameServer.Server _server, int _mission_bits, params int[] _cleared_world_ids)
+	// a user who has played before: registered (left at the prologue), given these clears on the server, then back
+	// from the title to the Field after a restart
+	static GameRun Revisit(int _mission_bits, params int[] _cleared_world_ids)
 	{
-		_server = new GameServer.Server();
-		_server.Start(0);
-		string sandbox = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
-		using (var first = new GameRun(_server, sandbox))
-		{
-			first.RegisterAndLogin();
-			first.WaitForScreen("TutorialPage_10010_01");
-		}
-		GameServer.User u = _server.Users.Values.Single();
+		var run = new GameRun();
+		run.RegisterAndLogin();
+		run.WaitForScreen("TutorialPage_10010_01");
+		GameServer.User u = run.Server.Users.Values.Single();
 		foreach (int id in _cleared_world_ids)
 		{
 			u.clears[id] = new GameServer.Clear { moves = 10, bits = _mission_bits };
 			u.latest_world = Math.Max(u.latest_world, id);
 		}
-		var run = new GameRun(_server, sandbox);
+		run.Reboot();
 		run.Tap("ButtonStart");
 		run.WaitForField();
 		return run;
