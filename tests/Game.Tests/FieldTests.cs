@@ -26,6 +26,34 @@ public class FieldTests
 	}
 
 	[Fact]
+	public void StartTasksShowNoticesThenTheDaysLoginBonus()
+	{
+		using (var run = Revisit(0, 1))
+		{
+			var req = Requests(run);
+			run.Server.Users.Values.Single().last_login = DateTime.Now.AddDays(-1).ToString("yyyy-MM-dd");
+			run.Reboot();
+			run.Tap("ButtonStart");
+			run.WaitFor(() => GameRun.Find<MenuNewsContent>() != null, "the notice");
+			Assert.True(Requested(req, "info/get_notice.php"));
+			Assert.Null(GameRun.Find<MenuLoginBonusContent>());
+			run.Tap("ButtonHide");
+			run.Tap("ButtonYes");
+			string screen = run.WaitForScreen("Day2/Get");
+			Assert.DoesNotContain("Day1/Get", screen);
+			Assert.Contains("Day1/Reward/Num", screen);
+			run.Tap("ButtonYes");
+			run.WaitFor(() => GameRun.Find<MenuLoginBonusContent>() == null, "the login bonus closed");
+			run.Reboot();
+			run.Tap("ButtonStart");
+			run.WaitForField();
+			run.Do("frames 120");
+			Assert.Null(GameRun.Find<MenuNewsContent>());
+			Assert.Null(GameRun.Find<MenuLoginBonusContent>());
+		}
+	}
+
+	[Fact]
 	public void BarrierOpensByStarsAndUnlocksTheNextWorld()
 	{
 		using (var run = Revisit(1, 1, 2, 3))
