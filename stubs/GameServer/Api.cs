@@ -211,6 +211,13 @@ namespace GameServer
 				AddItem(u, N(item, "id"), N(item, "units_purchased"));
 				return Obj("user_stones", Stones(u), "user_puzzle_item_list", Items(u));
 			}
+			case "item/use_puzzle_item.php":
+			{
+				int id = q.I("puzzle_item_masters_id"), n;
+				if (!u.items.TryGetValue(id, out n) || n <= 0) throw new ApiError(NOT_EXIST_ITEM, "No such item owned.");
+				u.items[id] = n - 1;
+				return Obj("user_puzzle_item_list", Items(u));
+			}
 
 			//==== stage
 			case "stage/get_stage_info.php":

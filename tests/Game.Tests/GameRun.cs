@@ -13,7 +13,8 @@ public sealed class GameRun : IDisposable
 	public readonly StringWriter Log = new StringWriter();
 	public StandInPlayer Player { get; private set; }
 	readonly string m_Root;
-	readonly bool m_OwnServer;
+	bool m_OwnServer;
+	string m_OwnSandbox;
 
 	public GameRun(GameServer.Server _server = null, string _sandbox = null)
 	{
@@ -104,10 +105,29 @@ public sealed class GameRun : IDisposable
 		}
 	}
 
+	// a new user (registered in a first run) whose server record has cleared every world_masters row before the given
+	// one, so that its stage is open; the game started again with the same sandbox, on the Field
+	public static GameRun RegisterOpenedTo(int _world_masters_id)
+	{
+		var server = new GameServer.Server();
+		server.Start(0);
+		string sandbox = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+		using (var first = new GameRun(server, sandbox)) first.RegisterAndLogin();
+		foreach (GameServer.User u in server.Users.Values)
+		{
+			for (int i = 1; i < _world_masters_id; i++) u.clears[i] = new GameServer.Clear();
+			u.latest_world = _world_masters_id - 1;
+		}
+		var run = new GameRun(server, sandbox) { m_OwnServer = true, m_OwnSandbox = sandbox };
+		run.Tap("ButtonStart");
+		run.WaitForField();
+		return run;
+	}
+
 	public void Dispose()
 	{
 		Player.Dispose();
 		if (m_OwnServer) Server.Stop();
-		try { Directory.Delete(m_Root, true); } catch (IOException) { }
+		try { Directory.Delete(m_Root, true); if (m_OwnSandbox != null) Directory.Delete(m_OwnSandbox, true); } catch (IOException) { }
 	}
 }
