@@ -13,8 +13,7 @@ public sealed class GameRun : IDisposable
 	public readonly StringWriter Log = new StringWriter();
 	public StandInPlayer Player { get; private set; }
 	readonly string m_Root;
-	bool m_OwnServer;
-	string m_OwnSandbox;
+	readonly bool m_OwnServer;
 
 	public GameRun(GameServer.Server _server = null, string _sandbox = null)
 	{
@@ -105,29 +104,50 @@ public sealed class GameRun : IDisposable
 		}
 	}
 
-	// a new user (registered in a first run) whose server record has cleared every world_masters row before the given
-	// one, so that its stage is open; the game started again with the same sandbox, on the Field
-	public static GameRun RegisterOpenedTo(int _world_masters_id)
+	// ends the game (as when the program quits) and starts it again on the same sandbox and server
+	public void Restart()
 	{
-		var server = new GameServer.Server();
-		server.Start(0);
-		string sandbox = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
-		using (var first = new GameRun(server, sandbox)) first.RegisterAndLogin();
-		foreach (GameServer.User u in server.Users.Values)
+		Player.Dispose();
+		Player = new StandInPlayer(Player.Options, Log);
+		Player.Start();
+	}
+
+	// a user past the prologue (stage 1 cleared on the server): registered, the game started again and logged in to
+	// the Field, the notice closed
+	public void RegisterPastPrologue()
+	{
+		RegisterAndLogin();
+		foreach (GameServer.User u in Server.Users.Values) u.clears[1] = new GameServer.Clear();
+		Restart();
+		Tap("ButtonStart");
+		WaitForField();
+		WaitFor(() => Find<MenuNewsContent>() != null, "the notice");
+		Tap("ButtonClose");
+		WaitFor(() => Find<CommonContentWindow>() == null, "the notice closed");
+	}
+
+	// a user whose stages before the given world_masters row are cleared on the server (so that stage is open):
+	// registered, the game started again and logged in to the Field, the notice closed
+	public void RegisterOpenedTo(int _world_masters_id)
+	{
+		RegisterAndLogin();
+		foreach (GameServer.User u in Server.Users.Values)
 		{
 			for (int i = 1; i < _world_masters_id; i++) u.clears[i] = new GameServer.Clear();
 			u.latest_world = _world_masters_id - 1;
 		}
-		var run = new GameRun(server, sandbox) { m_OwnServer = true, m_OwnSandbox = sandbox };
-		run.Tap("ButtonStart");
-		run.WaitForField();
-		return run;
+		Restart();
+		Tap("ButtonStart");
+		WaitForField();
+		WaitFor(() => Find<MenuNewsContent>() != null, "the notice");
+		Tap("ButtonClose");
+		WaitFor(() => Find<CommonContentWindow>() == null, "the notice closed");
 	}
 
 	public void Dispose()
 	{
 		Player.Dispose();
 		if (m_OwnServer) Server.Stop();
-		try { Directory.Delete(m_Root, true); if (m_OwnSandbox != null) Directory.Delete(m_OwnSandbox, true); } catch (IOException) { }
+		try { Directory.Delete(m_Root, true); } catch (IOException) { }
 	}
 }
