@@ -136,6 +136,24 @@ public sealed class GameRun : IDisposable
 		WaitFor(() => Find<CommonContentWindow>() == null, "the notice closed");
 	}
 
+	// a user whose stages before the given world_masters row are cleared on the server (so that stage is open):
+	// registered, the game started again and logged in to the Field, the notice closed
+	public void RegisterOpenedTo(int _world_masters_id)
+	{
+		RegisterAndLogin();
+		foreach (GameServer.User u in Server.Users.Values)
+		{
+			for (int i = 1; i < _world_masters_id; i++) u.clears[i] = new GameServer.Clear();
+			u.latest_world = _world_masters_id - 1;
+		}
+		Restart();
+		Tap("ButtonStart");
+		WaitForField();
+		WaitFor(() => Find<MenuNewsContent>() != null, "the notice");
+		Tap("ButtonClose");
+		WaitFor(() => Find<CommonContentWindow>() == null, "the notice closed");
+	}
+
 	public void Dispose()
 	{
 		Player.Dispose();
