@@ -114,28 +114,6 @@ public sealed class GameRun : IDisposable
 		}
 	}
 
-	// ends the game (as when the program quits) and starts it again on the same sandbox and server
-	public void Restart()
-	{
-		Player.Dispose();
-		Player = new StandInPlayer(Player.Options, Log);
-		Player.Start();
-	}
-
-	// a user past the prologue (stage 1 cleared on the server): registered, the game started again and logged in to
-	// the Field, the notice closed
-	public void RegisterPastPrologue()
-	{
-		RegisterAndLogin();
-		foreach (GameServer.User u in Server.Users.Values) u.clears[1] = new GameServer.Clear();
-		Restart();
-		Tap("ButtonStart");
-		WaitForField();
-		WaitFor(() => Find<MenuNewsContent>() != null, "the notice");
-		Tap("ButtonClose");
-		WaitFor(() => Find<CommonContentWindow>() == null, "the notice closed");
-	}
-
 	// a user whose stages before the given world_masters row are cleared on the server (so that stage is open):
 	// registered, the game started again and logged in to the Field, the notice closed
 	public void RegisterOpenedTo(int _world_masters_id)
@@ -146,7 +124,7 @@ public sealed class GameRun : IDisposable
 			for (int i = 1; i < _world_masters_id; i++) u.clears[i] = new GameServer.Clear();
 			u.latest_world = _world_masters_id - 1;
 		}
-		Restart();
+		Reboot();
 		Tap("ButtonStart");
 		WaitForField();
 		WaitFor(() => Find<MenuNewsContent>() != null, "the notice");
