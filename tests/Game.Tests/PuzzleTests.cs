@@ -21,7 +21,7 @@ public class PuzzleTests
 	static GameRun Play(int _stage)
 	{
 		var run = new GameRun();
-		run.RegisterOpenedTo(2);
+		run.RegisterOpenedTo(System.Math.Max(_stage, 2));
 		OpenStage(run, _stage);
 		run.Tap("PlateOpening");
 		run.WaitFor(() => PM.GetState() == PuzzleManager.State.Play && !PM.IsRunningPuzzleTask, "the play");
@@ -104,6 +104,34 @@ public class PuzzleTests
 			Assert.Equal(2, PM.CountTurn);
 			Assert.Contains("Mission0/Label \"0\"", run.Player.Screen());
 			Assert.True(PM.IsAchievedMission(0));
+		}
+	}
+
+	[Fact]
+	public void DeathCostsLifeAndUndoesStepNoLifeLeftGameOver()
+	{
+		using (var run = Play(3))
+		{
+			// a left turn drops the chara onto the spike: a life is lost and the turn undone
+			run.Do("drag UI/Input 0 400 520 568");
+			run.WaitFor(() => PM.IsDeath(), "the death");
+			Assert.Equal(PuzzleManager.DeathType.DeathSpike, PSC.DeathType);
+			run.WaitFor(() => !PM.IsDeath() && !PM.IsRunningPuzzleTask, "the undo");
+			Assert.Contains("UI/Life \"2\"", run.Player.Screen());
+			Assert.Equal(new IntVector2(2, 9), PlayerArea);
+			Assert.Equal(0, PSC.TurnNum);
+			// a right turn drops it out of the open stage
+			run.Do("drag UI/Input 0 -400 520 568");
+			run.WaitFor(() => PM.IsDeath(), "the fall");
+			Assert.Equal(PuzzleManager.DeathType.DeathFall, PSC.DeathType);
+			run.WaitFor(() => !PM.IsDeath() && !PM.IsRunningPuzzleTask, "the undo");
+			Assert.Contains("UI/Life \"1\"", run.Player.Screen());
+			Assert.Equal(new IntVector2(2, 9), PlayerArea);
+			// the last life: the game-over menu
+			run.Do("drag UI/Input 0 400 520 568");
+			string screen = run.WaitForScreen("win_cnt_GameOver(Clone)/ButtonRetry [tap]");
+			Assert.Contains("UI/Life \"0\"", screen);
+			Assert.Equal(PuzzleManager.State.EmptyLife, PM.GetState());
 		}
 	}
 }
