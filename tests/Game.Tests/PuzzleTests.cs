@@ -18,10 +18,10 @@ public class PuzzleTests
 	}
 
 	// a new user past the prologue plays the stage: the opening plate tapped away, the puzzle takes input
-	static GameRun Play(int _stage)
+	static GameRun Play(int _stage, System.Action<GameServer.User> _edit = null)
 	{
 		var run = new GameRun();
-		run.RegisterOpenedTo(System.Math.Max(_stage, 2));
+		run.RegisterOpenedTo(System.Math.Max(_stage, 2), _edit);
 		OpenStage(run, _stage);
 		run.Tap("PlateOpening");
 		run.WaitFor(() => PM.GetState() == PuzzleManager.State.Play && !PM.IsRunningPuzzleTask, "the play");
@@ -37,7 +37,14 @@ public class PuzzleTests
 
 	static void WaitIdle(GameRun _run)
 	{
-		_run.WaitFor(() => !PM.IsRunningPuzzleTask && PSC.GetState() == PuzzleStageController.State.Idle, "the stage at rest");
+		_run.WaitFor(() => (!PM.IsRunningPuzzleTask || PM.GetState() != PuzzleManager.State.Play) && PSC.GetState() == PuzzleStageController.State.Idle, "the stage at rest");
+	}
+
+	// a drag round the right of the centre: up turns the stage left, down turns it right
+	static void Turn(GameRun _run, bool _left)
+	{
+		_run.Do("drag UI/Input 0 " + (_left ? 400 : -400) + " 520 568");
+		WaitIdle(_run);
 	}
 
 	static IntVector2 PlayerArea { get { return PSC.GetPlayerData().CurrentArea; } }
@@ -132,6 +139,60 @@ public class PuzzleTests
 			string screen = run.WaitForScreen("win_cnt_GameOver(Clone)/ButtonRetry [tap]");
 			Assert.Contains("UI/Life \"0\"", screen);
 			Assert.Equal(PuzzleManager.State.EmptyLife, PM.GetState());
+		}
+	}
+
+	[Fact]
+	public void TurnOverContinueWithSapphiresAddsTurns()
+	{
+		using (var run = Play(1))
+		{
+			var posts = new System.Collections.Concurrent.ConcurrentQueue<string>();
+			run.Server.Log = x => posts.Enqueue(x);
+			Turn(run, true);
+			Turn(run, false);
+			Turn(run, true);
+			run.WaitForScreen("ContinueConfirm/Root/ButtonSapphire [tap]");
+			Assert.Equal(PuzzleManager.State.TurnOver, PM.GetState());
+			run.Tap("ButtonSapphire");
+			run.WaitForScreen("Use 10 sapphires to get 5 more turns?");
+			run.Tap("ButtonYes");
+			run.WaitForScreen("You got more turns!");
+			Assert.Contains(posts, x => x.StartsWith("POST /stage/continue_play.php"));
+			run.Tap("ButtonYes");
+			run.WaitFor(() => PM.GetState() == PuzzleManager.State.Play && !PM.IsRunningPuzzleTask, "the play again");
+			Assert.Equal(5, PM.RemainTurn);
+			Assert.Contains("UI/TurnLimit \"5\"", run.Player.Screen());
+			Assert.Equal(20, PlayData.PurchaseStatus.SapphireNum);
+			Turn(run, false);
+			Assert.Equal(4, PM.RemainTurn);
+		}
+	}
+
+	[Fact]
+	public void ContinueRefusedWithoutSapphiresOrVideoThenGameOverGiveUp()
+	{
+		using (var run = Play(1, u => { u.stone = 0; u.stone_free = 5; }))
+		{
+			var posts = new System.Collections.Concurrent.ConcurrentQueue<string>();
+			run.Server.Log = x => posts.Enqueue(x);
+			Turn(run, true);
+			Turn(run, false);
+			Turn(run, true);
+			run.Tap("ButtonSapphire");
+			run.WaitForScreen("Use 10 sapphires");
+			run.Tap("ButtonYes");
+			run.WaitForScreen("You do not have enough sapphires.");
+			run.Tap("ButtonClose");
+			run.Tap("ButtonVideo");
+			run.WaitForScreen("No video is available now.");
+			run.Tap("ButtonYes");
+			run.Tap("ButtonCancel");
+			run.WaitForScreen("win_cnt_GameOver(Clone)/ButtonRetry [tap]");
+			Assert.DoesNotContain(posts, x => x.StartsWith("POST /stage/continue_play.php"));
+			Assert.Equal(5, PlayData.PurchaseStatus.SapphireNum);
+			run.Tap("ButtonClose");
+			run.WaitForField();
 		}
 	}
 }

@@ -40,7 +40,7 @@ public class UIContinueConfirm : MonoBehaviour
                 {
                     // 課金回復.
                     int paidrecoverignum = GameDataManager.ParamData.SearchParameterInt("recov_turn_limit", 0, 30);
-                    return string.Format(x, 9, paidrecoverignum);
+                    return string.Format(x, GameDataManager.ParamData.SearchParameterInt("continue_coin", 0, 9), paidrecoverignum);
                 },
 
                 win_type = CommonWindow.eWinType.YesClose,
@@ -98,15 +98,15 @@ public class UIContinueConfirm : MonoBehaviour
         string sentenceYoutube = GameDataManager.SystemText.SearchTextString("continue_confirm", 1); // ボタン文言
 
         // 所定値を取得.
-        int paidNum = GameDataManager.ParamData.SearchParameterInt("recov_turn_limit", 0, 10);
-        int videoNum = GameDataManager.ParamData.SearchParameterInt("recov_turn_limit_video", 0, 30);
+        int paidNum = GameDataManager.ParamData.SearchParameterInt("recov_turn_limit", 0, 30);
+        int videoNum = GameDataManager.ParamData.SearchParameterInt("recov_turn_limit_video", 0, 10);
 
         // 動画表示
         m_LabelSapphire.text = string.Format(sentenceYoutube, paidNum);
         m_LabelVideo.text = string.Format(sentenceYoutube, videoNum);
 
         // テキストセット.
-        m_LabelSapphireNum.text = string.Format(GameUtility.GetNumberTextFormat(), 9);
+        m_LabelSapphireNum.text = string.Format(GameUtility.GetNumberTextFormat(), GameDataManager.ParamData.SearchParameterInt("continue_coin", 0, 9));
     }
 
 
