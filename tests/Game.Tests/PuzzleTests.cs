@@ -9,12 +9,18 @@ public class PuzzleTests
 	// from the Field: the stage's button, its mini-map and Play on the stage select, until the opening plate shows
 	static void OpenStage(GameRun _run, int _stage)
 	{
-		foreach (StageButton b in UnityEngine.Object.FindObjectsOfType(typeof(StageButton)).Cast<StageButton>())
-			if (b.transform.parent.parent.name == "World01" && b.transform.Find("Number").GetComponent<UILabel>().text == _stage.ToString()) b.name = "Stage" + _stage;
+		StageButton(_stage).name = "Stage" + _stage;	// a name of its own, for the tap by path
 		_run.Tap("Stage" + _stage);
 		_run.Tap("ButtonSelect");
 		_run.Tap("ButtonPlay");
 		_run.WaitForScreen("UI/PlateOpening [tap]");
+	}
+
+	// the Field's button of stage 1-N
+	static UnityEngine.GameObject StageButton(int _stage)
+	{
+		return UnityEngine.Object.FindObjectsOfType(typeof(StageButton)).Cast<StageButton>().Single(b => b.transform.parent.parent.name == "World01"
+			&& b.transform.Find("Number").GetComponent<UILabel>().text == _stage.ToString()).gameObject;
 	}
 
 	// a new user past the prologue plays the stage: the opening plate tapped away, the puzzle takes input
@@ -193,6 +199,31 @@ public class PuzzleTests
 			Assert.Equal(5, PlayData.PurchaseStatus.SapphireNum);
 			run.Tap("ButtonClose");
 			run.WaitForField();
+		}
+	}
+
+	[Fact]
+	public void GoalPostsResultShowsStarsRewardsBackToFieldStageClearedNextOpen()
+	{
+		using (var run = Play(2))
+		{
+			var posts = new System.Collections.Concurrent.ConcurrentQueue<string>();
+			run.Server.Log = x => posts.Enqueue(x);
+			TapCell(run, 8, 9);
+			string screen = run.WaitForScreen("win_cnt_pzl_rst(Clone)/ButtonNext [tap]");
+			string post = posts.Single(x => x.StartsWith("POST /stage/result.php"));
+			Assert.Contains("stage_masters_id=2&", post);
+			Assert.Contains("moves=1&play_time_sec=", post);
+			Assert.Contains("stage_clear_flag=1&crown_clear_flag=1&submission_clear_bit_flag=7&", post);
+			Assert.Equal(3, System.Text.RegularExpressions.Regex.Matches(screen, "/Star sprite=star_on").Count);
+			Assert.Contains("M0/Text \"Clear within 3 turns\"", screen);
+			Assert.Contains("Rewards/R0/Num \"1\"", screen);
+			// Back to the Field: the stage shows its perfect clear, the next one is open
+			run.Tap("ButtonClose");
+			run.WaitForField();
+			Assert.True(StageButton(2).transform.Find("Rainbow").gameObject.activeSelf);
+			Assert.True(PlayData.StageStatus.IsClearNormalStage(2));
+			Assert.Equal("fld_btn_blue", StageButton(3).GetComponent<UISprite>().spriteName);
 		}
 	}
 }
