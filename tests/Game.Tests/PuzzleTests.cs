@@ -226,4 +226,30 @@ public class PuzzleTests
 			Assert.Equal("fld_btn_blue", StageButton(3).GetComponent<UISprite>().spriteName);
 		}
 	}
+
+	[Fact]
+	public void PauseRetryThroughStageSelectThenQuitToField()
+	{
+		using (var run = Play(1))
+		{
+			TapCell(run, 7, 9);
+			run.WaitFor(() => PlayerArea == new IntVector2(7, 9), "the chara at (7,9)");
+			WaitIdle(run);
+			run.Tap("ButtonPause");
+			run.Tap("ButtonRetry");
+			run.WaitForScreen("Retry this puzzle?");
+			run.Tap("ButtonYes");
+			run.Tap("ButtonSelect");
+			run.Tap("ButtonPlay");
+			run.WaitFor(() => PM.GetState() == PuzzleManager.State.Play && !PM.IsRunningPuzzleTask && PM.CountMove == 0, "the stage again");
+			Assert.Equal(new IntVector2(2, 9), PlayerArea);
+			Assert.Equal(3, PlayData.PlayerData.NowStamina);
+			Assert.Null(GameRun.Find<MenuPuzzlePause>());
+			run.Tap("ButtonPause");
+			run.Tap("ButtonQuit");
+			run.WaitForScreen("Quit this puzzle?");
+			run.Tap("ButtonYes");
+			run.WaitForField();
+		}
+	}
 }

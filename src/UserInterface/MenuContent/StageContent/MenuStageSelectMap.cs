@@ -26,7 +26,7 @@ public class MenuStageSelectMap : MenuBase
 
 	#region Public Properties
 
-	public Action<bool> OnSeleted	{	get;	set;	}		//!< 閉じ終わった時の通知(true:選択した)
+	public Action<bool> OnSeleted	{	get;	set;	}		//!< 閉じ始めの通知(true:選択した)。次のメニューは閉じ終わる前に予約され、呼んだメニューより先に開く
 
 	#endregion
 
@@ -53,11 +53,11 @@ public class MenuStageSelectMap : MenuBase
 	}
 
 	/// <summary>
-	/// 実際の終了
+	/// 閉じ始め
 	/// </summary>
-	protected override void PostClose()
+	protected override void PreClose()
 	{
-		base.PostClose();
+		base.PreClose();
 
 		if (OnSeleted != null)
 		{
