@@ -49,6 +49,7 @@ public class PuzzleTests
 	// a drag round the right of the centre: up turns the stage left, down turns it right
 	static void Turn(GameRun _run, bool _left)
 	{
+		_run.WaitFor(() => AbstractManager<UIStateController>.GetInstance().IsPastClickInterval(), "the click interval");
 		_run.Do("drag UI/Input 0 " + (_left ? 400 : -400) + " 520 568");
 		WaitIdle(_run);
 	}
@@ -250,6 +251,32 @@ public class PuzzleTests
 			run.WaitForScreen("Quit this puzzle?");
 			run.Tap("ButtonYes");
 			run.WaitForField();
+		}
+	}
+
+	[Fact]
+	public void InterruptedPlayIsOfferedAtTitleStartAndResumes()
+	{
+		using (var run = Play(1))
+		{
+			TapCell(run, 7, 9);
+			run.WaitFor(() => PlayerArea == new IntVector2(7, 9), "the chara at (7,9)");
+			WaitIdle(run);
+			Turn(run, true);
+			IntVector2 area = PlayerArea;
+			run.Reboot();
+			run.Tap("ButtonStart");
+			run.WaitForScreen("You left a puzzle in progress.");
+			run.Tap("ButtonYes");
+			run.WaitFor(() => PM != null && PM.GetState() == PuzzleManager.State.Play && !PM.IsRunningPuzzleTask && !FadeManager.IsFading(), "the resumed play");
+			Assert.Equal(area, PlayerArea);
+			Assert.Equal(1, PSC.TurnNum);
+			Assert.Equal(1, PM.CountTurn);
+			Assert.Equal(1, PM.CountMove);
+			Assert.Contains("UI/TurnLimit \"2\"", run.Player.Screen());
+			Turn(run, false);
+			Assert.Equal(2, PM.CountTurn);
+			Assert.Equal(0, PSC.TurnNum);
 		}
 	}
 }
