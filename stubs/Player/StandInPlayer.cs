@@ -186,7 +186,7 @@ public sealed class StandInPlayer : IDisposable
 			case "drag":
 			case "input":
 				{
-					var (target, rest) = FindTarget(w, w[0] == "input" ? 1 : w[0] == "drag" ? 2 : -1);
+					var (target, rest) = FindTarget(w, w[0] == "input" ? 1 : w[0] == "drag" ? (w.Length >= 6 && w.Skip(w.Length - 4).All(IsNum) ? 4 : 2) : -1);
 					if (target == null) { Output.WriteLine(w[0] + ": no active object " + (w.Length > 1 ? w[1] : "")); break; }
 					IEnumerable<bool> steps = w[0] == "click" ? Click(target, rest) : w[0] == "drag" ? Drag(target, rest) : Input(target, string.Join(" ", rest));
 					foreach (bool b in steps) yield return b;
@@ -226,7 +226,7 @@ public sealed class StandInPlayer : IDisposable
 	IEnumerable<bool> Drag(GameObject target, string[] rest)
 	{
 		const int steps = 5;
-		Vector3 pos = ScreenPoint(target);
+		Vector3 pos = rest.Length >= 4 ? new Vector3(F(rest[2]), F(rest[3]), 0) : ScreenPoint(target);
 		Vector2 delta = new Vector2(F(rest[0]), F(rest[1])) / steps;
 		PlayerHost.SetMousePosition(pos);
 		PlayerHost.SetMouseButton(0, true);

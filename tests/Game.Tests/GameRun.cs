@@ -144,6 +144,72 @@ public sealed class GameRun : IDisposable
 		WaitFor(() => Find<CommonContentWindow>() == null, "the notice closed");
 	}
 
+	// from the Field: the stage button of that world and stage, the stage map, the stage select (its setup, e.g.
+	// submission items, then Play), until the puzzle has loaded
+	public void PlayStage(int _world, int _stage, Action _on_select = null)
+	{
+		WaitFor(() => StageButtonOf(_world, _stage) != null, "the stage button " + _world + "-" + _stage);
+		StageButtonOf(_world, _stage).gameObject.name = "Stage" + _world + "-" + _stage;
+		Tap("Stage" + _world + "-" + _stage);
+		Tap("ButtonSelect");
+		WaitFor(() => Find<MenuStageSelect>() != null, "the stage select");
+		if (_on_select != null) _on_select();
+		Tap("ButtonPlay");
+		WaitFor(() => PuzzleManager.GetInstance() != null && PuzzleManager.GetInstance().GetState() == PuzzleManager.State.Ready, "the puzzle");
+	}
+
+	static StageButton StageButtonOf(int _world, int _stage)
+	{
+		foreach (StageButton b in UnityEngine.Object.FindObjectsOfType(typeof(StageButton)))
+			if (b.transform.parent.parent.name == "World" + _world.ToString("D2") && Array.Exists(b.GetComponentsInChildren<UILabel>(), l => l.name == "Number" && l.text == _stage.ToString()))
+				return b;
+		return null;
+	}
+
+	// closes the opening plate and the windows that follow it (new gimmick and item windows, tutorial pages) until play
+	public void StartPlay()
+	{
+		var pm = PuzzleManager.GetInstance();
+		WaitFor(() => Find<OpeningTitlePlate>() != null && Find<OpeningTitlePlate>().gameObject.activeInHierarchy, "the opening plate");
+		Do("click PlateOpening");
+		WaitFor(() => {
+			if (pm.GetState() == PuzzleManager.State.Play && Find<CommonWindow>() == null) return true;
+			foreach (string b in new[] { "ButtonOK", "ButtonYes" })
+				if (Array.Exists(UnityEngine.Object.FindObjectsOfType(typeof(CommonButton)), o => o.name == b && ((CommonButton)o).gameObject.activeInHierarchy && ((CommonButton)o).IsEnableControl())
+					&& AbstractManager<UIStateController>.GetInstance().IsPastClickInterval()) { Do("click " + b); break; }
+			return false;
+		}, "play");
+	}
+
+	// taps the stage cell of a logical area (as a finger on the screen there)
+	public void TapArea(int _x, int _y)
+	{
+		Vector3 pos = ScreenOfArea(_x, _y);
+		Do(FormattableString.Invariant($"click UI/Input {pos.x} {pos.y}"));
+	}
+
+	public static Vector3 ScreenOfArea(int _x, int _y)
+	{
+		IntVector2 a = PuzzleStageController.ConvertAreaToTurnedArea(new IntVector2(_x, _y));
+		Transform root = GameObject.Find("ScenePuzzle(Clone)/Stage/Center/StageRoot").transform;
+		Vector3 world = root.TransformPoint(new Vector3((a.x + 0.5f) * PuzzleConfig.AREA_SIZE.x, -(a.y + 0.5f) * PuzzleConfig.AREA_SIZE.y, 0f));
+		return GameObject.Find("ScenePuzzle(Clone)/Camera").GetComponent<Camera>().WorldToScreenPoint(world);
+	}
+
+	// waits until the puzzle takes input again (no task, no move, no window)
+	public void WaitIdle()
+	{
+		var pm = PuzzleManager.GetInstance();
+		Do("frames 2");
+		WaitFor(() => pm.GetState() != PuzzleManager.State.Play || (!pm.IsRunningPuzzleTask && AbstractManager<PuzzleStageController>.GetInstance().IsStoppedObjectAll()), "the puzzle idle");
+	}
+
+	// turns the stage by a drag around its centre above it: rightwards turns it right (clockwise)
+	public void TurnStage(PuzzleConfig.TurnDirection _dir)
+	{
+		Do(_dir == PuzzleConfig.TurnDirection.Right ? "drag UI/Input 600 0 20 968" : "drag UI/Input -600 0 620 968");
+	}
+
 	public void Dispose()
 	{
 		Player.Dispose();
