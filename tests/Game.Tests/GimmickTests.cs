@@ -16,7 +16,7 @@ public class GimmickTests
 	{
 		using (var run = new GameRun())
 		{
-			run.RegisterOpenedTo(9);
+			run.RegisterOpenedTo(8);
 			run.PlayStage(3, 1);
 			run.StartPlay();
 			var pm = PuzzleManager.GetInstance();
