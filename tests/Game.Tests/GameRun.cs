@@ -173,6 +173,7 @@ public sealed class GameRun : IDisposable
 	public void TapArea(int _x, int _y)
 	{
 		Vector3 pos = ScreenOfArea(_x, _y);
+		WaitFor(() => AbstractManager<UIStateController>.GetInstance().IsPastClickInterval(), "the click interval");
 		Do(FormattableString.Invariant($"click UI/Input {pos.x} {pos.y}"));
 	}
 

@@ -32,4 +32,49 @@ public class GimmickTests
 			Assert.True(pm.IsAchievedMission(0));
 		}
 	}
+	[Fact]
+	public void TapGimmicksGorgonWarpPropellerSwitchBreakHand()
+	{
+		using (var run = new GameRun())
+		{
+			run.RegisterOpenedTo(9);
+			run.PlayStage(3, 2);
+			run.StartPlay();
+			var player = Stage.GetPlayerData();
+			// the gorgon's gaze petrifies the hero; a second tap closes its eye
+			run.TapArea(0, 9);
+			run.WaitIdle();
+			Assert.True(player.IsPetrified);
+			run.TapArea(0, 9);
+			run.WaitIdle();
+			Assert.False(player.IsPetrified);
+			// the warp under the hero takes it in, the other warp puts it out
+			run.TapArea(2, 10);
+			run.WaitIdle();
+			Assert.Null(At(2, 9));
+			run.TapArea(7, 10);
+			run.WaitIdle();
+			Assert.Equal(new IntVector2(7, 9), player.CurrentArea);
+			// the propeller lifts itself
+			run.TapArea(4, 9);
+			run.WaitIdle();
+			Assert.Equal(PuzzleConfig.PuzzleObjectType.BlockPropeller, At(4, 8).ObjType);
+			// the switch puts a block on the empty mark of its colour and takes the block off the other
+			run.TapArea(5, 9);
+			run.WaitIdle();
+			Assert.Equal(PuzzleConfig.PuzzleObjectType.BlockSwitchHard, At(6, 9).ObjType);
+			Assert.Null(At(8, 9));
+			// the breakable block asks first, then breaks
+			run.TapArea(9, 9);
+			run.Tap("ButtonUseItem");
+			run.WaitIdle();
+			Assert.Null(At(9, 9));
+			// the hand grabs the block it looks at and pulls it down to itself
+			run.TapArea(10, 9);
+			run.WaitIdle();
+			Assert.Null(At(10, 5));
+			Assert.Equal(PuzzleConfig.PuzzleObjectType.BlockNormal, At(10, 8).ObjType);
+			Assert.Equal(6, PuzzleManager.GetInstance().CountGimmick);
+		}
+	}
 }

@@ -46,15 +46,13 @@ namespace GimmickEvent
             {   return;   }
 
             PuzzleStageController pzd_ctrl = AbstractManager<PuzzleStageController>.GetInstance();
+            LocalSharedParam.SetParamBool( PuzzleObjectType.BlockGorgon, KEY_ENABLE, _enable );
+            GimmickModelGorgon gorgon_model = _pod.PuzzleObject.Model as GimmickModelGorgon;
+            gorgon_model.SetAnime( _enable );
             if( _enable )
             {   pzd_ctrl.SetOnEffect( EffectType.Petrified, _pod );   }
             else
             {   pzd_ctrl.ReserveSetOffEffect( EffectType.Petrified, _pod );   }
-            
-            LocalSharedParam.SetParamBool( PuzzleObjectType.BlockGorgon, KEY_ENABLE, _enable );
-
-            GimmickModelGorgon gorgon_model = _pod.PuzzleObject.Model as GimmickModelGorgon;
-            gorgon_model.SetAnime( _enable );
         }
 
         //---------------------------------------
