@@ -114,15 +114,17 @@ public sealed class GameRun : IDisposable
 		}
 	}
 
-	// a user whose stages before the given world_masters row are cleared on the server (so that stage is open):
+	// a user whose stages before the given world_masters row are cleared on the server (so that stage is open; the record
+	// edited further if asked):
 	// registered, the game started again and logged in to the Field, the notice closed
-	public void RegisterOpenedTo(int _world_masters_id)
+	public void RegisterOpenedTo(int _world_masters_id, Action<GameServer.User> _edit = null)
 	{
 		RegisterAndLogin();
 		foreach (GameServer.User u in Server.Users.Values)
 		{
 			for (int i = 1; i < _world_masters_id; i++) u.clears[i] = new GameServer.Clear();
 			u.latest_world = _world_masters_id - 1;
+			if (_edit != null) _edit(u);
 		}
 		Reboot();
 		Tap("ButtonStart");

@@ -77,4 +77,66 @@ public class GimmickTests
 			Assert.Equal(6, PuzzleManager.GetInstance().CountGimmick);
 		}
 	}
+	// taps the item bar's button of a puzzle item (named by the item, as the bar's copies share one name)
+	static void TapItem(GameRun _run, int _id)
+	{
+		foreach (UIItem item in UnityEngine.Object.FindObjectsOfType(typeof(UIItem)))
+			if (item.GetComponentInChildren<UISprite>().spriteName == "Item" + _id.ToString("D3")) item.gameObject.name = "Item" + _id;
+		_run.Tap("Button", b => b.transform.parent.name == "Item" + _id);
+	}
+
+	// an item with none left: the purchase window first, then its confirm and area selection
+	static void BuyAndUseItem(GameRun _run, int _id, params int[] _areas)
+	{
+		TapItem(_run, _id);
+		_run.Tap("ButtonBuy");
+		_run.WaitFor(() => PlayData.ItemInventory.GetItemNum(_id) == 3, "the bought items");
+		TapItem(_run, _id);
+		for (int i = 0; i < _areas.Length; i += 2) _run.TapArea(_areas[i], _areas[i + 1]);
+		_run.Tap("ButtonUseItem");
+		_run.WaitIdle();
+	}
+
+	[Fact]
+	public void ItemsFromTheBarWithTheirPurchase()
+	{
+		using (var run = new GameRun())
+		{
+			run.RegisterOpenedTo(13, u => { u.stone = 200; u.items[1] = 0; });
+			run.PlayStage(3, 6);
+			run.StartPlay();
+			var pm = PuzzleManager.GetInstance();
+			// a block where the player chooses
+			TapItem(run, 2);
+			run.TapArea(2, 9);
+			run.Tap("ButtonUseItem");
+			run.WaitIdle();
+			Assert.Equal(21, At(2, 9).ID);
+			// no undo left: the window sells more undo for good, then undo takes the block away
+			TapItem(run, 1);
+			run.Tap("ButtonBuyUndo");
+			run.WaitFor(() => pm.GetExtendPuzzleItemNum(1) == 5, "the undo extension");
+			TapItem(run, 1);
+			run.Tap("ButtonUseItem");
+			run.WaitIdle();
+			Assert.Null(At(2, 9));
+			Assert.Equal(4, pm.GetExtendPuzzleItemNum(1));
+			// bought items: the spare key, an apple, a flower in bloom, the next number ball
+			BuyAndUseItem(run, 4);
+			Assert.Null(At(6, 7, PuzzleConfig.Layer.Back));
+			BuyAndUseItem(run, 6, 7, 5);
+			Assert.Null(At(7, 5, PuzzleConfig.Layer.Back));
+			BuyAndUseItem(run, 5, 8, 5);
+			Assert.True(((GimmickEvent.GimmickCollidePlayerFlower)At(8, 5, PuzzleConfig.Layer.Back).PuzzleObject.GetEvent(PuzzleConfig.GimmickEventType.OnSameAreaWithPlayer)).IsBlossom());
+			BuyAndUseItem(run, 7);
+			Assert.Null(At(4, 4, PuzzleConfig.Layer.Back));
+			// two blocks swapped, then a warp hole to the door, which is open now
+			BuyAndUseItem(run, 8, 10, 8, 10, 7);
+			Assert.Equal(PuzzleConfig.PuzzleObjectType.BlockIce, At(10, 8).ObjType);
+			Assert.Equal(PuzzleConfig.PuzzleObjectType.BlockNormal, At(10, 7).ObjType);
+			BuyAndUseItem(run, 3, 9, 9);
+			run.WaitFor(() => pm.GetState() == PuzzleManager.State.Clear, "the clear");
+			Assert.Equal(200 - 80 - 4 * 8 - 2 * 10, run.Server.Users.Values.Single().stone);
+		}
+	}
 }
