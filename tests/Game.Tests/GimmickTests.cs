@@ -1,0 +1,142 @@
+using System.Linq;
+using Xunit;
+
+// Gimmicks and items in play, each in a stage of the Gimmick Garden (world 3) made for it
+public class GimmickTests
+{
+	static PuzzleStageController Stage { get { return AbstractManager<PuzzleStageController>.GetInstance(); } }
+
+	static PuzzleStageController.PuzzleObjectData At(int _x, int _y, PuzzleConfig.Layer _layer = PuzzleConfig.Layer.Front)
+	{
+		return Stage.GetPuzzleObjectDataArea(new IntVector2(_x, _y), _layer);
+	}
+
+	[Fact]
+	public void PickUpsOpenTheDoorAndSpikesKill()
+	{
+		using (var run = new GameRun())
+		{
+			run.RegisterOpenedTo(8);
+			run.PlayStage(3, 1);
+			run.StartPlay();
+			var pm = PuzzleManager.GetInstance();
+			// a right turn drops the hero through the poison apple onto the spike: a life lost, the turn undone
+			run.TurnStage(PuzzleConfig.TurnDirection.Right);
+			run.WaitFor(() => pm.IsDeath(), "the death");
+			run.WaitIdle();
+			Assert.Equal(new IntVector2(7, 9), Stage.GetPlayerData().CurrentArea);
+			Assert.Equal("2", run.Player.Screen().Split('\n').First(l => l.Contains("UI/Life")).Split('"')[1]);
+			// key, jewel, apple, numbers 1 and 2 in order, the flower: the door opens and the walk ends in it
+			run.TapArea(0, 9);
+			run.WaitFor(() => pm.GetState() == PuzzleManager.State.Clear, "the clear");
+			Assert.True(pm.IsAchievedMission(0));
+		}
+	}
+	[Fact]
+	public void TapGimmicksGorgonWarpPropellerSwitchBreakHand()
+	{
+		using (var run = new GameRun())
+		{
+			run.RegisterOpenedTo(9);
+			run.PlayStage(3, 2);
+			run.StartPlay();
+			var player = Stage.GetPlayerData();
+			// the gorgon's gaze petrifies the hero; a second tap closes its eye
+			run.TapArea(0, 9);
+			run.WaitIdle();
+			Assert.True(player.IsPetrified);
+			run.TapArea(0, 9);
+			run.WaitIdle();
+			Assert.False(player.IsPetrified);
+			// the warp under the hero takes it in, the other warp puts it out
+			run.TapArea(2, 10);
+			run.WaitIdle();
+			Assert.Null(At(2, 9));
+			run.TapArea(7, 10);
+			run.WaitIdle();
+			Assert.Equal(new IntVector2(7, 9), player.CurrentArea);
+			// the propeller lifts itself
+			run.TapArea(4, 9);
+			run.WaitIdle();
+			Assert.Equal(PuzzleConfig.PuzzleObjectType.BlockPropeller, At(4, 8).ObjType);
+			// the switch puts a block on the empty mark of its colour and takes the block off the other
+			run.TapArea(5, 9);
+			run.WaitIdle();
+			Assert.Equal(PuzzleConfig.PuzzleObjectType.BlockSwitchHard, At(6, 9).ObjType);
+			Assert.Null(At(8, 9));
+			// the breakable block asks first, then breaks
+			run.TapArea(9, 9);
+			run.Tap("ButtonUseItem");
+			run.WaitIdle();
+			Assert.Null(At(9, 9));
+			// the hand grabs the block it looks at and pulls it down to itself
+			run.TapArea(10, 9);
+			run.WaitIdle();
+			Assert.Null(At(10, 5));
+			Assert.Equal(PuzzleConfig.PuzzleObjectType.BlockNormal, At(10, 8).ObjType);
+			Assert.Equal(6, PuzzleManager.GetInstance().CountGimmick);
+		}
+	}
+	// taps the item bar's button of a puzzle item (named by the item, as the bar's copies share one name)
+	static void TapItem(GameRun _run, int _id)
+	{
+		foreach (UIItem item in UnityEngine.Object.FindObjectsOfType(typeof(UIItem)))
+			if (item.GetComponentInChildren<UISprite>().spriteName == "Item" + _id.ToString("D3")) item.gameObject.name = "Item" + _id;
+		_run.Tap("Button", b => b.transform.parent.name == "Item" + _id);
+	}
+
+	// an item with none left: the purchase window first, then its confirm and area selection
+	static void BuyAndUseItem(GameRun _run, int _id, params int[] _areas)
+	{
+		TapItem(_run, _id);
+		_run.Tap("ButtonBuy");
+		_run.WaitFor(() => PlayData.ItemInventory.GetItemNum(_id) == 3, "the bought items");
+		TapItem(_run, _id);
+		for (int i = 0; i < _areas.Length; i += 2) _run.TapArea(_areas[i], _areas[i + 1]);
+		_run.Tap("ButtonUseItem");
+		_run.WaitIdle();
+	}
+
+	[Fact]
+	public void ItemsFromTheBarWithTheirPurchase()
+	{
+		using (var run = new GameRun())
+		{
+			run.RegisterOpenedTo(13, u => { u.stone = 200; u.items[1] = 0; });
+			run.PlayStage(3, 6);
+			run.StartPlay();
+			var pm = PuzzleManager.GetInstance();
+			// a block where the player chooses
+			TapItem(run, 2);
+			run.TapArea(2, 9);
+			run.Tap("ButtonUseItem");
+			run.WaitIdle();
+			Assert.Equal(21, At(2, 9).ID);
+			// no undo left: the window sells more undo for good, then undo takes the block away
+			TapItem(run, 1);
+			run.Tap("ButtonBuyUndo");
+			run.WaitFor(() => pm.GetExtendPuzzleItemNum(1) == 5, "the undo extension");
+			TapItem(run, 1);
+			run.Tap("ButtonUseItem");
+			run.WaitIdle();
+			Assert.Null(At(2, 9));
+			Assert.Equal(4, pm.GetExtendPuzzleItemNum(1));
+			// bought items: the spare key, an apple, a flower in bloom, the next number ball
+			BuyAndUseItem(run, 4);
+			Assert.Null(At(6, 7, PuzzleConfig.Layer.Back));
+			BuyAndUseItem(run, 6, 7, 5);
+			Assert.Null(At(7, 5, PuzzleConfig.Layer.Back));
+			BuyAndUseItem(run, 5, 8, 5);
+			Assert.True(((GimmickEvent.GimmickCollidePlayerFlower)At(8, 5, PuzzleConfig.Layer.Back).PuzzleObject.GetEvent(PuzzleConfig.GimmickEventType.OnSameAreaWithPlayer)).IsBlossom());
+			BuyAndUseItem(run, 7);
+			Assert.Null(At(4, 4, PuzzleConfig.Layer.Back));
+			// two blocks swapped, then a warp hole to the door, which is open now
+			BuyAndUseItem(run, 8, 10, 8, 10, 7);
+			Assert.Equal(PuzzleConfig.PuzzleObjectType.BlockIce, At(10, 8).ObjType);
+			Assert.Equal(PuzzleConfig.PuzzleObjectType.BlockNormal, At(10, 7).ObjType);
+			BuyAndUseItem(run, 3, 9, 9);
+			run.WaitFor(() => pm.GetState() == PuzzleManager.State.Clear, "the clear");
+			Assert.Equal(200 - 80 - 4 * 8 - 2 * 10, run.Server.Users.Values.Single().stone);
+		}
+	}
+}
