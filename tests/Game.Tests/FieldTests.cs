@@ -26,6 +26,27 @@ public class FieldTests
 	}
 
 	[Fact]
+	public void WorldSelectListsOpenWorldsAndMovesTheMap()
+	{
+		using (var run = Revisit(1, 1, 2, 3, 4))
+		{
+			run.WaitFor(() => GameRun.Find<MenuNewsContent>() != null, "the notice");
+			run.Tap("ButtonYes");
+			MenuConveyor map = GameObject.Find("SceneField(Clone)/UI/Map").GetComponent<MenuConveyor>();
+			Assert.True(map.Position.y < -300, "the map starts at world 2: " + map.Position);
+			run.Tap("ButtonWorldSelect");
+			string screen = run.WaitForScreen("World2/Name \"Star Hill\"");
+			Assert.Contains("World1/Name \"First Forest\"", screen);
+			Assert.DoesNotContain("World2/Lock", screen);
+			Assert.False(AbstractManager<MenuStatusBar>.GetInstance().IsOpen);
+			run.Tap("World1");
+			run.WaitFor(() => map.Position.y > -200 && !FadeManager.IsFading(), "the map at world 1");
+			Assert.DoesNotContain("World1/Name", run.Player.Screen());
+			run.WaitFor(() => AbstractManager<MenuStatusBar>.GetInstance().IsOpen, "the status bar back");
+		}
+	}
+
+	[Fact]
 	public void StartTasksShowNoticesThenTheDaysLoginBonus()
 	{
 		using (var run = Revisit(0, 1))

@@ -517,7 +517,7 @@ public class FieldManager : SceneBase
 	public static void GetWorldMapRange(int _center_world_no, ref int _min_world_no, ref int _max_world_no)
 	{
 		int world_num = GameDataManager.StageConfig.WorldNum;
-		_min_world_no = (_center_world_no == world_num) ? world_num - (CONCURRENT_LOAD_FIELD_NUM - 1) : Mathf.Max(_center_world_no - (CONCURRENT_LOAD_FIELD_NUM / 2), 1);
+		_min_world_no = (_center_world_no == world_num) ? Mathf.Max(world_num - (CONCURRENT_LOAD_FIELD_NUM - 1), 1) : Mathf.Max(_center_world_no - (CONCURRENT_LOAD_FIELD_NUM / 2), 1);
 		_max_world_no = Mathf.Min(_min_world_no + (CONCURRENT_LOAD_FIELD_NUM - 1), world_num);
 	}
 
