@@ -25,6 +25,74 @@ public class FieldTests
 		return param.GetValue(AbstractManager<SceneManager>.GetInstance()) is ChangeSceneParamBase p && p.next_scene_type == SceneManager.eSceneType.Puzzle;
 	}
 
+	// from the field to the stage select of stage 1-2 (after the start's notice)
+	static void OpenStageSelect(GameRun _run)
+	{
+		_run.WaitFor(() => GameRun.Find<MenuNewsContent>() != null, "the notice");
+		_run.Tap("ButtonYes");
+		TapField(_run, 2);
+		_run.WaitFor(() => GameRun.Find<MenuStageSelectMap>() != null, "the mini-map");
+		_run.Tap("ButtonSelect");
+		_run.WaitFor(() => GameRun.Find<MenuStageSelect>() != null, "the stage select");
+	}
+
+	[Fact]
+	public void PlayWithoutHeartsIsRefused()
+	{
+		using (var run = Revisit(0, 1))
+		{
+			run.Server.Users.Values.Single().heart = 0;
+			Restart(run);
+			var req = Requests(run);
+			OpenStageSelect(run);
+			run.Tap("ButtonPlay");
+			run.WaitForScreen("\"No Hearts\"");
+			Assert.False(Requested(req, "stage/play.php"));
+			Assert.False(PuzzleRequested());
+		}
+	}
+
+	[Fact]
+	public void ItemBeyondTheCoinsShowsTheCoinWindowAndTheLayoutIsKept()
+	{
+		using (var run = Revisit(0, 1))
+		{
+			run.Server.Users.Values.Single().coin = 50;
+			Restart(run);
+			var req = Requests(run);
+			OpenStageSelect(run);
+			run.Tap("Item1");
+			run.WaitForScreen("\"Not Enough Coins\"");
+			Assert.Equal(0, PlayData.PurchaseStatus.UseReservedCoin);
+			run.Tap("ButtonClose");
+			run.WaitFor(() => !run.Player.Screen().Contains("Not Enough Coins"), "the coin window closed");
+			run.Tap("ButtonClose");
+			run.WaitFor(() => GameRun.Find<MenuStageSelect>() == null, "the stage select closed");
+			TapField(run, 2);
+			run.WaitFor(() => GameRun.Find<MenuStageSelectMap>() != null, "the mini-map again");
+			Assert.Equal(2, req.Count(x => x.StartsWith("POST /stage/get_stage_info.php")));
+			Assert.Equal(1, req.Count(x => x.StartsWith("GET ") && x.Contains("stg_001_0002.bytes")));
+		}
+	}
+
+	[Fact]
+	public void StatusBarHeartsRecoverWithTheTimer()
+	{
+		using (var run = Revisit(0, 1))
+		{
+			GameServer.User u = run.Server.Users.Values.Single();
+			u.heart = 4;
+			u.recovery_time = 3;
+			u.heart_at = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+			Restart(run);
+			run.WaitFor(() => AbstractManager<MenuStatusBar>.GetInstance().IsOpen, "the status bar");
+			string screen = run.Player.Screen();
+			Assert.Contains("Stamina/Label \"4\"", screen);
+			Assert.Matches("Stamina/Timer \"00:0[1-3]\"", screen);
+			run.WaitForScreen("Stamina/Label \"5\"", 600);
+		}
+	}
+
 	[Fact]
 	public void WorldSelectListsOpenWorldsAndMovesTheMap()
 	{
@@ -65,9 +133,7 @@ public class FieldTests
 			Assert.Contains("Day1/Reward/Num", screen);
 			run.Tap("ButtonYes");
 			run.WaitFor(() => GameRun.Find<MenuLoginBonusContent>() == null, "the login bonus closed");
-			run.Reboot();
-			run.Tap("ButtonStart");
-			run.WaitForField();
+			Restart(run);
 			run.Do("frames 120");
 			Assert.Null(GameRun.Find<MenuNewsContent>());
 			Assert.Null(GameRun.Find<MenuLoginBonusContent>());
@@ -173,10 +239,16 @@ public class FieldTests
 			u.clears[id] = new GameServer.Clear { moves = 10, bits = _mission_bits };
 			u.latest_world = Math.Max(u.latest_world, id);
 		}
-		run.Reboot();
-		run.Tap("ButtonStart");
-		run.WaitForField();
+		Restart(run);
 		return run;
+	}
+
+	// the game started again, from the title to the Field
+	static void Restart(GameRun _run)
+	{
+		_run.Reboot();
+		_run.Tap("ButtonStart");
+		_run.WaitForField();
 	}
 
 	// taps the field button of that world_masters id
