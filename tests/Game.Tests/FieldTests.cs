@@ -36,6 +36,46 @@ public class FieldTests
 		_run.WaitFor(() => GameRun.Find<MenuStageSelect>() != null, "the stage select");
 	}
 
+	// from the field to the gate window of world 1 (after the start's notice); stars short
+	static GameRun OpenGateWindowShortOfStars(int _sapphires)
+	{
+		GameRun run = Revisit(0, 1, 2, 3);
+		run.Server.Users.Values.Single().stone_free = _sapphires;
+		Restart(run);
+		run.WaitFor(() => GameRun.Find<MenuNewsContent>() != null, "the notice");
+		run.Tap("ButtonYes");
+		TapField(run, 4);
+		string screen = run.WaitForScreen("RemainStar \"3 more stars needed\"");
+		Assert.Contains("ButtonSapphire/Need \"10", screen);
+		Assert.False(GameObject.Find("ButtonStar").GetComponent<CommonButton>().IsTouchable);
+		return run;
+	}
+
+	[Fact]
+	public void GateOpensBySapphiresWhenStarsAreShort()
+	{
+		using (var run = OpenGateWindowShortOfStars(30))
+		{
+			run.Tap("ButtonSapphire");
+			run.WaitForScreen("The gate has opened!");
+			Assert.Equal(20, PlayData.PurchaseStatus.SapphireNum);
+			Assert.True(PlayData.StageStatus.IsOpenedBarrier(4));
+		}
+	}
+
+	[Fact]
+	public void GateIsRefusedWithTooFewSapphires()
+	{
+		using (var run = OpenGateWindowShortOfStars(5))
+		{
+			var req = Requests(run);
+			run.Tap("ButtonSapphire");
+			run.WaitForScreen("\"Not Enough Sapphires\"");
+			Assert.False(Requested(req, "stage/open_gate.php"));
+			Assert.False(PlayData.StageStatus.IsOpenedBarrier(4));
+		}
+	}
+
 	[Fact]
 	public void PlayWithoutHeartsIsRefused()
 	{
