@@ -298,7 +298,7 @@ public class MenuUtil
 								if (x == false)
 								{ return true; }
 								
-								ShowMenu(new CommonWindowSetting()
+								PostHeartRecovery(() => ShowMenu(new CommonWindowSetting()
 								{
 									text_id = "win_rcv_stam",
 									priority = MenuManager.ePriority.NEXT,
@@ -309,7 +309,7 @@ public class MenuUtil
 											_on_closed(true);
 										}
 									}
-								});
+								}));
 
 								return true;
 							},
@@ -328,6 +328,26 @@ public class MenuUtil
 		});
 	}
 	
+	/// <summary>
+	/// スタミナ回復の通信(成功したらスタミナとサファイアを反映)
+	/// </summary>
+	private static void		PostHeartRecovery(Action _on_success)
+	{
+		ConnectionClient client = new ConnectionClient();
+		HeartRecoveryPost post = new HeartRecoveryPost();
+		post.OnReceivedResponseEvent = client.OnReceivedPostResult;
+		client.OnSuccessEvent = (WWWReceivedBaseModel _receive) =>
+		{
+			HeartRecoveryReceived re = _receive as HeartRecoveryReceived;
+			if (re == null) { return; }
+			PlayData.PlayerData.NowStamina = re.NowHeart;
+			PlayData.PurchaseStatus.SetSapphire(re.UserStones);
+			SaveData.Save();
+			_on_success();
+		};
+		client.WWWPost(post, post, true, 1f);
+	}
+
 	/// <summary>
 	/// スタミナが空の場合のウィンドウ
 	/// </summary>

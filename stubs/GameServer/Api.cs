@@ -203,6 +203,10 @@ namespace GameServer
 				u.undo_num = N(undo, "num");
 				return Obj("undo_num", u.undo_num, "user_stones", Stones(u));
 			}
+			case "shop/heart_recovery.php":
+				SpendStone(u, N(m_conf, "heart_recovery_stone"));
+				u.heart = Math.Max(u.heart, u.max_heart);
+				return Obj("now_heart", u.heart, "user_stones", Stones(u));
 			case "item/buy_puzzle_item.php":
 			{
 				JsonObject item = Row("puzzle_item_masters", q.I("puzzle_item_masters_id"));

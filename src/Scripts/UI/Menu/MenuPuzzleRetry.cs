@@ -52,15 +52,17 @@ public class MenuPuzzleRetry : MenuContentBase
 		AdManager ad_mngr = AbstractManager<AdManager>.GetInstance();
 		if(ad_mngr.IsAvailable)
 		{
-			MenuUtil.ShowTextDialog("retry_ad",MenuManager.ePriority.IMMEDIATE, CommonWindow.eWinType.YesClose, ()=>
+			// いいえで閉じた時は広告を出さない
+			MenuUtil.ShowMenu(new MenuUtil.CommonWindowSetting { text_id = "retry_ad", priority = MenuManager.ePriority.IMMEDIATE, win_type = CommonWindow.eWinType.YesClose, on_sel_closed = (bool _sel)=>
 			{
+				if(!_sel) { return; }
 				ad_mngr.OnV4VCResult = OnV4VCResult;
 				bool show = ad_mngr.ShowV4VC(false);
 				if(!show)
 				{
 					MenuUtil.ShowTextDialog("ad_not_available_video",MenuManager.ePriority.IMMEDIATE, CommonWindow.eWinType.Yes);
 				}
-			});
+			}});
 		}
 		else
 		{

@@ -12,6 +12,7 @@ public class PurchaseClient
     APIStructures.ProductInfoSapphire mRequestProduct;
     PurchaseInfo mPurchaseInfo;
     string[] mProductIdArray;
+    bool mIsUIStatePushed;
 
     public PurchaseClient( string[] _productIdArray )
     {
@@ -56,6 +57,7 @@ public class PurchaseClient
 
         // UI操作を無効化
         UIStateController.PushAndDisable();
+        this.mIsUIStatePushed = true;
         // 課金用のプロダクトIDを指定して初期化する
         PurchaseManager.GetInstance().Initialize( ( System.Action<bool> )( ( _result ) =>
         {
@@ -308,7 +310,12 @@ public class PurchaseClient
 
     private void ShowDialog( MenuUtil.CommonWindowSetting _setting )
     {
-        UIStateController.PopState();
+        // Request で積んだ UI ステートは一度だけ戻す
+        if ( this.mIsUIStatePushed )
+        {
+            this.mIsUIStatePushed = false;
+            UIStateController.PopState();
+        }
         MenuUtil.ShowMenu( _setting );
     }
 }

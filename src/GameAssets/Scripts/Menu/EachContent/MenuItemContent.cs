@@ -105,6 +105,11 @@ public class MenuItemContent : MenuContentBase
 
         PlayData.PurchaseStatus.SetSapphire(re.UserStones);
         PlayData.ItemInventory.SetItemAll(re.UserPuzzleItemList);
+
+        if (PlayData.ItemInventory.GetItemNum(m_item_id) > 0)
+        {
+            PuzzleManager.GetInstance().UseItem(m_item_id);
+        }
     }
 
     void OnCancel(WWWReceivedBaseModel _receive)
