@@ -18,7 +18,7 @@ public class ShopTests
 
 	static bool Requested(ConcurrentQueue<string> _q, string _path)
 	{
-		return _q.Any(s => s.StartsWith("POST /" + _path));
+		return _q.Any(s => s.StartsWith("POST /" + _path) || s.StartsWith("GET /" + _path));
 	}
 
 	// taps the button "PARENT/NAME" once it takes taps
@@ -61,5 +61,74 @@ public class ShopTests
 			Assert.Equal(20, PlayData.PurchaseStatus.SapphireNum);
 			run.WaitForScreen("Coin/Label \"1500\"");
 		}
+	}
+
+	[Fact]
+	public void SapphireShopAppliesMinorsMonthlyLimitAndStoreAnswersUnpaid()
+	{
+		using (var run = new GameRun())
+		{
+			var req = ReachField(run, u => u.payments.Add(new long[] { DateTimeOffset.UtcNow.ToUnixTimeSeconds(), 4600 }));
+			Tap(run, "Sapphire/ButtonPlus");
+			run.Tap("ButtonLessThan16");
+			run.WaitForScreen("\"$1,000\"");
+			Assert.True(Requested(req, "payment/get_monthly_paid.php") && Requested(req, "payment/get_stone_list.php"));
+			Assert.Equal(4600, PlayData.PurchaseStatus.MonthlyPayments);
+			var rows = UnityEngine.Object.FindObjectsOfType(typeof(ShopItemSapphire)).Cast<ShopItemSapphire>().ToArray();
+			Assert.Equal(new[] { "10 Sapphires" }, rows.Where(r => r.GetComponentInChildren<CommonButton>().IsTouchable).Select(r => r.transform.Find("Name").GetComponent<UILabel>().text));
+			TapRow(run, "10 Sapphires");
+			// the store's answer is shown once the shop is closed
+			run.Tap("ButtonClose");
+			run.WaitForScreen("\"The purchase was canceled.\"");
+			Assert.False(Requested(req, "payment/add_stone.php"));
+			Assert.Equal(30, PlayData.PurchaseStatus.SapphireNum);
+			Assert.Equal(0, User(run).stone);
+		}
+	}
+
+	[Fact]
+	public void HeartWindowRefillsHeartsForSapphires()
+	{
+		using (var run = new GameRun())
+		{
+			var req = ReachField(run, u => u.heart = 2);
+			Assert.Equal(2, PlayData.PlayerData.NowStamina);
+			Tap(run, "Stamina/ButtonPlus");
+			run.WaitForScreen("\"Refill your hearts for 5 sapphires?\"");
+			run.Tap("ButtonYes");
+			run.WaitForScreen("\"Your hearts have been refilled.\"");
+			Assert.True(Requested(req, "shop/heart_recovery.php"));
+			Assert.Equal(5, PlayData.PlayerData.NowStamina);
+			Assert.Equal(25, PlayData.PurchaseStatus.SapphireNum);
+			Assert.Equal(5, User(run).heart);
+		}
+	}
+
+	[Fact]
+	public void EventStageShowsItsInfoAndPlaysIntoThePuzzle()
+	{
+		using (var run = new GameRun())
+		{
+			var req = ReachField(run);
+			run.Tap("ButtonSettings");
+			run.Tap("ButtonEvent");
+			run.Tap("ButtonSelect");
+			string screen = run.WaitForScreen("win_stg_sel_Event(Clone)/Root/Title \"Event 1\"");
+			Assert.True(Requested(req, "stage/get_event_info.php") && Requested(req, "stage_layout/stg_099_0001.bytes"));
+			Assert.Contains("ClearRate \"Clear rate 0%\"", screen);
+			Assert.Contains("Reward0/Num \"300\"", screen);
+			Assert.Contains("Record/Steps \"---\"", screen);
+			Assert.Contains("Player/Name \"Tester\"", screen);
+			run.Tap("ButtonPlay");
+			run.WaitFor(PuzzleRequested, "the change to the Puzzle");
+			Assert.Contains(req, s => s.StartsWith("POST /stage/play.php") && s.Contains("stage_type=2"));
+			Assert.Equal(4, PlayData.PlayerData.NowStamina);
+		}
+	}
+
+	static bool PuzzleRequested()
+	{
+		var param = typeof(SceneManager).GetField("m_change_param", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+		return param.GetValue(AbstractManager<SceneManager>.GetInstance()) is ChangeSceneParamBase p && p.next_scene_type == SceneManager.eSceneType.Puzzle;
 	}
 }
