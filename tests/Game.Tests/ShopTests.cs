@@ -126,6 +126,101 @@ public class ShopTests
 		}
 	}
 
+	[Fact]
+	public void CoinShopWithTooFewSapphiresOffersTheSapphireShop()
+	{
+		using (var run = new GameRun())
+		{
+			var req = ReachField(run);
+			Tap(run, "Coin/ButtonPlus");
+			TapRow(run, "x6000");
+			run.WaitForScreen("\"Not Enough Sapphires\"");
+			run.Tap("ButtonYes");
+			run.WaitFor(() => GameRun.Find<MenuAgeAuthContent>() != null, "the sapphire shop's age check");
+			Assert.False(Requested(req, "shop/buy_coin.php"));
+		}
+	}
+
+	[Fact]
+	public void CoinShopRefusesBuyingOverTheCoinLimit()
+	{
+		using (var run = new GameRun())
+		{
+			var req = ReachField(run, u => u.coin = 900000);
+			Tap(run, "Coin/ButtonPlus");
+			TapRow(run, "x1000");
+			run.WaitForScreen("\"You cannot hold more coins.\"");
+			Assert.False(Requested(req, "shop/buy_coin.php"));
+			Assert.Equal(30, PlayData.PurchaseStatus.SapphireNum);
+		}
+	}
+
+	[Fact]
+	public void AdultBuysSapphiresWhenTheStoreAnswersPaid()
+	{
+		using (var run = new GameRun())
+		{
+			var req = ReachField(run);
+			PurchaseManager.AnswersPaidForTest = true;
+			try
+			{
+				Tap(run, "Sapphire/ButtonPlus");
+				run.Tap("ButtonGreaterEqual20");
+				TapRow(run, "50 Sapphires");
+				run.WaitFor(() => PlayData.PurchaseStatus.SapphireNum == 80, "the sapphires added");
+				Assert.Equal(50, User(run).stone);
+				Assert.False(Requested(req, "payment/get_monthly_paid.php"));
+				run.Tap("ButtonClose");
+				run.WaitForScreen("\"Thank you for your purchase.\"");
+				run.Tap("ButtonYes");
+				run.WaitFor(() => PlayData.PurchaseStatus.MonthlyPayments == 500, "the month's payments counted");
+			}
+			finally
+			{
+				PurchaseManager.AnswersPaidForTest = false;
+			}
+		}
+	}
+
+	[Fact]
+	public void HeartRefillWithTooFewSapphiresRefillsNothing()
+	{
+		using (var run = new GameRun())
+		{
+			ReachField(run, u => { u.heart = 2; u.stone_free = 3; });
+			Tap(run, "Stamina/ButtonPlus");
+			run.Tap("ButtonYes");
+			run.WaitForScreen("Not enough sapphires.");
+			run.Tap("ButtonYes");
+			run.WaitFor(() => GameRun.Find<CommonWindow>() == null, "the windows closed");
+			Assert.Equal(2, PlayData.PlayerData.NowStamina);
+			Assert.Equal(3, PlayData.PurchaseStatus.SapphireNum);
+		}
+	}
+
+	[Fact]
+	public void ClearedEventShowsTheRecordAndNoRewardsAndNeedsAHeartToPlay()
+	{
+		using (var run = new GameRun())
+		{
+			var req = ReachField(run, u =>
+			{
+				u.heart = 0;
+				u.events[1] = new GameServer.EventRecord { plays = 4, clears = 1, moves = 12, rotation = 3, move = 8, gimmick = 1 };
+			});
+			run.Tap("ButtonSettings");
+			run.Tap("ButtonEvent");
+			run.Tap("ButtonSelect");
+			string screen = run.WaitForScreen("ClearRate \"Clear rate 25%\"");
+			Assert.Contains("Record/Steps \"12\"", screen);
+			Assert.Contains("Record/Move/Label \"8\"", screen);
+			Assert.DoesNotContain("Reward0", screen);
+			run.Tap("ButtonPlay");
+			run.WaitForScreen("\"No Hearts\"");
+			Assert.False(Requested(req, "stage/play.php"));
+		}
+	}
+
 	static bool PuzzleRequested()
 	{
 		var param = typeof(SceneManager).GetField("m_change_param", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
