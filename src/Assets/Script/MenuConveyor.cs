@@ -393,7 +393,7 @@ public class MenuConveyor : CustomMonoBehaviour
 		int over_cont_num	= Mathf.Max( this.ObjectNum - acv_cont_num, 0 );
 
 		//	オバーフロー防止で値を丸める
-		int actv_idx_min	= Mathf.Clamp( (int)( ( last_pos - half_range ) / this.m_ObjectSize ), 0, over_cont_num );
+		int actv_idx_min	= Mathf.Clamp( (int)( ( last_pos - half_range ) / full_size ), 0, over_cont_num );
 		int actv_idx_max	= actv_idx_min + ( acv_cont_num - 1 );
 		actv_idx_max		= Mathf.Min( actv_idx_max, this.ObjectNum - 1 );
 

@@ -84,7 +84,7 @@ public class MenuPuzzleResult : MenuPuzzleResultBase
 			eMissionState mission_state = _states[i];
 			MissionObjects objs = m_Objects.Missions[i];
 
-			m_IsAllAhcived &= mission_state;
+			if(mission_state == eMissionState.UNACHIEVED) { m_IsAllAhcived = mission_state; }
 
 			objs.SubMissionNumber.text = PuzzleConfig.CreateMissionText(mission);
 

@@ -228,7 +228,7 @@ public class MailContent : MenuConveyorContentBase<MailContent.MailInfo, MailIte
 		{
 			if (arrayLength == 1)
 			{
-				MailInfo mailInfo = m_mail_list.First((MailInfo x) => x.mail_header.ID == mailDetailArray[0].ID);
+				MailInfo mailInfo = m_mail_list.FirstOrDefault((MailInfo x) => x.mail_header.ID == mailDetailArray[0].ID);
 				if (mailInfo != null)
 				{
 					RewardData[] array = GameDataManager.StageRewardConfig.SearchReward(mailInfo.mail_header.RewardMastersID);

@@ -36,11 +36,11 @@ public class RankingRewardItem : ConveyorItemBase<RankingEventRewardMasters>
 		}
 		else if (_ranking_event_reward_masters_id == 2)
 		{
-			m_SpriteCrown.spriteName = "crown3";
+			m_SpriteCrown.spriteName = "crown4";
 		}
 		else if (_ranking_event_reward_masters_id == 3)
 		{
-			m_SpriteCrown.spriteName = "crown4";
+			m_SpriteCrown.spriteName = "crown3";
 		}
 		else
 		{
@@ -58,6 +58,7 @@ public class RankingRewardItem : ConveyorItemBase<RankingEventRewardMasters>
 		{
 			if (i < arrayLength)
 			{
+				m_RewardObject[i].ObjRoot.SetActive(true);
 				MenuManager.SetReward(array[i], m_RewardObject[i]);
 			}
 			else

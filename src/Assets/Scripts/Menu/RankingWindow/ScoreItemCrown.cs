@@ -92,9 +92,9 @@ public class ScoreItemCrown : ConveyorItemBase<MenuRankingCrownContent.CrownRank
 			m_LabelUpdateTime.text = string.Empty;
 		}
 		m_SpriteCrownBack.width = DEFAULT_CROWN_BACK_WIDTH + (int)(m_LabelCrown.cachedTransform.localScale.x / m_SpriteCrownBack.cachedTransform.localScale.x * (float)m_LabelCrown.width);
-		if (string.IsNullOrEmpty(_info.AccountID))
+		if (_info == null || string.IsNullOrEmpty(_info.AccountID))
 		{
-			m_AvatarIcon.Setup(_info.AvatarNo);
+			m_AvatarIcon.Setup((_info != null) ? _info.AvatarNo : PlayData.PlayerData.AvaterNo);
 		}
 		else
 		{

@@ -164,9 +164,9 @@ public class ScoreItemImpl
 			num++;
 			num2 = 0;
 		}
-		if (string.IsNullOrEmpty(_info.AccountID))
+		if (_info == null || string.IsNullOrEmpty(_info.AccountID))
 		{
-			m_AvatarIcon.Setup(_info.AvatarNo);
+			m_AvatarIcon.Setup((_info != null) ? _info.AvatarNo : PlayData.PlayerData.AvaterNo);
 		}
 		else
 		{
