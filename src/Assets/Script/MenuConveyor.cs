@@ -165,12 +165,13 @@ public class MenuConveyor : CustomMonoBehaviour
 		}
 		else
 		{
-			CreateConveyorContent();
-
 			while( 0 < this.m_actv_idx_list.Count )
 			{
 				DeactiveContent( this.m_actv_idx_list[ 0 ].Index );
 			}
+			//	作り直す前に前回の分を破棄(呼ぶ度にプールが増えないように)
+			Dispose();
+			CreateConveyorContent();
 		}
 
 		if( this.m_ScrollBar != null )
