@@ -5,19 +5,8 @@ using UnityEngine;
 using Xunit;
 
 // The Field's bottom menu and its windows: mail, rankings, options, invite
-public class MenuTests : IDisposable
+public class MenuTests
 {
-	readonly GameServer.Server m_Server = new GameServer.Server();
-	readonly string m_Sandbox = Path.Combine(Path.GetTempPath(), "menu-test-" + Guid.NewGuid().ToString("N"));
-
-	public MenuTests() { m_Server.Start(0); }
-
-	public void Dispose()
-	{
-		m_Server.Stop();
-		try { Directory.Delete(m_Sandbox, true); } catch (IOException) { }
-	}
-
 	[Fact]
 	public void MailOpensGrantsReceivesDeletesAndTheBadgeFollows()
 	{
@@ -39,12 +28,12 @@ public class MenuTests : IDisposable
 			Tap(run, "cmn_tex_win(Clone)/Root/ButtonClose");
 			run.WaitForScreen("win_cnt_MailText(Clone)/Title \"Login bonus\"");
 			Assert.False(badge.activeSelf);
-			Assert.Empty(m_Server.Users.Values.Single().mails.Where(m => !m.viewed));
+			Assert.Empty(run.Server.Users.Values.Single().mails.Where(m => !m.viewed));
 			Tap(run, "ButtonYes");
 			Tap(run, "ButtonAllSelect");
 			Tap(run, "ButtonDelete");
 			run.WaitForScreen("\"Delete the selected mail?\"");
-			Assert.Empty(m_Server.Users.Values.Single().mails);
+			Assert.Empty(run.Server.Users.Values.Single().mails);
 			Tap(run, "ButtonYes");
 			Tap(run, "ButtonMail");
 			run.WaitForScreen("\"You have no mail.\"");
@@ -77,16 +66,14 @@ public class MenuTests : IDisposable
 
 	// a new user who has played the prologue (stage 1 cleared on the server), back on the Field with its bottom
 	// menu opened
-	internal GameRun FieldWithMenu()
+	internal static GameRun FieldWithMenu()
 	{
-		using (var first = new GameRun(m_Server, m_Sandbox))
-		{
-			first.RegisterAndLogin();
-		}
-		GameServer.User user = m_Server.Users.Values.Single();
+		var run = new GameRun();
+		run.RegisterAndLogin();
+		GameServer.User user = run.Server.Users.Values.Single();
 		user.clears[1] = new GameServer.Clear { moves = 5 };
 		user.latest_world = 1;
-		var run = new GameRun(m_Server, m_Sandbox);
+		run.Reboot();
 		Tap(run, "ButtonStart");
 		run.WaitForField();
 		CloseWindows(run);
