@@ -114,36 +114,6 @@ public sealed class GameRun : IDisposable
 		}
 	}
 
-	// a new user past the prologue puzzle (its clear set in the server's record, with what _record sets) starts the game
-	// again: the Field with its menus, once the windows it opens at its start (notices, tutorial...) are closed by their
-	// OK, Yes or Close
-	public void RegisterAndReachField(Action<GameServer.User> _record = null, string _name = "Tester")
-	{
-		RegisterAndLogin(_name);
-		GameServer.User user = Server.Users[PlayData.NetworkStatus.UserID];
-		user.clears[1] = new GameServer.Clear { moves = 10, bits = 1 };
-		user.latest_world = 1;
-		if (_record != null) _record(user);
-		Reboot();
-		Tap("ButtonStart");
-		WaitForField();
-		int idle = 0;
-		WaitFor(() =>
-		{
-			CommonWindow win = Find<CommonWindow>();
-			if (win == null) return ++idle > 60;
-			idle = 0;
-			CommonButton button = null;
-			foreach (string name in new[] { "ButtonOK", "ButtonYes", "ButtonClose" })
-				button = button ?? Array.Find(win.GetComponentsInChildren<CommonButton>(), b => b.name == name && b.IsEnableControl());
-			if (button == null || !AbstractManager<UIStateController>.GetInstance().IsPastClickInterval()) return false;
-			string path = button.name;
-			for (Transform t = button.transform.parent; t != null; t = t.parent) path = t.name + "/" + path;
-			Do("click " + path);
-			return false;
-		}, "the Field's first windows closed");
-	}
-
 	public void Dispose()
 	{
 		Player.Dispose();

@@ -7,10 +7,34 @@ using Xunit;
 // The shops, the heart refill and the event stage, opened from the Field's status bar and bottom menu
 public class ShopTests
 {
-	// a new user on the Field (with what _record sets in the server's record); the server's requests from then on
+	// a new user past the prologue puzzle (its clear set in the server's record, with what _record sets) starts the game
+	// again: the Field with its menus, once the windows it opens at its start (notices, tutorial...) are closed by their
+	// OK, Yes or Close; returns the server's requests from then on
 	static ConcurrentQueue<string> ReachField(GameRun _run, Action<GameServer.User> _record = null)
 	{
-		_run.RegisterAndReachField(_record);
+		_run.RegisterAndLogin();
+		GameServer.User user = User(_run);
+		user.clears[1] = new GameServer.Clear { moves = 10, bits = 1 };
+		user.latest_world = 1;
+		if (_record != null) _record(user);
+		_run.Reboot();
+		_run.Tap("ButtonStart");
+		_run.WaitForField();
+		int idle = 0;
+		_run.WaitFor(() =>
+		{
+			CommonWindow win = GameRun.Find<CommonWindow>();
+			if (win == null) return ++idle > 60;
+			idle = 0;
+			CommonButton button = null;
+			foreach (string name in new[] { "ButtonOK", "ButtonYes", "ButtonClose" })
+				button = button ?? Array.Find(win.GetComponentsInChildren<CommonButton>(), b => b.name == name && b.IsEnableControl());
+			if (button == null || !AbstractManager<UIStateController>.GetInstance().IsPastClickInterval()) return false;
+			string path = button.name;
+			for (Transform t = button.transform.parent; t != null; t = t.parent) path = t.name + "/" + path;
+			_run.Do("click " + path);
+			return false;
+		}, "the Field's first windows closed");
 		var q = new ConcurrentQueue<string>();
 		_run.Server.Log = s => q.Enqueue(s);
 		return q;
