@@ -306,16 +306,22 @@ public class PurchaseClient
     private void OnCancelAddStone( WWWReceivedBaseModel _receive )
     {
         FileManager.DeleteSandbox( PurchaseInfo.TempFileName );
+        this.PopUIState();
     }
 
     private void ShowDialog( MenuUtil.CommonWindowSetting _setting )
     {
-        // Request で積んだ UI ステートは一度だけ戻す
+        this.PopUIState();
+        MenuUtil.ShowMenu( _setting );
+    }
+
+    // Request で積んだ UI ステートは一度だけ戻す
+    private void PopUIState()
+    {
         if ( this.mIsUIStatePushed )
         {
             this.mIsUIStatePushed = false;
             UIStateController.PopState();
         }
-        MenuUtil.ShowMenu( _setting );
     }
 }
