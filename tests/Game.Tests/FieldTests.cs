@@ -52,6 +52,23 @@ public class FieldTests
 	}
 
 	[Fact]
+	public void StatusBarPlusButtonsOpenTheShopsAndTheHeartWindow()
+	{
+		using (var run = Revisit(0, 1))
+		{
+			run.WaitFor(() => GameRun.Find<MenuNewsContent>() != null, "the notice");
+			run.Tap("ButtonYes");
+			foreach (var plus in new[] { new[] { "Coin", "win_cnt_shop" }, new[] { "Stamina", "win_cnt_rcv_stam" }, new[] { "Sapphire", "win_cnt_AgeAuth" } })
+			{
+				run.WaitFor(() => CurrentMenuId() == null && AbstractManager<UIStateController>.GetInstance().IsPastClickInterval(), "no window");
+				run.Do("click " + plus[0] + "/ButtonPlus");
+				run.WaitFor(() => CurrentMenuId() == plus[1], plus[1]);
+				run.Tap("ButtonClose");
+			}
+		}
+	}
+
+	[Fact]
 	public void GateOpensBySapphiresWhenStarsAreShort()
 	{
 		using (var run = OpenGateWindowShortOfStars(30))
@@ -160,7 +177,8 @@ public class FieldTests
 		using (var run = Revisit(0, 1))
 		{
 			var req = Requests(run);
-			run.Server.Users.Values.Single().last_login = DateTime.Now.AddDays(-1).ToString("yyyy-MM-dd");
+			GameServer.User u = run.Server.Users.Values.Single();
+			u.last_login = DateTime.Parse(u.last_login).AddDays(-1).ToString("yyyy-MM-dd");
 			run.Reboot();
 			run.Tap("ButtonStart");
 			run.WaitFor(() => GameRun.Find<MenuNewsContent>() != null, "the notice");
@@ -306,6 +324,13 @@ public class FieldTests
 		FieldButtonBase btn = FindAll<FieldButtonBase>().FirstOrDefault(b => b.ID == _world_masters_id);
 		return chara != null && btn != null && chara.transform.localScale.x == 58f
 			&& Mathf.Abs(chara.transform.position.x - btn.transform.position.x) < 1f && Mathf.Abs(chara.transform.position.y - btn.transform.position.y) < 50f;
+	}
+
+	// the id of the menu open on top (null when none)
+	static string CurrentMenuId()
+	{
+		var cur = typeof(MenuManager).GetField("m_cur_menu", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+		return (cur.GetValue(AbstractManager<MenuManager>.GetInstance()) as MenuManager.MenuInfo)?.id;
 	}
 
 	static T[] FindAll<T>() where T : UnityEngine.Object
