@@ -52,6 +52,43 @@ public class FieldTests
 	}
 
 	[Fact]
+	public void LinkedUserSendsAPresentToAFriend()
+	{
+		using (var run = Revisit(0, 1))
+		{
+			using (var http = new System.Net.Http.HttpClient())
+			{
+				foreach (string body in new[] { "user_masters_id=99&key=k", "user_masters_id=99&key=k&account_type=1&account_id=fb-2" })
+					http.PostAsync(run.Server.BaseUrl + (body.Length < 30 ? "user/login.php" : "user/link_other_account.php"),
+						new System.Net.Http.StringContent(body, System.Text.Encoding.UTF8, "application/x-www-form-urlencoded")).Result.EnsureSuccessStatusCode();
+			}
+			var req = Requests(run);
+			run.Reboot();
+			try
+			{
+				FB.SetAccountForTest("fb-1", "Fay", "token", DateTime.UtcNow.AddDays(1));
+				run.Tap("ButtonConvert");
+				run.Tap("ButtonFacebook");
+				run.WaitFor(() => PlayData.SNSStatus.AccountType == SNSStatus.eAccountType.FACE_BOOK, "the Facebook link");
+				run.Tap("ButtonClose");
+				run.Tap("ButtonStart");
+				run.WaitForField();
+				run.WaitFor(() => GameRun.Find<MenuNewsContent>() != null, "the notice");
+				run.Tap("ButtonYes");
+				run.WaitForScreen("ConvObj00/Name \"Player\"");
+				Assert.True(Requested(req, "present/get_friend_list.php"));
+				run.Tap("ButtonSend");
+				run.WaitForScreen("\"Send a heart to Player?\"");
+				run.Tap("ButtonYes");
+				run.WaitFor(() => PlayData.PlayerData.PresentSendType == APIStructures.ePresentSendType.SENT, "the present sent");
+				Assert.Contains(req, x => x.StartsWith("POST /present/send.php") && x.Contains("target_user_masters_id=99"));
+				Assert.Contains(run.Server.Users[99].mails, m => m.message == "Tester sent you a heart.");
+			}
+			finally { FB.SetAccountForTest(null, null, null, DateTime.MinValue); }
+		}
+	}
+
+	[Fact]
 	public void StatusBarPlusButtonsOpenTheShopsAndTheHeartWindow()
 	{
 		using (var run = Revisit(0, 1))

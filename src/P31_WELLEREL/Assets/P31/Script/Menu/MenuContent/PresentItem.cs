@@ -60,6 +60,12 @@ public class PresentItem : ConveyorItemBase<MenuPresentContent.PresentInfo>
 			m_PresentObject.Button.IsTouchable = false;
 			UIUtility.SetUIColorChildren(gameObject, UIUtility.DisableButtonColor);
 		}
+		else
+		{
+			// 使い回された項目は送信可能に戻す
+			m_PresentObject.Button.IsTouchable = true;
+			UIUtility.SetUIColorChildren(gameObject, Color.white);
+		}
 	}
 
 	#endregion
