@@ -19,10 +19,16 @@ public class FieldTests
 		return _q.Any(s => s.StartsWith("POST /" + _path));
 	}
 
-	static bool PuzzleRequested()
+	// the parameter of the last scene change the game asked for
+	static ChangeSceneParamBase ChangeParam()
 	{
 		var param = typeof(SceneManager).GetField("m_change_param", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
-		return param.GetValue(AbstractManager<SceneManager>.GetInstance()) is ChangeSceneParamBase p && p.next_scene_type == SceneManager.eSceneType.Puzzle;
+		return param.GetValue(AbstractManager<SceneManager>.GetInstance()) as ChangeSceneParamBase;
+	}
+
+	static bool PuzzleRequested()
+	{
+		return ChangeParam() is ChangeSceneParamBase p && p.next_scene_type == SceneManager.eSceneType.Puzzle;
 	}
 
 	// from the field to the stage select of stage 1-2 (after the start's notice)
@@ -49,6 +55,24 @@ public class FieldTests
 		Assert.Contains("ButtonSapphire/Need \"10", screen);
 		Assert.False(GameObject.Find("ButtonStar").GetComponent<CommonButton>().IsTouchable);
 		return run;
+	}
+
+	[Fact]
+	public void ExampleShowsTheStageSolvedWithoutSpendingHearts()
+	{
+		using (var run = Revisit(0, 1))
+		{
+			var req = Requests(run);
+			OpenStageSelect(run);
+			run.Tap("ButtonExample");
+			run.Tap("ButtonFree");
+			run.WaitFor(PuzzleRequested, "the change to the Puzzle");
+			var param = (ChangeSceneParamField)ChangeParam();
+			Assert.Equal(PuzzleConfig.eMode.HELP, param.play_mode);
+			Assert.Equal(2, param.stg_id);
+			Assert.False(Requested(req, "stage/play.php"));
+			Assert.Equal(5, PlayData.PlayerData.NowStamina);
+		}
 	}
 
 	[Fact]
