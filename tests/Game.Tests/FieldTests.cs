@@ -6,6 +6,294 @@ using Xunit;
 
 public class FieldTests
 {
+	[Fact]
+	public void FieldShowsOpenWorldsCloudsCharaAndStatus()
+	{
+		using (var run = new GameRun())
+		{
+			var req = Requests(run);
+			run.RegisterAndLogin();
+			run.WaitFor(() => Find("Chara/c_0001(Clone)") && Find("World02/fld_cloud(Clone)") && AbstractManager<MenuStatusBar>.GetInstance().IsOpen, "the map and the status bar");
+			Assert.True(Requested(req, "user/get_playing_info.php"));
+			string screen = run.Player.Screen();
+			Assert.Contains("World01/Buttons/fld_btn_stg(Clone) sprite=fld_btn_blue", screen);
+			Assert.Equal(3, FindAll<StageButton>().Count(b => b.transform.parent.parent.name == "World01"));
+			Assert.NotNull(FindAll<BarrierButton>().Single());
+			Assert.False(Find("World01/fld_cloud(Clone)"));
+			Assert.Contains("Stamina/Label \"5\"", screen);
+			Assert.Contains("Coin/Label \"500\"", screen);
+			Assert.Contains("Sapphire/Label \"30\"", screen);
+			Assert.Contains("Star/Label \"0\"", screen);
+		}
+	}
+
+	[Fact]
+	public void PrologueTutorialThenStageOnePlaysAndPuzzleOpens()
+	{
+		using (var run = new GameRun())
+		{
+			var req = Requests(run);
+			run.RegisterAndLogin();
+			run.WaitForScreen("TutorialPage_10010_01");
+			Assert.False(Requested(req, "stage/play.php"));
+			run.Tap("ButtonOK");
+			run.WaitFor(PuzzleRequested, "the change to the Puzzle");
+			Assert.Contains(req, s => s.StartsWith("POST /stage/play.php") && s.Contains("stage_masters_id=1"));
+			Assert.Equal(4, PlayData.PlayerData.NowStamina);
+		}
+	}
+
+	[Fact]
+	public void StageSelectAndPlay()
+	{
+		using (var run = Revisit(1, 1))
+		{
+			var req = Requests(run);
+			run.WaitFor(() => GameRun.Find<MenuNewsContent>() != null, "the notice");
+			run.Tap("ButtonYes");
+			TapField(run, 2);
+			run.WaitFor(() => GameRun.Find<MenuStageSelectMap>() != null, "the mini-map");
+			Assert.True(Requested(req, "stage/get_stage_info.php"));
+			run.Tap("ButtonSelect");
+			run.WaitForScreen("Mission3/Label \"Clear within 90 seconds\"");
+			Assert.True(System.IO.File.Exists(System.IO.Path.Combine(run.Sandbox, "GameData/Puzzle/Stage/stg_001_0002.bytes")));
+			run.Tap("Item1");
+			Assert.Equal(100, PlayData.PurchaseStatus.UseReservedCoin);
+			run.Tap("ButtonPlay");
+			run.WaitFor(PuzzleRequested, "the change to the Puzzle");
+			Assert.Contains(req, s => s.StartsWith("POST /stage/play.php") && s.Contains("stage_masters_id=2"));
+			Assert.Equal(4, PlayData.PlayerData.NowStamina);
+			Assert.Equal(400, PlayData.PurchaseStatus.CoinNum);
+		}
+	}
+
+	[Fact]
+	public void StartTasksShowNoticesThenTheDaysLoginBonus()
+	{
+		using (var run = Revisit(0, 1))
+		{
+			var req = Requests(run);
+			GameServer.User u = run.Server.Users.Values.Single();
+			u.last_login = DateTime.Parse(u.last_login).AddDays(-1).ToString("yyyy-MM-dd");
+			run.Reboot();
+			run.Tap("ButtonStart");
+			run.WaitFor(() => GameRun.Find<MenuNewsContent>() != null, "the notice");
+			Assert.True(Requested(req, "info/get_notice.php"));
+			Assert.Null(GameRun.Find<MenuLoginBonusContent>());
+			run.Tap("ButtonHide");
+			run.Tap("ButtonYes");
+			string screen = run.WaitForScreen("Day2/Get");
+			Assert.DoesNotContain("Day1/Get", screen);
+			Assert.Contains("Day1/Reward/Num", screen);
+			run.Tap("ButtonYes");
+			run.WaitFor(() => GameRun.Find<MenuLoginBonusContent>() == null, "the login bonus closed");
+			Restart(run);
+			run.Do("frames 120");
+			Assert.Null(GameRun.Find<MenuNewsContent>());
+			Assert.Null(GameRun.Find<MenuLoginBonusContent>());
+		}
+	}
+
+	[Fact]
+	public void LinkedUserSendsAPresentToAFriend()
+	{
+		using (var run = Revisit(0, 1))
+		{
+			using (var http = new System.Net.Http.HttpClient())
+			{
+				foreach (string body in new[] { "user_masters_id=99&key=k", "user_masters_id=99&key=k&account_type=1&account_id=fb-2" })
+					http.PostAsync(run.Server.BaseUrl + (body.Length < 30 ? "user/login.php" : "user/link_other_account.php"),
+						new System.Net.Http.StringContent(body, System.Text.Encoding.UTF8, "application/x-www-form-urlencoded")).Result.EnsureSuccessStatusCode();
+			}
+			var req = Requests(run);
+			run.Reboot();
+			try
+			{
+				FB.SetAccountForTest("fb-1", "Fay", "token", DateTime.UtcNow.AddDays(1));
+				run.Tap("ButtonConvert");
+				run.Tap("ButtonFacebook");
+				run.WaitFor(() => PlayData.SNSStatus.AccountType == SNSStatus.eAccountType.FACE_BOOK, "the Facebook link");
+				run.Tap("ButtonClose");
+				run.Tap("ButtonStart");
+				run.WaitForField();
+				run.WaitFor(() => GameRun.Find<MenuNewsContent>() != null, "the notice");
+				run.Tap("ButtonYes");
+				run.WaitForScreen("ConvObj00/Name \"Player\"");
+				Assert.True(Requested(req, "present/get_friend_list.php"));
+				run.Tap("ButtonSend");
+				run.WaitForScreen("\"Send a heart to Player?\"");
+				run.Tap("ButtonYes");
+				run.WaitFor(() => PlayData.PlayerData.PresentSendType == APIStructures.ePresentSendType.SENT, "the present sent");
+				Assert.Contains(req, x => x.StartsWith("POST /present/send.php") && x.Contains("target_user_masters_id=99"));
+				Assert.Contains(run.Server.Users[99].mails, m => m.message == "Tester sent you a heart.");
+			}
+			finally { FB.SetAccountForTest(null, null, null, DateTime.MinValue); }
+		}
+	}
+
+	[Fact]
+	public void BarrierOpensByStarsAndUnlocksTheNextWorld()
+	{
+		using (var run = Revisit(1, 1, 2, 3))
+		{
+			var req = Requests(run);
+			run.WaitFor(() => GameRun.Find<MenuNewsContent>() != null, "the notice");
+			run.Tap("ButtonYes");
+			TapField(run, 4);
+			string screen = run.WaitForScreen("RemainStar \"Open!\"");
+			Assert.Contains("ButtonStar/Need \"3 stars\"", screen);
+			run.Tap("ButtonStar");
+			run.WaitForScreen("The gate has opened!");
+			Assert.True(Requested(req, "stage/open_gate.php"));
+			run.Tap("ButtonYes");
+			run.WaitForScreen("PlateWorldOpen/Icon texture=world_icon_002");
+			Assert.Contains("PlateWorldOpen/WorldName \"Star Hill\"", run.Player.Screen());
+			Assert.Equal(5, PlayData.StageStatus.CurPhase);
+			Assert.Equal(30, PlayData.PurchaseStatus.SapphireNum);
+			run.Tap("PlateWorldOpen");
+			run.WaitFor(() => CharaAt(5), "the hero at stage 2-1");
+			Assert.Equal(0, PlayData.StageStatus.OpenWorldNo);
+		}
+	}
+
+	[Fact]
+	public void WorldSelectListsOpenWorldsAndMovesTheMap()
+	{
+		using (var run = Revisit(1, 1, 2, 3, 4))
+		{
+			run.WaitFor(() => GameRun.Find<MenuNewsContent>() != null, "the notice");
+			run.Tap("ButtonYes");
+			MenuConveyor map = GameObject.Find("SceneField(Clone)/UI/Map").GetComponent<MenuConveyor>();
+			Assert.True(map.Position.y < -300, "the map starts at world 2: " + map.Position);
+			run.Tap("ButtonWorldSelect");
+			string screen = run.WaitForScreen("World2/Name \"Star Hill\"");
+			Assert.Contains("World1/Name \"First Forest\"", screen);
+			Assert.DoesNotContain("World2/Lock", screen);
+			Assert.False(AbstractManager<MenuStatusBar>.GetInstance().IsOpen);
+			run.Tap("World1");
+			run.WaitFor(() => map.Position.y > -200 && !FadeManager.IsFading(), "the map at world 1");
+			Assert.DoesNotContain("World1/Name", run.Player.Screen());
+			run.WaitFor(() => AbstractManager<MenuStatusBar>.GetInstance().IsOpen, "the status bar back");
+		}
+	}
+
+	[Fact]
+	public void StatusBarPlusButtonsOpenTheShopsAndTheHeartWindow()
+	{
+		using (var run = Revisit(0, 1))
+		{
+			run.WaitFor(() => GameRun.Find<MenuNewsContent>() != null, "the notice");
+			run.Tap("ButtonYes");
+			foreach (var plus in new[] { new[] { "Coin", "win_cnt_shop" }, new[] { "Stamina", "win_cnt_rcv_stam" }, new[] { "Sapphire", "win_cnt_AgeAuth" } })
+			{
+				run.WaitFor(() => CurrentMenuId() == null && AbstractManager<UIStateController>.GetInstance().IsPastClickInterval(), "no window");
+				run.Do("click " + plus[0] + "/ButtonPlus");
+				run.WaitFor(() => CurrentMenuId() == plus[1], plus[1]);
+				run.Tap("ButtonClose");
+			}
+		}
+	}
+
+	[Fact]
+	public void StatusBarHeartsRecoverWithTheTimer()
+	{
+		using (var run = Revisit(0, 1))
+		{
+			GameServer.User u = run.Server.Users.Values.Single();
+			u.heart = 4;
+			u.recovery_time = 3;
+			u.heart_at = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+			Restart(run);
+			run.WaitFor(() => AbstractManager<MenuStatusBar>.GetInstance().IsOpen, "the status bar");
+			string screen = run.Player.Screen();
+			Assert.Contains("Stamina/Label \"4\"", screen);
+			Assert.Matches("Stamina/Timer \"00:0[1-3]\"", screen);
+			run.WaitForScreen("Stamina/Label \"5\"", 600);
+		}
+	}
+
+	[Fact]
+	public void PlayWithoutHeartsIsRefused()
+	{
+		using (var run = Revisit(0, 1))
+		{
+			run.Server.Users.Values.Single().heart = 0;
+			Restart(run);
+			var req = Requests(run);
+			OpenStageSelect(run);
+			run.Tap("ButtonPlay");
+			run.WaitForScreen("\"No Hearts\"");
+			Assert.False(Requested(req, "stage/play.php"));
+			Assert.False(PuzzleRequested());
+		}
+	}
+
+	[Fact]
+	public void ItemBeyondTheCoinsShowsTheCoinWindowAndTheLayoutIsKept()
+	{
+		using (var run = Revisit(0, 1))
+		{
+			run.Server.Users.Values.Single().coin = 50;
+			Restart(run);
+			var req = Requests(run);
+			OpenStageSelect(run);
+			run.Tap("Item1");
+			run.WaitForScreen("\"Not Enough Coins\"");
+			Assert.Equal(0, PlayData.PurchaseStatus.UseReservedCoin);
+			run.Tap("ButtonClose");
+			run.WaitFor(() => !run.Player.Screen().Contains("Not Enough Coins"), "the coin window closed");
+			run.Tap("ButtonClose");
+			run.WaitFor(() => GameRun.Find<MenuStageSelect>() == null, "the stage select closed");
+			TapField(run, 2);
+			run.WaitFor(() => GameRun.Find<MenuStageSelectMap>() != null, "the mini-map again");
+			Assert.Equal(2, req.Count(x => x.StartsWith("POST /stage/get_stage_info.php")));
+			Assert.Equal(1, req.Count(x => x.StartsWith("GET ") && x.Contains("stg_001_0002.bytes")));
+		}
+	}
+
+	[Fact]
+	public void ExampleShowsTheStageSolvedWithoutSpendingHearts()
+	{
+		using (var run = Revisit(0, 1))
+		{
+			var req = Requests(run);
+			OpenStageSelect(run);
+			run.Tap("ButtonExample");
+			run.Tap("ButtonFree");
+			run.WaitFor(PuzzleRequested, "the change to the Puzzle");
+			var param = (ChangeSceneParamField)ChangeParam();
+			Assert.Equal(PuzzleConfig.eMode.HELP, param.play_mode);
+			Assert.Equal(2, param.stg_id);
+			Assert.False(Requested(req, "stage/play.php"));
+			Assert.Equal(5, PlayData.PlayerData.NowStamina);
+		}
+	}
+
+	[Fact]
+	public void GateOpensBySapphiresWhenStarsAreShort()
+	{
+		using (var run = OpenGateWindowShortOfStars(30))
+		{
+			run.Tap("ButtonSapphire");
+			run.WaitForScreen("The gate has opened!");
+			Assert.Equal(20, PlayData.PurchaseStatus.SapphireNum);
+			Assert.True(PlayData.StageStatus.IsOpenedBarrier(4));
+		}
+	}
+
+	[Fact]
+	public void GateIsRefusedWithTooFewSapphires()
+	{
+		using (var run = OpenGateWindowShortOfStars(5))
+		{
+			var req = Requests(run);
+			run.Tap("ButtonSapphire");
+			run.WaitForScreen("\"Not Enough Sapphires\"");
+			Assert.False(Requested(req, "stage/open_gate.php"));
+			Assert.False(PlayData.StageStatus.IsOpenedBarrier(4));
+		}
+	}
+
 	// the server's requests of this run, in order
 	static ConcurrentQueue<string> Requests(GameRun _run)
 	{
@@ -55,294 +343,6 @@ public class FieldTests
 		Assert.Contains("ButtonSapphire/Need \"10", screen);
 		Assert.False(GameObject.Find("ButtonStar").GetComponent<CommonButton>().IsTouchable);
 		return run;
-	}
-
-	[Fact]
-	public void ExampleShowsTheStageSolvedWithoutSpendingHearts()
-	{
-		using (var run = Revisit(0, 1))
-		{
-			var req = Requests(run);
-			OpenStageSelect(run);
-			run.Tap("ButtonExample");
-			run.Tap("ButtonFree");
-			run.WaitFor(PuzzleRequested, "the change to the Puzzle");
-			var param = (ChangeSceneParamField)ChangeParam();
-			Assert.Equal(PuzzleConfig.eMode.HELP, param.play_mode);
-			Assert.Equal(2, param.stg_id);
-			Assert.False(Requested(req, "stage/play.php"));
-			Assert.Equal(5, PlayData.PlayerData.NowStamina);
-		}
-	}
-
-	[Fact]
-	public void LinkedUserSendsAPresentToAFriend()
-	{
-		using (var run = Revisit(0, 1))
-		{
-			using (var http = new System.Net.Http.HttpClient())
-			{
-				foreach (string body in new[] { "user_masters_id=99&key=k", "user_masters_id=99&key=k&account_type=1&account_id=fb-2" })
-					http.PostAsync(run.Server.BaseUrl + (body.Length < 30 ? "user/login.php" : "user/link_other_account.php"),
-						new System.Net.Http.StringContent(body, System.Text.Encoding.UTF8, "application/x-www-form-urlencoded")).Result.EnsureSuccessStatusCode();
-			}
-			var req = Requests(run);
-			run.Reboot();
-			try
-			{
-				FB.SetAccountForTest("fb-1", "Fay", "token", DateTime.UtcNow.AddDays(1));
-				run.Tap("ButtonConvert");
-				run.Tap("ButtonFacebook");
-				run.WaitFor(() => PlayData.SNSStatus.AccountType == SNSStatus.eAccountType.FACE_BOOK, "the Facebook link");
-				run.Tap("ButtonClose");
-				run.Tap("ButtonStart");
-				run.WaitForField();
-				run.WaitFor(() => GameRun.Find<MenuNewsContent>() != null, "the notice");
-				run.Tap("ButtonYes");
-				run.WaitForScreen("ConvObj00/Name \"Player\"");
-				Assert.True(Requested(req, "present/get_friend_list.php"));
-				run.Tap("ButtonSend");
-				run.WaitForScreen("\"Send a heart to Player?\"");
-				run.Tap("ButtonYes");
-				run.WaitFor(() => PlayData.PlayerData.PresentSendType == APIStructures.ePresentSendType.SENT, "the present sent");
-				Assert.Contains(req, x => x.StartsWith("POST /present/send.php") && x.Contains("target_user_masters_id=99"));
-				Assert.Contains(run.Server.Users[99].mails, m => m.message == "Tester sent you a heart.");
-			}
-			finally { FB.SetAccountForTest(null, null, null, DateTime.MinValue); }
-		}
-	}
-
-	[Fact]
-	public void StatusBarPlusButtonsOpenTheShopsAndTheHeartWindow()
-	{
-		using (var run = Revisit(0, 1))
-		{
-			run.WaitFor(() => GameRun.Find<MenuNewsContent>() != null, "the notice");
-			run.Tap("ButtonYes");
-			foreach (var plus in new[] { new[] { "Coin", "win_cnt_shop" }, new[] { "Stamina", "win_cnt_rcv_stam" }, new[] { "Sapphire", "win_cnt_AgeAuth" } })
-			{
-				run.WaitFor(() => CurrentMenuId() == null && AbstractManager<UIStateController>.GetInstance().IsPastClickInterval(), "no window");
-				run.Do("click " + plus[0] + "/ButtonPlus");
-				run.WaitFor(() => CurrentMenuId() == plus[1], plus[1]);
-				run.Tap("ButtonClose");
-			}
-		}
-	}
-
-	[Fact]
-	public void GateOpensBySapphiresWhenStarsAreShort()
-	{
-		using (var run = OpenGateWindowShortOfStars(30))
-		{
-			run.Tap("ButtonSapphire");
-			run.WaitForScreen("The gate has opened!");
-			Assert.Equal(20, PlayData.PurchaseStatus.SapphireNum);
-			Assert.True(PlayData.StageStatus.IsOpenedBarrier(4));
-		}
-	}
-
-	[Fact]
-	public void GateIsRefusedWithTooFewSapphires()
-	{
-		using (var run = OpenGateWindowShortOfStars(5))
-		{
-			var req = Requests(run);
-			run.Tap("ButtonSapphire");
-			run.WaitForScreen("\"Not Enough Sapphires\"");
-			Assert.False(Requested(req, "stage/open_gate.php"));
-			Assert.False(PlayData.StageStatus.IsOpenedBarrier(4));
-		}
-	}
-
-	[Fact]
-	public void PlayWithoutHeartsIsRefused()
-	{
-		using (var run = Revisit(0, 1))
-		{
-			run.Server.Users.Values.Single().heart = 0;
-			Restart(run);
-			var req = Requests(run);
-			OpenStageSelect(run);
-			run.Tap("ButtonPlay");
-			run.WaitForScreen("\"No Hearts\"");
-			Assert.False(Requested(req, "stage/play.php"));
-			Assert.False(PuzzleRequested());
-		}
-	}
-
-	[Fact]
-	public void ItemBeyondTheCoinsShowsTheCoinWindowAndTheLayoutIsKept()
-	{
-		using (var run = Revisit(0, 1))
-		{
-			run.Server.Users.Values.Single().coin = 50;
-			Restart(run);
-			var req = Requests(run);
-			OpenStageSelect(run);
-			run.Tap("Item1");
-			run.WaitForScreen("\"Not Enough Coins\"");
-			Assert.Equal(0, PlayData.PurchaseStatus.UseReservedCoin);
-			run.Tap("ButtonClose");
-			run.WaitFor(() => !run.Player.Screen().Contains("Not Enough Coins"), "the coin window closed");
-			run.Tap("ButtonClose");
-			run.WaitFor(() => GameRun.Find<MenuStageSelect>() == null, "the stage select closed");
-			TapField(run, 2);
-			run.WaitFor(() => GameRun.Find<MenuStageSelectMap>() != null, "the mini-map again");
-			Assert.Equal(2, req.Count(x => x.StartsWith("POST /stage/get_stage_info.php")));
-			Assert.Equal(1, req.Count(x => x.StartsWith("GET ") && x.Contains("stg_001_0002.bytes")));
-		}
-	}
-
-	[Fact]
-	public void StatusBarHeartsRecoverWithTheTimer()
-	{
-		using (var run = Revisit(0, 1))
-		{
-			GameServer.User u = run.Server.Users.Values.Single();
-			u.heart = 4;
-			u.recovery_time = 3;
-			u.heart_at = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
-			Restart(run);
-			run.WaitFor(() => AbstractManager<MenuStatusBar>.GetInstance().IsOpen, "the status bar");
-			string screen = run.Player.Screen();
-			Assert.Contains("Stamina/Label \"4\"", screen);
-			Assert.Matches("Stamina/Timer \"00:0[1-3]\"", screen);
-			run.WaitForScreen("Stamina/Label \"5\"", 600);
-		}
-	}
-
-	[Fact]
-	public void WorldSelectListsOpenWorldsAndMovesTheMap()
-	{
-		using (var run = Revisit(1, 1, 2, 3, 4))
-		{
-			run.WaitFor(() => GameRun.Find<MenuNewsContent>() != null, "the notice");
-			run.Tap("ButtonYes");
-			MenuConveyor map = GameObject.Find("SceneField(Clone)/UI/Map").GetComponent<MenuConveyor>();
-			Assert.True(map.Position.y < -300, "the map starts at world 2: " + map.Position);
-			run.Tap("ButtonWorldSelect");
-			string screen = run.WaitForScreen("World2/Name \"Star Hill\"");
-			Assert.Contains("World1/Name \"First Forest\"", screen);
-			Assert.DoesNotContain("World2/Lock", screen);
-			Assert.False(AbstractManager<MenuStatusBar>.GetInstance().IsOpen);
-			run.Tap("World1");
-			run.WaitFor(() => map.Position.y > -200 && !FadeManager.IsFading(), "the map at world 1");
-			Assert.DoesNotContain("World1/Name", run.Player.Screen());
-			run.WaitFor(() => AbstractManager<MenuStatusBar>.GetInstance().IsOpen, "the status bar back");
-		}
-	}
-
-	[Fact]
-	public void StartTasksShowNoticesThenTheDaysLoginBonus()
-	{
-		using (var run = Revisit(0, 1))
-		{
-			var req = Requests(run);
-			GameServer.User u = run.Server.Users.Values.Single();
-			u.last_login = DateTime.Parse(u.last_login).AddDays(-1).ToString("yyyy-MM-dd");
-			run.Reboot();
-			run.Tap("ButtonStart");
-			run.WaitFor(() => GameRun.Find<MenuNewsContent>() != null, "the notice");
-			Assert.True(Requested(req, "info/get_notice.php"));
-			Assert.Null(GameRun.Find<MenuLoginBonusContent>());
-			run.Tap("ButtonHide");
-			run.Tap("ButtonYes");
-			string screen = run.WaitForScreen("Day2/Get");
-			Assert.DoesNotContain("Day1/Get", screen);
-			Assert.Contains("Day1/Reward/Num", screen);
-			run.Tap("ButtonYes");
-			run.WaitFor(() => GameRun.Find<MenuLoginBonusContent>() == null, "the login bonus closed");
-			Restart(run);
-			run.Do("frames 120");
-			Assert.Null(GameRun.Find<MenuNewsContent>());
-			Assert.Null(GameRun.Find<MenuLoginBonusContent>());
-		}
-	}
-
-	[Fact]
-	public void BarrierOpensByStarsAndUnlocksTheNextWorld()
-	{
-		using (var run = Revisit(1, 1, 2, 3))
-		{
-			var req = Requests(run);
-			run.WaitFor(() => GameRun.Find<MenuNewsContent>() != null, "the notice");
-			run.Tap("ButtonYes");
-			TapField(run, 4);
-			string screen = run.WaitForScreen("RemainStar \"Open!\"");
-			Assert.Contains("ButtonStar/Need \"3 stars\"", screen);
-			run.Tap("ButtonStar");
-			run.WaitForScreen("The gate has opened!");
-			Assert.True(Requested(req, "stage/open_gate.php"));
-			run.Tap("ButtonYes");
-			run.WaitForScreen("PlateWorldOpen/Icon texture=world_icon_002");
-			Assert.Contains("PlateWorldOpen/WorldName \"Star Hill\"", run.Player.Screen());
-			Assert.Equal(5, PlayData.StageStatus.CurPhase);
-			Assert.Equal(30, PlayData.PurchaseStatus.SapphireNum);
-			run.Tap("PlateWorldOpen");
-			run.WaitFor(() => CharaAt(5), "the hero at stage 2-1");
-			Assert.Equal(0, PlayData.StageStatus.OpenWorldNo);
-		}
-	}
-
-	[Fact]
-	public void StageSelectAndPlay()
-	{
-		using (var run = Revisit(1, 1))
-		{
-			var req = Requests(run);
-			run.WaitFor(() => GameRun.Find<MenuNewsContent>() != null, "the notice");
-			run.Tap("ButtonYes");
-			TapField(run, 2);
-			run.WaitFor(() => GameRun.Find<MenuStageSelectMap>() != null, "the mini-map");
-			Assert.True(Requested(req, "stage/get_stage_info.php"));
-			run.Tap("ButtonSelect");
-			run.WaitForScreen("Mission3/Label \"Clear within 90 seconds\"");
-			Assert.True(System.IO.File.Exists(System.IO.Path.Combine(run.Sandbox, "GameData/Puzzle/Stage/stg_001_0002.bytes")));
-			run.Tap("Item1");
-			Assert.Equal(100, PlayData.PurchaseStatus.UseReservedCoin);
-			run.Tap("ButtonPlay");
-			run.WaitFor(PuzzleRequested, "the change to the Puzzle");
-			Assert.Contains(req, s => s.StartsWith("POST /stage/play.php") && s.Contains("stage_masters_id=2"));
-			Assert.Equal(4, PlayData.PlayerData.NowStamina);
-			Assert.Equal(400, PlayData.PurchaseStatus.CoinNum);
-		}
-	}
-
-	[Fact]
-	public void FieldShowsOpenWorldsCloudsCharaAndStatus()
-	{
-		using (var run = new GameRun())
-		{
-			var req = Requests(run);
-			run.RegisterAndLogin();
-			run.WaitFor(() => Find("Chara/c_0001(Clone)") && Find("World02/fld_cloud(Clone)") && AbstractManager<MenuStatusBar>.GetInstance().IsOpen, "the map and the status bar");
-			Assert.True(Requested(req, "user/get_playing_info.php"));
-			string screen = run.Player.Screen();
-			Assert.Contains("World01/Buttons/fld_btn_stg(Clone) sprite=fld_btn_blue", screen);
-			Assert.Equal(3, FindAll<StageButton>().Count(b => b.transform.parent.parent.name == "World01"));
-			Assert.NotNull(FindAll<BarrierButton>().Single());
-			Assert.False(Find("World01/fld_cloud(Clone)"));
-			Assert.Contains("Stamina/Label \"5\"", screen);
-			Assert.Contains("Coin/Label \"500\"", screen);
-			Assert.Contains("Sapphire/Label \"30\"", screen);
-			Assert.Contains("Star/Label \"0\"", screen);
-		}
-	}
-
-	[Fact]
-	public void PrologueTutorialThenStageOnePlaysAndPuzzleOpens()
-	{
-		using (var run = new GameRun())
-		{
-			var req = Requests(run);
-			run.RegisterAndLogin();
-			run.WaitForScreen("TutorialPage_10010_01");
-			Assert.False(Requested(req, "stage/play.php"));
-			run.Tap("ButtonOK");
-			run.WaitFor(PuzzleRequested, "the change to the Puzzle");
-			Assert.Contains(req, s => s.StartsWith("POST /stage/play.php") && s.Contains("stage_masters_id=1"));
-			Assert.Equal(4, PlayData.PlayerData.NowStamina);
-		}
 	}
 
 	// a user who has played before: registered (left at the prologue), given these clears on the server, then back
