@@ -12,6 +12,7 @@ public class PurchaseClient
     APIStructures.ProductInfoSapphire mRequestProduct;
     PurchaseInfo mPurchaseInfo;
     string[] mProductIdArray;
+    bool mIsUIStatePushed;
 
     public PurchaseClient( string[] _productIdArray )
     {
@@ -56,6 +57,7 @@ public class PurchaseClient
 
         // UI操作を無効化
         UIStateController.PushAndDisable();
+        this.mIsUIStatePushed = true;
         // 課金用のプロダクトIDを指定して初期化する
         PurchaseManager.GetInstance().Initialize( ( System.Action<bool> )( ( _result ) =>
         {
@@ -304,11 +306,22 @@ public class PurchaseClient
     private void OnCancelAddStone( WWWReceivedBaseModel _receive )
     {
         FileManager.DeleteSandbox( PurchaseInfo.TempFileName );
+        this.PopUIState();
     }
 
     private void ShowDialog( MenuUtil.CommonWindowSetting _setting )
     {
-        UIStateController.PopState();
+        this.PopUIState();
         MenuUtil.ShowMenu( _setting );
+    }
+
+    // Request で積んだ UI ステートは一度だけ戻す
+    private void PopUIState()
+    {
+        if ( this.mIsUIStatePushed )
+        {
+            this.mIsUIStatePushed = false;
+            UIStateController.PopState();
+        }
     }
 }
