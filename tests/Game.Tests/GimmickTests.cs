@@ -85,13 +85,12 @@ public class GimmickTests
 		_run.Tap("Button", b => b.transform.parent.name == "Item" + _id);
 	}
 
-	// an item with none left: the purchase window first, then its confirm and area selection
+	// an item with none left: the purchase window first, then the bought item's confirm and area selection
 	static void BuyAndUseItem(GameRun _run, int _id, params int[] _areas)
 	{
 		TapItem(_run, _id);
 		_run.Tap("ButtonBuy");
-		_run.WaitFor(() => PlayData.ItemInventory.GetItemNum(_id) == 3, "the bought items");
-		TapItem(_run, _id);
+		_run.WaitFor(() => PlayData.ItemInventory.GetItemNum(_id) == 3 && PuzzleManager.GetInstance().IsUsingItem, "the bought item in use");
 		for (int i = 0; i < _areas.Length; i += 2) _run.TapArea(_areas[i], _areas[i + 1]);
 		_run.Tap("ButtonUseItem");
 		_run.WaitIdle();
