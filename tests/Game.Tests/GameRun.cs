@@ -135,7 +135,7 @@ public sealed class GameRun : IDisposable
 	}
 
 	// from the Field: the stage button of that world and stage, the stage map, the stage select (its setup, e.g.
-	// submission items, then Play), until the puzzle has loaded
+	// submission items or the example, then Play unless the setup left it), until the puzzle has loaded
 	public void PlayStage(int _world, int _stage, Action _on_select = null)
 	{
 		WaitFor(() => StageButtonOf(_world, _stage) != null, "the stage button " + _world + "-" + _stage);
@@ -144,7 +144,7 @@ public sealed class GameRun : IDisposable
 		Tap("ButtonSelect");
 		WaitFor(() => Find<MenuStageSelect>() != null, "the stage select");
 		if (_on_select != null) _on_select();
-		Tap("ButtonPlay");
+		if (Find<MenuStageSelect>() != null) Tap("ButtonPlay");
 		WaitFor(() => PuzzleManager.GetInstance() != null && PuzzleManager.GetInstance().GetState() == PuzzleManager.State.Ready, "the puzzle");
 	}
 
@@ -157,11 +157,10 @@ public sealed class GameRun : IDisposable
 	}
 
 	// closes the opening plate and the windows that follow it (new gimmick and item windows, tutorial pages) until play
-	public void StartPlay()
+	public void StartPlay(bool _plate = true)
 	{
 		var pm = PuzzleManager.GetInstance();
-		WaitFor(() => Find<OpeningTitlePlate>() != null && Find<OpeningTitlePlate>().gameObject.activeInHierarchy, "the opening plate");
-		Do("click PlateOpening");
+		if (_plate) ClosePlate();
 		WaitFor(() => {
 			if (pm.GetState() == PuzzleManager.State.Play && Find<CommonWindow>() == null) return true;
 			foreach (string b in new[] { "ButtonOK", "ButtonYes" })
@@ -199,6 +198,13 @@ public sealed class GameRun : IDisposable
 	public void TurnStage(PuzzleConfig.TurnDirection _dir)
 	{
 		Do(_dir == PuzzleConfig.TurnDirection.Right ? "drag UI/Input 600 0 20 968" : "drag UI/Input -600 0 620 968");
+	}
+
+	// taps the opening plate away once it shows
+	public void ClosePlate()
+	{
+		WaitFor(() => Find<OpeningTitlePlate>() != null && Find<OpeningTitlePlate>().gameObject.activeInHierarchy, "the opening plate");
+		Do("click PlateOpening");
 	}
 
 	public void Dispose()

@@ -138,4 +138,90 @@ public class GimmickTests
 			Assert.Equal(200 - 80 - 4 * 8 - 2 * 10, run.Server.Users.Values.Single().stone);
 		}
 	}
+	[Fact]
+	public void SubmissionItemsTakeEffectAtTheStart()
+	{
+		using (var run = new GameRun())
+		{
+			run.RegisterOpenedTo(13);
+			run.PlayStage(3, 6, () => { run.Tap("Item1"); run.Tap("Item2"); });
+			run.StartPlay();
+			// one of the two jewels is gone and the jewel mission is met; the step limit is 5 steps longer
+			Assert.Single(Stage.PuzzleObjectList, x => x.ObjType == PuzzleConfig.PuzzleObjectType.Jewel);
+			Assert.True(PuzzleManager.GetInstance().IsAchievedMission(0));
+			Assert.Contains("Mission1/Label \"25\"", run.Player.Screen());
+			Assert.Equal(500 - 150 - 100, run.Server.Users.Values.Single().coin);
+		}
+	}
+
+	[Fact]
+	public void NewGimmickAndItemWindowsShowOnce()
+	{
+		using (var run = new GameRun())
+		{
+			run.RegisterOpenedTo(8);
+			run.PlayStage(3, 1);
+			run.ClosePlate();
+			run.WaitForScreen("A new gimmick appears!");
+			run.Tap("ButtonYes");
+			run.WaitForScreen("TutorialPage_01");
+			run.StartPlay(false);
+			Assert.True(PlayData.FlagStatus.SearchFlag(11010) && PlayData.FlagStatus.SearchFlag(20004));
+			// quit, start the game again: the flags were saved, the stage opens without them
+			run.Tap("ButtonPause");
+			run.Tap("ButtonQuit");
+			run.Tap("ButtonYes");
+			run.WaitForField();
+			run.Reboot();
+			run.Tap("ButtonStart");
+			run.WaitForField();
+			run.WaitFor(() => GameRun.Find<MenuNewsContent>() != null, "the notice");
+			run.Tap("ButtonClose");
+			run.PlayStage(3, 1);
+			run.ClosePlate();
+			run.WaitFor(() => PuzzleManager.GetInstance().GetState() == PuzzleManager.State.Play, "play");
+			Assert.Null(GameRun.Find<CommonWindow>());
+		}
+	}
+
+	[Fact]
+	public void PrologueGuidedPlayRefusesOtherMovesAndTurns()
+	{
+		using (var run = new GameRun())
+		{
+			run.RegisterAndLogin();
+			run.Tap("ButtonOK");
+			run.WaitFor(() => PuzzleManager.GetInstance() != null && PuzzleManager.GetInstance().IsTutorialPlay, "the prologue's stage");
+			run.ClosePlate();
+			run.WaitForScreen("TutorialPage_10040_01");
+			run.Tap("ButtonOK");
+			var pm = PuzzleManager.GetInstance();
+			run.WaitFor(() => pm.GetState() == PuzzleManager.State.Play && GameRun.Find<CommonWindow>() == null && !pm.IsRunningPuzzleTask, "the guided play");
+			// the guide asks for a walk to (5,5): another walk and a turn are refused
+			IntVector2 start = Stage.GetPlayerData().CurrentArea;
+			run.TapArea(4, 9);
+			run.TurnStage(PuzzleConfig.TurnDirection.Right);
+			run.Do("frames 30");
+			Assert.Equal(start, Stage.GetPlayerData().CurrentArea);
+			Assert.Equal(0, Stage.TurnNum);
+			Assert.Equal(0, pm.CountMoves);
+		}
+	}
+
+	[Fact]
+	public void ExamplePlaysTheStagesSolutionToTheDoor()
+	{
+		using (var run = new GameRun())
+		{
+			run.RegisterOpenedTo(8);
+			run.PlayStage(3, 1, () => { run.Tap("ButtonExample"); run.Tap("ButtonFree"); run.WaitFor(() => GameRun.Find<MenuStageSelect>() == null, "the stage select closed"); });
+			var pm = PuzzleManager.GetInstance();
+			Assert.Equal(PuzzleConfig.eMode.HELP, pm.Mode);
+			run.ClosePlate();
+			// the editor solution's three walks, one after the other, without a tap
+			run.WaitFor(() => pm.GetState() == PuzzleManager.State.Clear, "the clear");
+			Assert.Equal(3, pm.CountMove);
+			Assert.Equal(0, pm.CountTurn);
+		}
+	}
 }
