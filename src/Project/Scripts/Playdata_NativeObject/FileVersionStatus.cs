@@ -28,7 +28,7 @@ public class FileVersionStatus : IPlayData {
 	/// <returns></returns>
 	public bool IsExistsFile(string _file_name, int _version)
 	{
-		var data_optional = SearchData(_file_name.GetHashCode());
+		var data_optional = SearchData(HashFileName(_file_name));
 
 		return data_optional.IsValid ? data_optional.Value.version == _version : false;
 	}
@@ -46,7 +46,7 @@ public class FileVersionStatus : IPlayData {
 	/// </summary>
 	public void SetVersion(string _file_name, int _version)
 	{
-		var file_name_hash = _file_name.GetHashCode();
+		var file_name_hash = HashFileName(_file_name);
 
 		GameSaveData.FileVersionData new_data = new GameSaveData.FileVersionData();
 		new_data.file_name_hash = file_name_hash;
@@ -61,6 +61,16 @@ public class FileVersionStatus : IPlayData {
 			// あるなら更新
 			m_data[index] = new_data;
 		}
+	}
+
+	/// <summary>
+	/// ファイル名のハッシュ(セーブに残すので起動ごとに変わらない FNV-1a。string.GetHashCode は起動ごとに変わる)
+	/// </summary>
+	static int HashFileName(string _file_name)
+	{
+		uint hash = 2166136261;
+		foreach (char c in _file_name) { hash = (hash ^ c) * 16777619; }
+		return (int)hash;
 	}
 
 	/// <summary>
