@@ -294,6 +294,22 @@ public class FieldTests
 		}
 	}
 
+	[Fact]
+	public void BottomMenuOpensAndClosesAgainAndAgain()
+	{
+		using (var run = Revisit(0, 1))
+		{
+			run.WaitFor(() => GameRun.Find<MenuNewsContent>() != null, "the notice");
+			run.Tap("ButtonYes");
+			Animator anim = AbstractManager<MenuSetting>.GetInstance().GetComponent<Animator>();
+			foreach (bool open in new[] { true, false, true })
+			{
+				run.Tap("ButtonSettings");
+				run.WaitFor(() => anim.GetBool("Open") == open, open ? "the bottom menu open" : "the bottom menu closed");
+			}
+		}
+	}
+
 	// the server's requests of this run, in order
 	static ConcurrentQueue<string> Requests(GameRun _run)
 	{
