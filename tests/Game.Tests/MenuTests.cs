@@ -40,6 +40,62 @@ public class MenuTests
 		}
 	}
 
+	[Fact]
+	public void RankingsOfCrownsAndTheEventWithRewardsAndTheReplayOfTheTopPlay()
+	{
+		using (var run = FieldWithMenu())
+		{
+			GameServer.User me = run.Server.Users.Values.Single();
+			me.crowns = 12;
+			me.events[1] = new GameServer.EventRecord { moves = 9, rotation = 3, move = 4, gimmick = 2, history = "mine", at = me.crown_at = 1 };
+			GameServer.User rival = AddUser(run, "Rival");
+			rival.crowns = 20;
+			rival.events[1] = new GameServer.EventRecord { moves = 7, rotation = 2, move = 3, gimmick = 2, history = "R;L;R", at = 1 };
+			Tap(run, "ButtonRanking");
+			Tap(run, "ButtonCrown");
+			run.WaitForScreen("Root/Name \"Rival\"");
+			Assert.Equal(new[] { "1 crown Rival 20", "2 crown4 Tester 12" }, Rows<ScoreItemCrown>(run, "Root/Rank", "Root/Crown", "Root/Name", "Root/Crowns/Count"));
+			Assert.Contains("Player/Root/Crown sprite=crown4", run.Player.Screen());
+			Tap(run, "ButtonFriend");
+			Tap(run, "ButtonClose");
+			Tap(run, "ButtonClose");
+			run.WaitForScreen("\"Link a Facebook or Twitter account to see the rankings.\"");
+			Tap(run, "ButtonYes");
+			Tap(run, "ButtonRanking");
+			Tap(run, "ButtonEvent");
+			Tap(run, "ButtonToday");
+			run.WaitForScreen("ButtonPlayer/Root/Moves \"9 moves\"");
+			Assert.Equal(new[] { "1 Rival 7 moves", "2 Tester 9 moves" }, Rows<ScoreItem>(run, "Root/Rank", "Root/Name", "Root/Moves"));
+			Tap(run, "ButtonReward");
+			run.WaitForScreen("Range \"Rank 1\"");
+			Assert.Equal(new[] { "Rank 1 crown", "Rank 11 - 100 ", "Rank 2 - 3 crown4", "Rank 4 - 10 crown3" }, Rows<RankingRewardItem>(run, "Range", "Crown"));
+			Tap(run, "ButtonClose");
+			Tap(run, "ButtonReplay");
+			run.WaitForScreen("\"Watch this replay?\"");
+			Tap(run, "cmn_tex_win(Clone)/Root/ButtonYes");
+			var param = typeof(SceneManager).GetField("m_change_param", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+			run.WaitFor(() => param.GetValue(AbstractManager<SceneManager>.GetInstance()) is ChangeSceneParamField p && p.play_mode == PuzzleConfig.eMode.REPLAY
+				&& p.replay_text == "R;L;R" && p.stg_ctgr == StageConfig.eCategory.DAILY && p.stg_id == 1, "the change to the Puzzle in replay mode");
+		}
+	}
+
+	// the list's rows in order, each the given parts as the screen shows them (text or sprite name)
+	static string[] Rows<T>(GameRun _run, params string[] _parts) where T : Component
+	{
+		return UnityEngine.Object.FindObjectsOfType(typeof(T)).Cast<T>().Where(x => x.gameObject.activeInHierarchy && x.name.StartsWith("ConvObj"))
+			.Select(x => string.Join(" ", _parts.Select(p => x.transform.Find(p)).Select(t => t.GetComponent<UILabel>() != null ? t.GetComponent<UILabel>().text : t.GetComponent<UISprite>().spriteName)))
+			.OrderBy(r => r).ToArray();
+	}
+
+	// another player, registered on the server
+	internal static GameServer.User AddUser(GameRun _run, string _name)
+	{
+		var form = new System.Net.Http.FormUrlEncodedContent(new System.Collections.Generic.Dictionary<string, string> { { "user_name", _name }, { "avatar_no", "2001" } });
+		using (var http = new System.Net.Http.HttpClient())
+			http.PostAsync(_run.Server.BaseUrl + "user/create.php", form).Result.EnsureSuccessStatusCode();
+		return _run.Server.Users.Values.Single(u => u.name == _name);
+	}
+
 	// taps the button of the list row that shows the text
 	static void Click(GameRun _run, string _text, string _button)
 	{

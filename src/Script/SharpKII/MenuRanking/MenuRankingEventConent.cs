@@ -100,6 +100,7 @@ public class MenuRankingEventContent : MenuConveyorContentBase<EventRankerInfo,S
     private void OnClickButtonReplay( CommonButton.ClickArg _arg ) {
         MenuUtil.ShowMenu( new MenuUtil.CommonWindowSetting() { 
             text_id = "win_replay_confirm",
+            priority = MenuManager.ePriority.IMMEDIATE,
             win_type = CommonWindow.eWinType.YesClose, 
             on_setup = (MenuManager.MenuInfo _info) => {
                 var win = _info.menu as CommonWindow;
