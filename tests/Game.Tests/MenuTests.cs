@@ -79,6 +79,36 @@ public class MenuTests
 		}
 	}
 
+	[Fact]
+	public void OptionsTurnSoundOffSavedAndAppliedOpenTheLinksAndGoBackToTheTitle()
+	{
+		using (var run = FieldWithMenu())
+		{
+			Tap(run, "ButtonOption");
+			Tap(run, "KnobBGM");
+			Tap(run, "KnobSE");
+			string screen = run.WaitForScreen("KnobSE/Off");
+			Assert.Contains("KnobBGM/Off", screen);
+			var volumes = (float[])typeof(SoundManager).GetField("m_ctgr_volume", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(SoundManager.GetInstance());
+			Assert.Equal(0f, volumes[(int)SoundConfig.eCategory.BGM]);
+			Assert.Equal(0f, volumes[(int)SoundConfig.eCategory.SE]);
+			foreach (string button in new[] { "ButtonSupport", "ButtonPrivacyPolicy", "ButtonTOS" }) Tap(run, button);
+			Assert.Contains("http://game-support.example/contact/?id=", run.Log.ToString());
+			Assert.Contains("http://company.example/privacy_policy.html", run.Log.ToString());
+			Assert.Contains("http://game-support.example/contact/tou.php", run.Log.ToString());
+			Tap(run, "KnobTwitter");
+			run.WaitFor(() => AbstractManager<UIStateController>.GetInstance().IsPastClickInterval(), "the sign-in");
+			Assert.Contains("KnobTwitter/Off", run.Player.Screen());
+			Tap(run, "ButtonGotoTitle");
+			run.WaitFor(() => GameRun.Find<TitleManager>() != null, "the title");
+			run.Reboot();
+			Tap(run, "ButtonStart");
+			run.WaitForField();
+			Assert.False(PlayData.SettingStatus.IsPlayBGM);
+			Assert.False(PlayData.SettingStatus.IsPlaySE);
+		}
+	}
+
 	// the list's rows in order, each the given parts as the screen shows them (text or sprite name)
 	static string[] Rows<T>(GameRun _run, params string[] _parts) where T : Component
 	{
