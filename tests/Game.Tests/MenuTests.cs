@@ -109,6 +109,37 @@ public class MenuTests
 		}
 	}
 
+	[Fact]
+	public void HowToListsTheUnlockedTutorialsAndTurnsTheirPagesThenCodeAndPurchaseHistory()
+	{
+		using (var run = FieldWithMenu())
+		{
+			Tap(run, "ButtonOption");
+			foreach (string button in new[] { "ButtonRule", "ButtonPresentCode", "ButtonPurchaseInfo", "ButtonClose" }) Tap(run, button);
+			run.WaitForScreen("Subject \"How to Play\"");
+			Assert.Equal(new[] { "Doors", "How to Play", "Moving", "Pieces", "Star Missions", "Stars", "Turn Count", "Turning", "Water" }, Rows<MenuOptionHowToItem>(run, "Subject"));
+			Click(run, "How to Play");
+			string screen = run.WaitForScreen("TutorialPage_10035_01(Clone)/Text \"Turn the stage to move the hero.\"");
+			Assert.Contains("ButtonOK [tap]", screen);
+			Assert.DoesNotContain("ArrowLeft", screen);
+			Tap(run, "ArrowRight");
+			run.WaitFor(() => !run.Player.Screen().Contains("TutorialPage_10035_01"), "the first page turned");
+			Assert.Contains("TutorialPage_10035_02(Clone)/Text \"Reach the door to clear the stage.\"", run.Player.Screen());
+			Tap(run, "ArrowRight");
+			run.WaitFor(() => !run.Player.Screen().Contains("TutorialPage_10035_02"), "the second page turned");
+			screen = run.WaitForScreen("TutorialPage_10035_03(Clone)/Text");
+			Assert.DoesNotContain("ArrowRight", screen);
+			Tap(run, "ButtonOK");
+			run.WaitFor(() => GameRun.Find<MenuTutorialContent>() == null, "the tutorial closed");
+			Tap(run, "ButtonClose");
+			run.WaitForScreen("CodeSelf \"AAAA-BBBB-CCCC-DDDD\"");
+			Tap(run, "ButtonOK");
+			screen = run.WaitForScreen("SapphireFree \"30\"");
+			Assert.Contains("CoinFree \"500\"", screen);
+			Assert.Contains("SapphirePurchase \"0\"", screen);
+		}
+	}
+
 	// the list's rows in order, each the given parts as the screen shows them (text or sprite name)
 	static string[] Rows<T>(GameRun _run, params string[] _parts) where T : Component
 	{
@@ -126,12 +157,13 @@ public class MenuTests
 		return _run.Server.Users.Values.Single(u => u.name == _name);
 	}
 
-	// taps the button of the list row that shows the text
-	static void Click(GameRun _run, string _text, string _button)
+	// taps the list row that shows the text (or a button of that row)
+	static void Click(GameRun _run, string _text, string _button = null)
 	{
 		_run.WaitFor(() => Array.Exists(UnityEngine.Object.FindObjectsOfType(typeof(UILabel)), l => ((UILabel)l).text == _text), _text);
-		UILabel label = UnityEngine.Object.FindObjectsOfType(typeof(UILabel)).Cast<UILabel>().First(l => l.text == _text && l.transform.parent.parent.name.StartsWith("ConvObj"));
-		Tap(_run, label.transform.parent.parent.name + "/" + _button);
+		Transform row = UnityEngine.Object.FindObjectsOfType(typeof(UILabel)).Cast<UILabel>().First(l => l.text == _text).transform;
+		while (!row.name.StartsWith("ConvObj")) row = row.parent;
+		Tap(_run, row.name + (_button == null ? "" : "/" + _button));
 	}
 
 	// taps the button at the end of the path that takes touches now (the window on top: GameRun.Tap takes a name, and
