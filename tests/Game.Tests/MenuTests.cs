@@ -140,6 +140,19 @@ public class MenuTests
 		}
 	}
 
+	[Fact]
+	public void InviteSharesOnTwitterAndLineWithTheShareText()
+	{
+		using (var run = FieldWithMenu())
+		{
+			Tap(run, "ButtonInvite");
+			Tap(run, "ButtonTwitter");
+			Tap(run, "ButtonLINE");
+			Assert.Contains("OpenURL: https://twitter.com/intent/tweet?text=I%27m+playing+this+puzzle+game!", run.Log.ToString());
+			Assert.Contains("OpenURL: http://line.naver.jp/R/msg/text/?I%27m+playing+this+puzzle+game!", run.Log.ToString());
+		}
+	}
+
 	// the list's rows in order, each the given parts as the screen shows them (text or sprite name)
 	static string[] Rows<T>(GameRun _run, params string[] _parts) where T : Component
 	{
