@@ -153,6 +153,47 @@ public class MenuTests
 		}
 	}
 
+	[Fact]
+	public void EventRankingSelectorListsThePastEventsAndTheirRankings()
+	{
+		// the server's data with the event held now (3) after two closed ones (2, then 1)
+		string data = Path.Combine(Path.GetTempPath(), "menu-test-" + Guid.NewGuid().ToString("N"));
+		foreach (string file in Directory.GetFiles(Path.Combine(AppContext.BaseDirectory, "GameServerData"), "*", SearchOption.AllDirectories))
+		{
+			string to = Path.Combine(data, Path.GetRelativePath(Path.Combine(AppContext.BaseDirectory, "GameServerData"), file));
+			Directory.CreateDirectory(Path.GetDirectoryName(to));
+			File.Copy(file, to);
+		}
+		string master = File.ReadAllText(Path.Combine(data, "master.json"));
+		string row = master.Split('\n').Single(l => l.StartsWith("{\"id\": 1, \"layout_no\": 990001"));
+		Func<int, string, string, string> ev = (id, open, close) => row.TrimEnd(',', '\r').Replace("\"id\": 1,", "\"id\": " + id + ",").Replace("@now-7d", open).Replace("@now+7d", close);
+		File.WriteAllText(Path.Combine(data, "master.json"), master.Replace(row.TrimEnd('\r'), ev(1, "@now-21d", "@now-14d") + ",\n" + ev(2, "@now-14d", "@now-7d") + ",\n" + ev(3, "@now-7d", "@now+7d")));
+		var server = new GameServer.Server(data);
+		server.Start(0);
+		try
+		{
+			using (var run = FieldWithMenu(server))
+			{
+				AddUser(run, "Rival").events[2] = new GameServer.EventRecord { moves = 5, history = "L", at = 1 };
+				Tap(run, "ButtonRanking");
+				Tap(run, "ButtonEvent");
+				string screen = run.WaitForScreen("ButtonToday/Name \"Event 3\"");
+				Assert.Contains("ButtonPast1/Name \"Event 2\"", screen);
+				Assert.Contains("ButtonPast2/Name \"Event 1\"", screen);
+				Assert.DoesNotContain("ButtonPast3", screen);
+				Tap(run, "ButtonPast1");
+				run.WaitForScreen("Root/Name \"Rival\"");
+				Assert.Equal(new[] { "1 Rival 5 moves" }, Rows<ScoreItem>(run, "Root/Rank", "Root/Name", "Root/Moves"));
+				Assert.Contains("ButtonPlayer/Root/Moves \"--- moves\"", run.Player.Screen());
+			}
+		}
+		finally
+		{
+			server.Stop();
+			Directory.Delete(data, true);
+		}
+	}
+
 	// the list's rows in order, each the given parts as the screen shows them (text or sprite name)
 	static string[] Rows<T>(GameRun _run, params string[] _parts) where T : Component
 	{
@@ -197,9 +238,9 @@ public class MenuTests
 
 	// a new user who has played the prologue (stage 1 cleared on the server), back on the Field with its bottom
 	// menu opened
-	internal static GameRun FieldWithMenu()
+	internal static GameRun FieldWithMenu(GameServer.Server _server = null)
 	{
-		var run = new GameRun();
+		var run = new GameRun(_server);
 		run.RegisterAndLogin();
 		GameServer.User user = run.Server.Users.Values.Single();
 		user.clears[1] = new GameServer.Clear { moves = 5 };
