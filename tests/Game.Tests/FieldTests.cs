@@ -25,11 +25,208 @@ public class FieldTests
 		return param.GetValue(AbstractManager<SceneManager>.GetInstance()) is ChangeSceneParamBase p && p.next_scene_type == SceneManager.eSceneType.Puzzle;
 	}
 
+	// from the field to the stage select of stage 1-2 (after the start's notice)
+	static void OpenStageSelect(GameRun _run)
+	{
+		_run.WaitFor(() => GameRun.Find<MenuNewsContent>() != null, "the notice");
+		_run.Tap("ButtonYes");
+		TapField(_run, 2);
+		_run.WaitFor(() => GameRun.Find<MenuStageSelectMap>() != null, "the mini-map");
+		_run.Tap("ButtonSelect");
+		_run.WaitFor(() => GameRun.Find<MenuStageSelect>() != null, "the stage select");
+	}
+
+	// from the field to the gate window of world 1 (after the start's notice); stars short
+	static GameRun OpenGateWindowShortOfStars(int _sapphires)
+	{
+		GameRun run = Revisit(0, 1, 2, 3);
+		run.Server.Users.Values.Single().stone_free = _sapphires;
+		Restart(run);
+		run.WaitFor(() => GameRun.Find<MenuNewsContent>() != null, "the notice");
+		run.Tap("ButtonYes");
+		TapField(run, 4);
+		string screen = run.WaitForScreen("RemainStar \"3 more stars needed\"");
+		Assert.Contains("ButtonSapphire/Need \"10", screen);
+		Assert.False(GameObject.Find("ButtonStar").GetComponent<CommonButton>().IsTouchable);
+		return run;
+	}
+
+	[Fact]
+	public void StatusBarPlusButtonsOpenTheShopsAndTheHeartWindow()
+	{
+		using (var run = Revisit(0, 1))
+		{
+			run.WaitFor(() => GameRun.Find<MenuNewsContent>() != null, "the notice");
+			run.Tap("ButtonYes");
+			foreach (var plus in new[] { new[] { "Coin", "win_cnt_shop" }, new[] { "Stamina", "win_cnt_rcv_stam" }, new[] { "Sapphire", "win_cnt_AgeAuth" } })
+			{
+				run.WaitFor(() => CurrentMenuId() == null && AbstractManager<UIStateController>.GetInstance().IsPastClickInterval(), "no window");
+				run.Do("click " + plus[0] + "/ButtonPlus");
+				run.WaitFor(() => CurrentMenuId() == plus[1], plus[1]);
+				run.Tap("ButtonClose");
+			}
+		}
+	}
+
+	[Fact]
+	public void GateOpensBySapphiresWhenStarsAreShort()
+	{
+		using (var run = OpenGateWindowShortOfStars(30))
+		{
+			run.Tap("ButtonSapphire");
+			run.WaitForScreen("The gate has opened!");
+			Assert.Equal(20, PlayData.PurchaseStatus.SapphireNum);
+			Assert.True(PlayData.StageStatus.IsOpenedBarrier(4));
+		}
+	}
+
+	[Fact]
+	public void GateIsRefusedWithTooFewSapphires()
+	{
+		using (var run = OpenGateWindowShortOfStars(5))
+		{
+			var req = Requests(run);
+			run.Tap("ButtonSapphire");
+			run.WaitForScreen("\"Not Enough Sapphires\"");
+			Assert.False(Requested(req, "stage/open_gate.php"));
+			Assert.False(PlayData.StageStatus.IsOpenedBarrier(4));
+		}
+	}
+
+	[Fact]
+	public void PlayWithoutHeartsIsRefused()
+	{
+		using (var run = Revisit(0, 1))
+		{
+			run.Server.Users.Values.Single().heart = 0;
+			Restart(run);
+			var req = Requests(run);
+			OpenStageSelect(run);
+			run.Tap("ButtonPlay");
+			run.WaitForScreen("\"No Hearts\"");
+			Assert.False(Requested(req, "stage/play.php"));
+			Assert.False(PuzzleRequested());
+		}
+	}
+
+	[Fact]
+	public void ItemBeyondTheCoinsShowsTheCoinWindowAndTheLayoutIsKept()
+	{
+		using (var run = Revisit(0, 1))
+		{
+			run.Server.Users.Values.Single().coin = 50;
+			Restart(run);
+			var req = Requests(run);
+			OpenStageSelect(run);
+			run.Tap("Item1");
+			run.WaitForScreen("\"Not Enough Coins\"");
+			Assert.Equal(0, PlayData.PurchaseStatus.UseReservedCoin);
+			run.Tap("ButtonClose");
+			run.WaitFor(() => !run.Player.Screen().Contains("Not Enough Coins"), "the coin window closed");
+			run.Tap("ButtonClose");
+			run.WaitFor(() => GameRun.Find<MenuStageSelect>() == null, "the stage select closed");
+			TapField(run, 2);
+			run.WaitFor(() => GameRun.Find<MenuStageSelectMap>() != null, "the mini-map again");
+			Assert.Equal(2, req.Count(x => x.StartsWith("POST /stage/get_stage_info.php")));
+			Assert.Equal(1, req.Count(x => x.StartsWith("GET ") && x.Contains("stg_001_0002.bytes")));
+		}
+	}
+
+	[Fact]
+	public void StatusBarHeartsRecoverWithTheTimer()
+	{
+		using (var run = Revisit(0, 1))
+		{
+			GameServer.User u = run.Server.Users.Values.Single();
+			u.heart = 4;
+			u.recovery_time = 3;
+			u.heart_at = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+			Restart(run);
+			run.WaitFor(() => AbstractManager<MenuStatusBar>.GetInstance().IsOpen, "the status bar");
+			string screen = run.Player.Screen();
+			Assert.Contains("Stamina/Label \"4\"", screen);
+			Assert.Matches("Stamina/Timer \"00:0[1-3]\"", screen);
+			run.WaitForScreen("Stamina/Label \"5\"", 600);
+		}
+	}
+
+	[Fact]
+	public void WorldSelectListsOpenWorldsAndMovesTheMap()
+	{
+		using (var run = Revisit(1, 1, 2, 3, 4))
+		{
+			run.WaitFor(() => GameRun.Find<MenuNewsContent>() != null, "the notice");
+			run.Tap("ButtonYes");
+			MenuConveyor map = GameObject.Find("SceneField(Clone)/UI/Map").GetComponent<MenuConveyor>();
+			Assert.True(map.Position.y < -300, "the map starts at world 2: " + map.Position);
+			run.Tap("ButtonWorldSelect");
+			string screen = run.WaitForScreen("World2/Name \"Star Hill\"");
+			Assert.Contains("World1/Name \"First Forest\"", screen);
+			Assert.DoesNotContain("World2/Lock", screen);
+			Assert.False(AbstractManager<MenuStatusBar>.GetInstance().IsOpen);
+			run.Tap("World1");
+			run.WaitFor(() => map.Position.y > -200 && !FadeManager.IsFading(), "the map at world 1");
+			Assert.DoesNotContain("World1/Name", run.Player.Screen());
+			run.WaitFor(() => AbstractManager<MenuStatusBar>.GetInstance().IsOpen, "the status bar back");
+		}
+	}
+
+	[Fact]
+	public void StartTasksShowNoticesThenTheDaysLoginBonus()
+	{
+		using (var run = Revisit(0, 1))
+		{
+			var req = Requests(run);
+			GameServer.User u = run.Server.Users.Values.Single();
+			u.last_login = DateTime.Parse(u.last_login).AddDays(-1).ToString("yyyy-MM-dd");
+			run.Reboot();
+			run.Tap("ButtonStart");
+			run.WaitFor(() => GameRun.Find<MenuNewsContent>() != null, "the notice");
+			Assert.True(Requested(req, "info/get_notice.php"));
+			Assert.Null(GameRun.Find<MenuLoginBonusContent>());
+			run.Tap("ButtonHide");
+			run.Tap("ButtonYes");
+			string screen = run.WaitForScreen("Day2/Get");
+			Assert.DoesNotContain("Day1/Get", screen);
+			Assert.Contains("Day1/Reward/Num", screen);
+			run.Tap("ButtonYes");
+			run.WaitFor(() => GameRun.Find<MenuLoginBonusContent>() == null, "the login bonus closed");
+			Restart(run);
+			run.Do("frames 120");
+			Assert.Null(GameRun.Find<MenuNewsContent>());
+			Assert.Null(GameRun.Find<MenuLoginBonusContent>());
+		}
+	}
+
+	[Fact]
+	public void BarrierOpensByStarsAndUnlocksTheNextWorld()
+	{
+		using (var run = Revisit(1, 1, 2, 3))
+		{
+			var req = Requests(run);
+			run.WaitFor(() => GameRun.Find<MenuNewsContent>() != null, "the notice");
+			run.Tap("ButtonYes");
+			TapField(run, 4);
+			string screen = run.WaitForScreen("RemainStar \"Open!\"");
+			Assert.Contains("ButtonStar/Need \"3 stars\"", screen);
+			run.Tap("ButtonStar");
+			run.WaitForScreen("The gate has opened!");
+			Assert.True(Requested(req, "stage/open_gate.php"));
+			run.Tap("ButtonYes");
+			run.WaitForScreen("PlateWorldOpen/Icon texture=world_icon_002");
+			Assert.Contains("PlateWorldOpen/WorldName \"Star Hill\"", run.Player.Screen());
+			Assert.Equal(5, PlayData.StageStatus.CurPhase);
+			Assert.Equal(30, PlayData.PurchaseStatus.SapphireNum);
+			run.Tap("PlateWorldOpen");
+			run.WaitFor(() => CharaAt(5), "the hero at stage 2-1");
+			Assert.Equal(0, PlayData.StageStatus.OpenWorldNo);
+		}
+	}
+
 	[Fact]
 	public void StageSelectAndPlay()
 	{
-		GameServer.Server server;
-		using (var run = Revisit(out server, 1))
+		using (var run = Revisit(1, 1))
 		{
 			var req = Requests(run);
 			run.WaitFor(() => GameRun.Find<MenuNewsContent>() != null, "the notice");
@@ -48,7 +245,6 @@ public class FieldTests
 			Assert.Equal(4, PlayData.PlayerData.NowStamina);
 			Assert.Equal(400, PlayData.PurchaseStatus.CoinNum);
 		}
-		server.Stop();
 	}
 
 	[Fact]
@@ -88,28 +284,29 @@ public class FieldTests
 		}
 	}
 
-	// a user who has played before: registered in a first run (left at the prologue), given these clears on the
-	// server, then back from the title to the Field in a second run on the same sandbox; dispose the server after
-	static GameRun Revisit(out GameServer.Server _server, params int[] _cleared_world_ids)
+	// a user who has played before: registered (left at the prologue), given these clears on the server, then back
+	// from the title to the Field after a restart
+	static GameRun Revisit(int _mission_bits, params int[] _cleared_world_ids)
 	{
-		_server = new GameServer.Server();
-		_server.Start(0);
-		string sandbox = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
-		using (var first = new GameRun(_server, sandbox))
-		{
-			first.RegisterAndLogin();
-			first.WaitForScreen("TutorialPage_10010_01");
-		}
-		GameServer.User u = _server.Users.Values.Single();
+		var run = new GameRun();
+		run.RegisterAndLogin();
+		run.WaitForScreen("TutorialPage_10010_01");
+		GameServer.User u = run.Server.Users.Values.Single();
 		foreach (int id in _cleared_world_ids)
 		{
-			u.clears[id] = new GameServer.Clear { moves = 10, bits = 1 };
+			u.clears[id] = new GameServer.Clear { moves = 10, bits = _mission_bits };
 			u.latest_world = Math.Max(u.latest_world, id);
 		}
-		var run = new GameRun(_server, sandbox);
-		run.Tap("ButtonStart");
-		run.WaitForField();
+		Restart(run);
 		return run;
+	}
+
+	// the game started again, from the title to the Field
+	static void Restart(GameRun _run)
+	{
+		_run.Reboot();
+		_run.Tap("ButtonStart");
+		_run.WaitForField();
 	}
 
 	// taps the field button of that world_masters id
@@ -118,6 +315,22 @@ public class FieldTests
 		_run.WaitFor(() => FindAll<FieldButtonBase>().Any(b => b.ID == _world_masters_id), "field button " + _world_masters_id);
 		FindAll<FieldButtonBase>().First(b => b.ID == _world_masters_id).name = "Field" + _world_masters_id;
 		_run.Tap("Field" + _world_masters_id);
+	}
+
+	// the hero stands (full size) on the field button of that world_masters id
+	static bool CharaAt(int _world_masters_id)
+	{
+		GameObject chara = GameObject.Find("Scroll/Chara");
+		FieldButtonBase btn = FindAll<FieldButtonBase>().FirstOrDefault(b => b.ID == _world_masters_id);
+		return chara != null && btn != null && chara.transform.localScale.x == 58f
+			&& Mathf.Abs(chara.transform.position.x - btn.transform.position.x) < 1f && Mathf.Abs(chara.transform.position.y - btn.transform.position.y) < 50f;
+	}
+
+	// the id of the menu open on top (null when none)
+	static string CurrentMenuId()
+	{
+		var cur = typeof(MenuManager).GetField("m_cur_menu", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+		return (cur.GetValue(AbstractManager<MenuManager>.GetInstance()) as MenuManager.MenuInfo)?.id;
 	}
 
 	static T[] FindAll<T>() where T : UnityEngine.Object
