@@ -194,6 +194,21 @@ public class MenuTests
 		}
 	}
 
+	[Fact]
+	public void MailGoneFromTheServerShowsTheServersMessageAndKeepsTheList()
+	{
+		using (var run = FieldWithMenu())
+		{
+			Tap(run, "ButtonMail");
+			run.WaitForScreen("\"Mail 2/100\"");
+			run.Server.Users.Values.Single().mails.Clear();
+			Click(run, "Welcome!", "ButtonMail");
+			run.WaitForScreen("The mail is no longer available.");
+			Assert.Contains("Sapphire/Label \"30\"", run.Player.Screen());
+			Assert.NotNull(GameRun.Find<MailContent>());
+		}
+	}
+
 	// the list's rows in order, each the given parts as the screen shows them (text or sprite name)
 	static string[] Rows<T>(GameRun _run, params string[] _parts) where T : Component
 	{
