@@ -209,6 +209,42 @@ public class MenuTests
 		}
 	}
 
+	[Fact]
+	public void FacebookKnobLinksThenTheFriendRankingListsTheFriends()
+	{
+		using (var run = FieldWithMenu())
+		{
+			GameServer.User friend = AddUser(run, "Friend");
+			friend.account_type = 1;
+			friend.account_id = "fb-2";
+			friend.crowns = 3;
+			AddUser(run, "Stranger").crowns = 9;
+			Tap(run, "ButtonOption");
+			try
+			{
+				FB.SetAccountForTest("fb-1", "Fay", "token", DateTime.UtcNow.AddDays(1));
+				Tap(run, "KnobFacebook");
+				run.WaitForScreen("KnobFacebook/On");
+			}
+			finally { FB.SetAccountForTest(null, null, null, DateTime.MinValue); }
+			GameServer.User me = run.Server.Users.Values.First(u => u.name == "Tester");
+			Assert.Equal("fb-1", me.account_id);
+			me.present_send_type = 2;	// the day's present already sent
+			Tap(run, "ButtonYes");
+			run.WaitFor(() => GameRun.Find<TitleManager>() != null, "the title");
+			Tap(run, "ButtonStart");
+			run.WaitForField();
+			CloseWindows(run);
+			Tap(run, "ButtonSettings");
+			Tap(run, "ButtonRanking");
+			Tap(run, "ButtonCrown");
+			run.WaitForScreen("Root/Name \"Stranger\"");
+			Tap(run, "ButtonFriend");
+			run.WaitForScreen("ButtonFriend sprite=Gimmic_Button_03");
+			Assert.Equal(new[] { "1 Friend 3", "2 Tester 0" }, Rows<ScoreItemCrown>(run, "Root/Rank", "Root/Name", "Root/Crowns/Count"));
+		}
+	}
+
 	// the list's rows in order, each the given parts as the screen shows them (text or sprite name)
 	static string[] Rows<T>(GameRun _run, params string[] _parts) where T : Component
 	{
