@@ -19,10 +19,16 @@ public class FieldTests
 		return _q.Any(s => s.StartsWith("POST /" + _path));
 	}
 
-	static bool PuzzleRequested()
+	// the parameter of the last scene change the game asked for
+	static ChangeSceneParamBase ChangeParam()
 	{
 		var param = typeof(SceneManager).GetField("m_change_param", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
-		return param.GetValue(AbstractManager<SceneManager>.GetInstance()) is ChangeSceneParamBase p && p.next_scene_type == SceneManager.eSceneType.Puzzle;
+		return param.GetValue(AbstractManager<SceneManager>.GetInstance()) as ChangeSceneParamBase;
+	}
+
+	static bool PuzzleRequested()
+	{
+		return ChangeParam() is ChangeSceneParamBase p && p.next_scene_type == SceneManager.eSceneType.Puzzle;
 	}
 
 	// from the field to the stage select of stage 1-2 (after the start's notice)
@@ -49,6 +55,61 @@ public class FieldTests
 		Assert.Contains("ButtonSapphire/Need \"10", screen);
 		Assert.False(GameObject.Find("ButtonStar").GetComponent<CommonButton>().IsTouchable);
 		return run;
+	}
+
+	[Fact]
+	public void ExampleShowsTheStageSolvedWithoutSpendingHearts()
+	{
+		using (var run = Revisit(0, 1))
+		{
+			var req = Requests(run);
+			OpenStageSelect(run);
+			run.Tap("ButtonExample");
+			run.Tap("ButtonFree");
+			run.WaitFor(PuzzleRequested, "the change to the Puzzle");
+			var param = (ChangeSceneParamField)ChangeParam();
+			Assert.Equal(PuzzleConfig.eMode.HELP, param.play_mode);
+			Assert.Equal(2, param.stg_id);
+			Assert.False(Requested(req, "stage/play.php"));
+			Assert.Equal(5, PlayData.PlayerData.NowStamina);
+		}
+	}
+
+	[Fact]
+	public void LinkedUserSendsAPresentToAFriend()
+	{
+		using (var run = Revisit(0, 1))
+		{
+			using (var http = new System.Net.Http.HttpClient())
+			{
+				foreach (string body in new[] { "user_masters_id=99&key=k", "user_masters_id=99&key=k&account_type=1&account_id=fb-2" })
+					http.PostAsync(run.Server.BaseUrl + (body.Length < 30 ? "user/login.php" : "user/link_other_account.php"),
+						new System.Net.Http.StringContent(body, System.Text.Encoding.UTF8, "application/x-www-form-urlencoded")).Result.EnsureSuccessStatusCode();
+			}
+			var req = Requests(run);
+			run.Reboot();
+			try
+			{
+				FB.SetAccountForTest("fb-1", "Fay", "token", DateTime.UtcNow.AddDays(1));
+				run.Tap("ButtonConvert");
+				run.Tap("ButtonFacebook");
+				run.WaitFor(() => PlayData.SNSStatus.AccountType == SNSStatus.eAccountType.FACE_BOOK, "the Facebook link");
+				run.Tap("ButtonClose");
+				run.Tap("ButtonStart");
+				run.WaitForField();
+				run.WaitFor(() => GameRun.Find<MenuNewsContent>() != null, "the notice");
+				run.Tap("ButtonYes");
+				run.WaitForScreen("ConvObj00/Name \"Player\"");
+				Assert.True(Requested(req, "present/get_friend_list.php"));
+				run.Tap("ButtonSend");
+				run.WaitForScreen("\"Send a heart to Player?\"");
+				run.Tap("ButtonYes");
+				run.WaitFor(() => PlayData.PlayerData.PresentSendType == APIStructures.ePresentSendType.SENT, "the present sent");
+				Assert.Contains(req, x => x.StartsWith("POST /present/send.php") && x.Contains("target_user_masters_id=99"));
+				Assert.Contains(run.Server.Users[99].mails, m => m.message == "Tester sent you a heart.");
+			}
+			finally { FB.SetAccountForTest(null, null, null, DateTime.MinValue); }
+		}
 	}
 
 	[Fact]
