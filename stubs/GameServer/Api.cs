@@ -12,7 +12,7 @@ namespace GameServer
 	public partial class Server
 	{
 		// result codes of the game (ResCodeDefine)
-		const int KEY_NG = 8, NO_USER = 9, STONE_NOT_ENOUGH = 11, NO_MAIL = 12, HEART_SHORTAGE = 14, NO_PROGRESS = 16,
+		const int HEART_MAX = 7, KEY_NG = 8, NO_USER = 9, STONE_NOT_ENOUGH = 11, NO_MAIL = 12, HEART_SHORTAGE = 14, NO_PROGRESS = 16,
 			NOT_EXIST_ITEM = 18, SETTLEMENT_INVALID = 20, NO_STAGE_MASTER = 24, NO_WORLD_MASTER = 25, GATE_NO_PROGRESS = 27,
 			GATE_OPENED = 28, NO_GATE_MASTER = 29, STAR_NOT_ENOUGH = 30, EVENT_NOT_OPEN = 31, COIN_NOT_ENOUGH = 32, NO_DEFINE = 99;
 		const int NORMAL = 1, DAILY = 2;            // StageConfig.eCategory
@@ -204,8 +204,9 @@ namespace GameServer
 				return Obj("undo_num", u.undo_num, "user_stones", Stones(u));
 			}
 			case "shop/heart_recovery.php":
+				if (u.heart >= u.max_heart) throw new ApiError(HEART_MAX, "Your hearts are full.");
 				SpendStone(u, N(m_conf, "heart_recovery_stone"));
-				u.heart = Math.Max(u.heart, u.max_heart);
+				u.heart = u.max_heart;
 				return Obj("now_heart", u.heart, "user_stones", Stones(u));
 			case "item/buy_puzzle_item.php":
 			{
