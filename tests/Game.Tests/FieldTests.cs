@@ -25,6 +25,135 @@ public class FieldTests
 		return param.GetValue(AbstractManager<SceneManager>.GetInstance()) is ChangeSceneParamBase p && p.next_scene_type == SceneManager.eSceneType.Puzzle;
 	}
 
+	// from the field to the stage select of stage 1-2 (after the start's notice)
+	static void OpenStageSelect(GameRun _run)
+	{
+		_run.WaitFor(() => GameRun.Find<MenuNewsContent>() != null, "the notice");
+		_run.Tap("ButtonYes");
+		TapField(_run, 2);
+		_run.WaitFor(() => GameRun.Find<MenuStageSelectMap>() != null, "the mini-map");
+		_run.Tap("ButtonSelect");
+		_run.WaitFor(() => GameRun.Find<MenuStageSelect>() != null, "the stage select");
+	}
+
+	// from the field to the gate window of world 1 (after the start's notice); stars short
+	static GameRun OpenGateWindowShortOfStars(int _sapphires)
+	{
+		GameRun run = Revisit(0, 1, 2, 3);
+		run.Server.Users.Values.Single().stone_free = _sapphires;
+		Restart(run);
+		run.WaitFor(() => GameRun.Find<MenuNewsContent>() != null, "the notice");
+		run.Tap("ButtonYes");
+		TapField(run, 4);
+		string screen = run.WaitForScreen("RemainStar \"3 more stars needed\"");
+		Assert.Contains("ButtonSapphire/Need \"10", screen);
+		Assert.False(GameObject.Find("ButtonStar").GetComponent<CommonButton>().IsTouchable);
+		return run;
+	}
+
+	[Fact]
+	public void GateOpensBySapphiresWhenStarsAreShort()
+	{
+		using (var run = OpenGateWindowShortOfStars(30))
+		{
+			run.Tap("ButtonSapphire");
+			run.WaitForScreen("The gate has opened!");
+			Assert.Equal(20, PlayData.PurchaseStatus.SapphireNum);
+			Assert.True(PlayData.StageStatus.IsOpenedBarrier(4));
+		}
+	}
+
+	[Fact]
+	public void GateIsRefusedWithTooFewSapphires()
+	{
+		using (var run = OpenGateWindowShortOfStars(5))
+		{
+			var req = Requests(run);
+			run.Tap("ButtonSapphire");
+			run.WaitForScreen("\"Not Enough Sapphires\"");
+			Assert.False(Requested(req, "stage/open_gate.php"));
+			Assert.False(PlayData.StageStatus.IsOpenedBarrier(4));
+		}
+	}
+
+	[Fact]
+	public void PlayWithoutHeartsIsRefused()
+	{
+		using (var run = Revisit(0, 1))
+		{
+			run.Server.Users.Values.Single().heart = 0;
+			Restart(run);
+			var req = Requests(run);
+			OpenStageSelect(run);
+			run.Tap("ButtonPlay");
+			run.WaitForScreen("\"No Hearts\"");
+			Assert.False(Requested(req, "stage/play.php"));
+			Assert.False(PuzzleRequested());
+		}
+	}
+
+	[Fact]
+	public void ItemBeyondTheCoinsShowsTheCoinWindowAndTheLayoutIsKept()
+	{
+		using (var run = Revisit(0, 1))
+		{
+			run.Server.Users.Values.Single().coin = 50;
+			Restart(run);
+			var req = Requests(run);
+			OpenStageSelect(run);
+			run.Tap("Item1");
+			run.WaitForScreen("\"Not Enough Coins\"");
+			Assert.Equal(0, PlayData.PurchaseStatus.UseReservedCoin);
+			run.Tap("ButtonClose");
+			run.WaitFor(() => !run.Player.Screen().Contains("Not Enough Coins"), "the coin window closed");
+			run.Tap("ButtonClose");
+			run.WaitFor(() => GameRun.Find<MenuStageSelect>() == null, "the stage select closed");
+			TapField(run, 2);
+			run.WaitFor(() => GameRun.Find<MenuStageSelectMap>() != null, "the mini-map again");
+			Assert.Equal(2, req.Count(x => x.StartsWith("POST /stage/get_stage_info.php")));
+			Assert.Equal(1, req.Count(x => x.StartsWith("GET ") && x.Contains("stg_001_0002.bytes")));
+		}
+	}
+
+	[Fact]
+	public void StatusBarHeartsRecoverWithTheTimer()
+	{
+		using (var run = Revisit(0, 1))
+		{
+			GameServer.User u = run.Server.Users.Values.Single();
+			u.heart = 4;
+			u.recovery_time = 3;
+			u.heart_at = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+			Restart(run);
+			run.WaitFor(() => AbstractManager<MenuStatusBar>.GetInstance().IsOpen, "the status bar");
+			string screen = run.Player.Screen();
+			Assert.Contains("Stamina/Label \"4\"", screen);
+			Assert.Matches("Stamina/Timer \"00:0[1-3]\"", screen);
+			run.WaitForScreen("Stamina/Label \"5\"", 600);
+		}
+	}
+
+	[Fact]
+	public void WorldSelectListsOpenWorldsAndMovesTheMap()
+	{
+		using (var run = Revisit(1, 1, 2, 3, 4))
+		{
+			run.WaitFor(() => GameRun.Find<MenuNewsContent>() != null, "the notice");
+			run.Tap("ButtonYes");
+			MenuConveyor map = GameObject.Find("SceneField(Clone)/UI/Map").GetComponent<MenuConveyor>();
+			Assert.True(map.Position.y < -300, "the map starts at world 2: " + map.Position);
+			run.Tap("ButtonWorldSelect");
+			string screen = run.WaitForScreen("World2/Name \"Star Hill\"");
+			Assert.Contains("World1/Name \"First Forest\"", screen);
+			Assert.DoesNotContain("World2/Lock", screen);
+			Assert.False(AbstractManager<MenuStatusBar>.GetInstance().IsOpen);
+			run.Tap("World1");
+			run.WaitFor(() => map.Position.y > -200 && !FadeManager.IsFading(), "the map at world 1");
+			Assert.DoesNotContain("World1/Name", run.Player.Screen());
+			run.WaitFor(() => AbstractManager<MenuStatusBar>.GetInstance().IsOpen, "the status bar back");
+		}
+	}
+
 	[Fact]
 	public void StartTasksShowNoticesThenTheDaysLoginBonus()
 	{
@@ -44,9 +173,7 @@ public class FieldTests
 			Assert.Contains("Day1/Reward/Num", screen);
 			run.Tap("ButtonYes");
 			run.WaitFor(() => GameRun.Find<MenuLoginBonusContent>() == null, "the login bonus closed");
-			run.Reboot();
-			run.Tap("ButtonStart");
-			run.WaitForField();
+			Restart(run);
 			run.Do("frames 120");
 			Assert.Null(GameRun.Find<MenuNewsContent>());
 			Assert.Null(GameRun.Find<MenuLoginBonusContent>());
@@ -152,10 +279,16 @@ public class FieldTests
 			u.clears[id] = new GameServer.Clear { moves = 10, bits = _mission_bits };
 			u.latest_world = Math.Max(u.latest_world, id);
 		}
-		run.Reboot();
-		run.Tap("ButtonStart");
-		run.WaitForField();
+		Restart(run);
 		return run;
+	}
+
+	// the game started again, from the title to the Field
+	static void Restart(GameRun _run)
+	{
+		_run.Reboot();
+		_run.Tap("ButtonStart");
+		_run.WaitForField();
 	}
 
 	// taps the field button of that world_masters id
