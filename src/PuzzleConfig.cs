@@ -134,7 +134,7 @@ public class PuzzleConfig : IConfig
 
 	private static bool PZL_OBJ_DATA(CValue[] _args, ScriptInterpreter _owner, object _generic)
 	{
-		if (_args == null || _args.Length < 4) {
+		if (_args == null || _args.Length < 19) {
 			return false;
 		}
 		int idx = 0;
@@ -209,7 +209,7 @@ public class PuzzleConfig : IConfig
 
 	private static bool STAGE_SETTING(CValue[] _args, ScriptInterpreter _owner, object _generic)
 	{
-		if (_args == null || _args.Length < 1) {
+		if (_args == null || _args.Length < 2) {
 			return false;
 		}
 		PuzzleConfig config = (PuzzleConfig)_generic;
@@ -237,7 +237,7 @@ public class PuzzleConfig : IConfig
 
 	private static bool LAYOUT_DATA(CValue[] _args, ScriptInterpreter _owner, object _generic)
 	{
-		if (_args == null || _args.Length < 3) {
+		if (_args == null || _args.Length < 6) {
 			return false;
 		}
 		int idx = 0;
@@ -277,7 +277,7 @@ public class PuzzleConfig : IConfig
 
 	private static bool PZL_EFF_DATA(CValue[] _args, ScriptInterpreter _owner, object _generic)
 	{
-		if (_args == null || _args.Length < 8) {
+		if (_args == null || _args.Length < 9) {
 			return false;
 		}
 		int idx = 0;

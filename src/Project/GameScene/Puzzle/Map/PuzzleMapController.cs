@@ -30,7 +30,7 @@ public class PuzzleMapController : AbstractManager<PuzzleMapController> {
 	}
 
 	// ローカル変数
-	private int m_world;
+	private int m_world = -1;
 	private PuzzleMap	m_map;
 	private ParallaxObject[] m_parallax_obj = null;
 	private float m_stg_angle;

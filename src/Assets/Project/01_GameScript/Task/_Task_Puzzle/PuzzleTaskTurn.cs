@@ -427,6 +427,7 @@ public partial class PuzzleTask
 			request.OnReceivedResponseEvent = http_client.OnReceivedPostResult;
 			http_client.OnSuccessEvent = OnSuccess;
 			http_client.OnCancelEvent = OnCancel;
+			http_client.SetOfflineEvent(OnOffline);
             http_client.WWWPost(request, request, true, 1.0f);
 		}
 
@@ -737,6 +738,7 @@ public partial class PuzzleTask
 
 			http_client.OnSuccessEvent = _on_success;
 			http_client.OnCancelEvent = _on_cancel;
+			http_client.SetOfflineEvent(_on_offline);
             http_client.DontCheckMasterVersion = true;
             http_client.WWWPost(post, post, true, 1.0f);
 		}
