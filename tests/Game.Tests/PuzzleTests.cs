@@ -279,4 +279,19 @@ public class PuzzleTests
 			Assert.Equal(0, PSC.TurnNum);
 		}
 	}
+
+	[Fact]
+	public void ResultRetryPlaysTheStageAgainThroughStageSelect()
+	{
+		using (var run = Play(1))
+		{
+			TapCell(run, 8, 9);
+			run.Tap("ButtonRetry");
+			run.Tap("ButtonSelect");
+			run.Tap("ButtonPlay");
+			run.WaitFor(() => PM.GetState() == PuzzleManager.State.Play && !PM.IsRunningPuzzleTask && PM.CountMove == 0, "the stage again");
+			Assert.Equal(new IntVector2(2, 9), PlayerArea);
+			Assert.Equal(3, PlayData.PlayerData.NowStamina);
+		}
+	}
 }

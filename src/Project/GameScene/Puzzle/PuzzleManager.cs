@@ -567,8 +567,8 @@ public class PuzzleManager : SceneBase
 	/// <summary>フィールドに戻る</summary>
 	public void QuitPuzzle(bool _is_cleared, bool _is_next)
 	{
-		int world_masters_id = 0;
-		if (StageCategory == StageConfig.eCategory.NORMAL)
+		int world_masters_id = 0;	// 次へ:フィールドで次のステージを選ぶ
+		if (StageCategory == StageConfig.eCategory.NORMAL && _is_next)
 		{
 			WorldMasters world_mst = GameDataManager.StageConfig.SeachStageDataFromNormalStageMastersID(StageMastersID);
 			world_masters_id = world_mst != null ? world_mst.Id : 0;
