@@ -6,16 +6,6 @@ public class PuzzleTests
 	static PuzzleManager PM { get { return PuzzleManager.GetInstance(); } }
 	static PuzzleStageController PSC { get { return PuzzleStageController.GetInstance(); } }
 
-	// from the Field: the stage's button, its mini-map and Play on the stage select, until the opening plate shows
-	static void OpenStage(GameRun _run, int _stage)
-	{
-		StageButton(_stage).name = "Stage" + _stage;	// a name of its own, for the tap by path
-		_run.Tap("Stage" + _stage);
-		_run.Tap("ButtonSelect");
-		_run.Tap("ButtonPlay");
-		_run.WaitForScreen("UI/PlateOpening [tap]");
-	}
-
 	// the Field's button of stage 1-N
 	static UnityEngine.GameObject StageButton(int _stage)
 	{
@@ -23,35 +13,21 @@ public class PuzzleTests
 			&& b.transform.Find("Number").GetComponent<UILabel>().text == _stage.ToString()).gameObject;
 	}
 
-	// a new user past the prologue plays the stage: the opening plate tapped away, the puzzle takes input
+	// a new user past the prologue plays stage 1-N from the Field: the opening plate tapped away, the puzzle takes input
 	static GameRun Play(int _stage, System.Action<GameServer.User> _edit = null)
 	{
 		var run = new GameRun();
 		run.RegisterOpenedTo(System.Math.Max(_stage, 2), _edit);
-		OpenStage(run, _stage);
-		run.Tap("PlateOpening");
-		run.WaitFor(() => PM.GetState() == PuzzleManager.State.Play && !PM.IsRunningPuzzleTask, "the play");
+		run.PlayStage(1, _stage);
+		run.StartPlay();
 		return run;
 	}
 
-	// taps a cell of the unturned stage (cells of 58 px from the top-left of the 11 x 11 board, centred on the screen)
-	static void TapCell(GameRun _run, int _x, int _y)
-	{
-		_run.WaitFor(() => AbstractManager<UIStateController>.GetInstance().IsPastClickInterval(), "the click interval");
-		_run.Do("click UI/Input " + (30 + 58 * _x) + " " + (858 - 58 * _y));
-	}
-
-	static void WaitIdle(GameRun _run)
-	{
-		_run.WaitFor(() => (!PM.IsRunningPuzzleTask || PM.GetState() != PuzzleManager.State.Play) && PSC.GetState() == PuzzleStageController.State.Idle, "the stage at rest");
-	}
-
-	// a drag round the right of the centre: up turns the stage left, down turns it right
 	static void Turn(GameRun _run, bool _left)
 	{
 		_run.WaitFor(() => AbstractManager<UIStateController>.GetInstance().IsPastClickInterval(), "the click interval");
-		_run.Do("drag UI/Input 0 " + (_left ? 400 : -400) + " 520 568");
-		WaitIdle(_run);
+		_run.TurnStage(_left ? PuzzleConfig.TurnDirection.Left : PuzzleConfig.TurnDirection.Right);
+		_run.WaitIdle();
 	}
 
 	static IntVector2 PlayerArea { get { return PSC.GetPlayerData().CurrentArea; } }
@@ -62,8 +38,8 @@ public class PuzzleTests
 		using (var run = new GameRun())
 		{
 			run.RegisterOpenedTo(2);
-			OpenStage(run, 1);
-			string screen = run.Player.Screen();
+			run.PlayStage(1, 1);
+			string screen = run.WaitForScreen("UI/PlateOpening [tap]");
 			Assert.Contains("PlateOpening/ClearCond \"Reach the door\"", screen);
 			Assert.Contains("Mission0/Icon sprite=mission_icon_01", screen);
 			Assert.Contains("Mission0/Label \"2\"", screen);
@@ -84,13 +60,13 @@ public class PuzzleTests
 	{
 		using (var run = Play(1))
 		{
-			TapCell(run, 5, 3);
-			WaitIdle(run);
+			run.TapArea(5, 3);
+			run.WaitIdle();
 			Assert.Equal(new IntVector2(2, 9), PlayerArea);
 			Assert.Equal(0, PM.CountMove);
-			TapCell(run, 7, 9);
+			run.TapArea(7, 9);
 			run.WaitFor(() => PlayerArea == new IntVector2(7, 9), "the chara at (7,9)");
-			WaitIdle(run);
+			run.WaitIdle();
 			Assert.Equal(1, PM.CountMove);
 			Assert.Contains("Count/Move \"1\"", run.Player.Screen());
 		}
@@ -102,8 +78,7 @@ public class PuzzleTests
 		using (var run = Play(1))
 		{
 			// a drag round the centre past the threshold turns left; the chara falls to the new floor
-			run.Do("drag UI/Input 0 400 520 568");
-			WaitIdle(run);
+			Turn(run, true);
 			Assert.Equal(1, PSC.TurnNum);
 			Assert.Equal(new IntVector2(9, 9), PlayerArea);
 			string screen = run.Player.Screen();
@@ -112,7 +87,7 @@ public class PuzzleTests
 			Assert.Contains("Mission0/Label \"1\"", screen);
 			// a short fast flick the other way turns right
 			run.Do("drag UI/Input 0 -250 620 568");
-			WaitIdle(run);
+			run.WaitIdle();
 			Assert.Equal(0, PSC.TurnNum);
 			Assert.Equal(new IntVector2(1, 9), PlayerArea);
 			Assert.Equal(2, PM.CountTurn);
@@ -210,7 +185,7 @@ public class PuzzleTests
 		{
 			var posts = new System.Collections.Concurrent.ConcurrentQueue<string>();
 			run.Server.Log = x => posts.Enqueue(x);
-			TapCell(run, 8, 9);
+			run.TapArea(8, 9);
 			string screen = run.WaitForScreen("win_cnt_pzl_rst(Clone)/ButtonNext [tap]");
 			string post = posts.Single(x => x.StartsWith("POST /stage/result.php"));
 			Assert.Contains("stage_masters_id=2&", post);
@@ -233,9 +208,9 @@ public class PuzzleTests
 	{
 		using (var run = Play(1))
 		{
-			TapCell(run, 7, 9);
+			run.TapArea(7, 9);
 			run.WaitFor(() => PlayerArea == new IntVector2(7, 9), "the chara at (7,9)");
-			WaitIdle(run);
+			run.WaitIdle();
 			run.Tap("ButtonPause");
 			run.Tap("ButtonRetry");
 			run.WaitForScreen("Retry this puzzle?");
@@ -259,9 +234,9 @@ public class PuzzleTests
 	{
 		using (var run = Play(1))
 		{
-			TapCell(run, 7, 9);
+			run.TapArea(7, 9);
 			run.WaitFor(() => PlayerArea == new IntVector2(7, 9), "the chara at (7,9)");
-			WaitIdle(run);
+			run.WaitIdle();
 			Turn(run, true);
 			IntVector2 area = PlayerArea;
 			run.Reboot();
@@ -285,7 +260,7 @@ public class PuzzleTests
 	{
 		using (var run = Play(1))
 		{
-			TapCell(run, 8, 9);
+			run.TapArea(8, 9);
 			run.Tap("ButtonRetry");
 			run.Tap("ButtonSelect");
 			run.Tap("ButtonPlay");
