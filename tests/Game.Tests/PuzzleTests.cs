@@ -121,6 +121,12 @@ public class PuzzleTests
 			string screen = run.WaitForScreen("win_cnt_GameOver(Clone)/ButtonRetry [tap]");
 			Assert.Contains("UI/Life \"0\"", screen);
 			Assert.Equal(PuzzleManager.State.EmptyLife, PM.GetState());
+			// retry with a heart through the stage select: all lives back
+			run.Tap("ButtonRetry");
+			run.Tap("ButtonSelect");
+			run.Tap("ButtonPlay");
+			run.WaitFor(() => PM.GetState() == PuzzleManager.State.Play && !PM.IsRunningPuzzleTask, "the stage again");
+			Assert.Contains("UI/Life \"3\"", run.Player.Screen());
 		}
 	}
 
@@ -212,6 +218,10 @@ public class PuzzleTests
 			run.WaitFor(() => PlayerArea == new IntVector2(7, 9), "the chara at (7,9)");
 			run.WaitIdle();
 			run.Tap("ButtonPause");
+			run.WaitFor(() => GameRun.Find<MenuPuzzlePause>() != null, "the pause menu");
+			float time = PM.PlayTime;
+			run.Do("frames 60");
+			Assert.Equal(time, PM.PlayTime);
 			run.Tap("ButtonRetry");
 			run.WaitForScreen("Retry this puzzle?");
 			run.Tap("ButtonYes");
