@@ -207,6 +207,14 @@ public sealed class GameRun : IDisposable
 		Do("click PlateOpening");
 	}
 
+	// drags on the stage from one cell's centre to another's (a finger on a drag gimmick)
+	public void DragArea(int _x, int _y, int _to_x, int _to_y)
+	{
+		Vector3 from = ScreenOfArea(_x, _y), to = ScreenOfArea(_to_x, _to_y);
+		WaitFor(() => AbstractManager<UIStateController>.GetInstance().IsPastClickInterval(), "the click interval");
+		Do(FormattableString.Invariant($"drag UI/Input {to.x - from.x} {to.y - from.y} {from.x} {from.y}"));
+	}
+
 	public void Dispose()
 	{
 		Player.Dispose();

@@ -224,4 +224,29 @@ public class GimmickTests
 			Assert.Equal(0, pm.CountTurn);
 		}
 	}
+	[Fact]
+	public void DragGimmicksBallCarriesTheRiderMakerStretchesSwipeSlides()
+	{
+		using (var run = new GameRun())
+		{
+			run.RegisterOpenedTo(10);
+			run.PlayStage(3, 3);
+			run.StartPlay();
+			// the ball rolls after the finger with the hero on it
+			run.DragArea(2, 9, 4, 9);
+			run.WaitIdle();
+			Assert.Equal(PuzzleConfig.PuzzleObjectType.Ball, At(3, 9).ObjType);
+			Assert.Equal(new IntVector2(3, 8), Stage.GetPlayerData().CurrentArea);
+			// the block maker stretches its three blocks upward
+			run.DragArea(5, 9, 5, 6);
+			run.WaitIdle();
+			Assert.All(new[] { At(5, 8), At(5, 7), At(5, 6) }, x => Assert.Equal(131, x.ID));
+			// the swipe block slides along
+			run.DragArea(9, 9, 7, 9);
+			run.WaitIdle();
+			Assert.Null(At(9, 9));
+			Assert.Equal(PuzzleConfig.PuzzleObjectType.BlockSwipe, At(8, 9).ObjType);
+			Assert.Equal(3, PuzzleManager.GetInstance().CountGimmick);
+		}
+	}
 }
