@@ -249,4 +249,36 @@ public class GimmickTests
 			Assert.Equal(3, PuzzleManager.GetInstance().CountGimmick);
 		}
 	}
+	[Fact]
+	public void AreaEffectsIceSlideFlameBurnsWaterSwims()
+	{
+		using (var run = new GameRun())
+		{
+			run.RegisterOpenedTo(12);
+			run.PlayStage(3, 4);
+			run.StartPlay();
+			var pm = PuzzleManager.GetInstance();
+			// the ice floor is no stop: the hero slides over it to the block at its end
+			Assert.False(Stage.CanMoveArea(new IntVector2(7, 9)));
+			run.TapArea(9, 9);
+			run.WaitIdle();
+			Assert.Equal(new IntVector2(9, 9), Stage.GetPlayerData().CurrentArea);
+			// the fire block's flame burns the hero: a life lost, the walk undone
+			run.TapArea(3, 9);
+			run.WaitFor(() => pm.IsDeath(), "the burn");
+			run.WaitFor(() => !pm.IsDeath() && !pm.IsRunningPuzzleTask, "the undo");
+			Assert.Equal(new IntVector2(9, 9), Stage.GetPlayerData().CurrentArea);
+			// in the water stage the hero swims to a square with nothing under it
+			run.Tap("ButtonPause");
+			run.Tap("ButtonQuit");
+			run.Tap("ButtonYes");
+			run.WaitForField();
+			run.PlayStage(3, 5);
+			run.StartPlay();
+			Assert.True(Stage.CanMoveArea(new IntVector2(6, 8)));
+			run.TapArea(6, 8);
+			run.WaitIdle();
+			Assert.Equal(6, Stage.GetPlayerData().CurrentArea.x);
+		}
+	}
 }
