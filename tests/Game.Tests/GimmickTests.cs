@@ -281,4 +281,18 @@ public class GimmickTests
 			Assert.Equal(6, Stage.GetPlayerData().CurrentArea.x);
 		}
 	}
+	[Fact]
+	public void AutoClearPlaysTheSolutionAndClearsTheStage()
+	{
+		using (var run = new GameRun())
+		{
+			run.RegisterOpenedTo(8);
+			run.PlayStage(3, 1, () => { run.Tap("ButtonExample"); run.Tap("ButtonPay"); run.WaitFor(() => GameRun.Find<MenuStageSelect>() == null, "the stage select closed"); });
+			var pm = PuzzleManager.GetInstance();
+			Assert.Equal(PuzzleConfig.eMode.AUTO_CLEAR, pm.Mode);
+			run.ClosePlate();
+			run.WaitFor(() => pm.GetState() == PuzzleManager.State.Clear, "the clear");
+			run.WaitFor(() => run.Server.Users.Values.Single().clears.ContainsKey(8), "the clear recorded");
+		}
+	}
 }
