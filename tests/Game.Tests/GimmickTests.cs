@@ -23,6 +23,7 @@ public class GimmickTests
 			// a right turn drops the hero through the poison apple onto the spike: a life lost, the turn undone
 			run.TurnStage(PuzzleConfig.TurnDirection.Right);
 			run.WaitFor(() => pm.IsDeath(), "the death");
+			Assert.Equal(PuzzleManager.DeathType.DeathPoison, Stage.DeathType);
 			run.WaitIdle();
 			Assert.Equal(new IntVector2(7, 9), Stage.GetPlayerData().CurrentArea);
 			Assert.Equal("2", run.Player.Screen().Split('\n').First(l => l.Contains("UI/Life")).Split('"')[1]);
@@ -250,7 +251,7 @@ public class GimmickTests
 		}
 	}
 	[Fact]
-	public void AreaEffectsIceSlideFlameBurnsWaterSwims()
+	public void AreaEffectsShockIceFlameWaterCountdown()
 	{
 		using (var run = new GameRun())
 		{
@@ -258,6 +259,11 @@ public class GimmickTests
 			run.PlayStage(3, 4);
 			run.StartPlay();
 			var pm = PuzzleManager.GetInstance();
+			// a right turn drops the hero onto the electric block: its shock kills, the turn is undone
+			run.TurnStage(PuzzleConfig.TurnDirection.Right);
+			run.WaitFor(() => pm.IsDeath(), "the shock");
+			Assert.Equal(PuzzleManager.DeathType.DeathElectric, Stage.DeathType);
+			run.WaitFor(() => !pm.IsDeath() && !pm.IsRunningPuzzleTask, "the undo");
 			// the ice floor is no stop: the hero slides over it to the block at its end
 			Assert.False(Stage.CanMoveArea(new IntVector2(7, 9)));
 			run.TapArea(9, 9);
@@ -279,6 +285,15 @@ public class GimmickTests
 			run.TapArea(6, 8);
 			run.WaitIdle();
 			Assert.Equal(6, Stage.GetPlayerData().CurrentArea.x);
+			// the countdown block counts the turns down towards its own count of three
+			var countdown = Stage.PuzzleObjectList.Single(x => x.ObjType == PuzzleConfig.PuzzleObjectType.BlockCowntDown).PuzzleObject.LocalSharedParam;
+			int before = countdown.GetParamInt(PuzzleConfig.PuzzleObjectType.BlockCowntDown, GimmickEvent.GimmickCreateCountDown.PRM_BGN_COUNT);
+			Assert.True(before >= 10);
+			run.TurnStage(PuzzleConfig.TurnDirection.Right);
+			run.WaitIdle();
+			run.TurnStage(PuzzleConfig.TurnDirection.Left);
+			run.WaitIdle();
+			Assert.Equal(before - 2, countdown.GetParamInt(PuzzleConfig.PuzzleObjectType.BlockCowntDown, GimmickEvent.GimmickCreateCountDown.PRM_BGN_COUNT));
 		}
 	}
 	[Fact]
