@@ -310,4 +310,27 @@ public class GimmickTests
 			run.WaitFor(() => run.Server.Users.Values.Single().clears.ContainsKey(8), "the clear recorded");
 		}
 	}
+	[Fact]
+	public void ReplayOfTheTopEventPlayFromItsText()
+	{
+		using (var run = MenuTests.FieldWithMenu())
+		{
+			GameServer.User rival = MenuTests.AddUser(run, "Rival");
+			rival.events[1] = new GameServer.EventRecord { moves = 1, move = 1, history = "PZL_SLN_DATA_BGN 1\nPZL_SLN_DATA 2 8 9\n", at = 1 };
+			MenuTests.Tap(run, "ButtonRanking");
+			MenuTests.Tap(run, "ButtonEvent");
+			MenuTests.Tap(run, "ButtonToday");
+			run.WaitForScreen("Root/Name \"Rival\"");
+			MenuTests.Tap(run, "ButtonReplay");
+			run.WaitForScreen("\"Watch this replay?\"");
+			MenuTests.Tap(run, "cmn_tex_win(Clone)/Root/ButtonYes");
+			run.WaitFor(() => PuzzleManager.GetInstance() != null && PuzzleManager.GetInstance().GetState() == PuzzleManager.State.Ready, "the puzzle");
+			var pm = PuzzleManager.GetInstance();
+			Assert.Equal(PuzzleConfig.eMode.REPLAY, pm.Mode);
+			// the rival's one walk, over the blocks and the jewel, into the door
+			run.ClosePlate();
+			run.WaitFor(() => pm.GetState() == PuzzleManager.State.Clear, "the clear");
+			Assert.Equal(1, pm.CountMove);
+		}
+	}
 }
