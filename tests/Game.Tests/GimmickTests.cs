@@ -333,4 +333,22 @@ public class GimmickTests
 			Assert.Equal(1, pm.CountMove);
 		}
 	}
+	[Fact]
+	public void ItemPurchaseWithoutSapphiresAsksForSapphiresAndBuysNothing()
+	{
+		using (var run = new GameRun())
+		{
+			run.RegisterOpenedTo(13, u => { u.stone = 0; u.stone_free = 5; });
+			run.PlayStage(3, 6);
+			run.StartPlay();
+			TapItem(run, 4);
+			run.Tap("ButtonBuy");
+			run.WaitFor(() => GameRun.Find<CommonTextWindow>() != null, "the missing sapphires window");
+			run.Tap("ButtonClose");
+			run.WaitFor(() => GameRun.Find<CommonTextWindow>() == null, "the window closed");
+			Assert.Equal(0, PlayData.ItemInventory.GetItemNum(4));
+			Assert.False(PuzzleManager.GetInstance().IsUsingItem);
+			Assert.Equal(5, run.Server.Users.Values.Single().stone_free);
+		}
+	}
 }
