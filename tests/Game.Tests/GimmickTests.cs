@@ -12,7 +12,7 @@ public class GimmickTests
 	}
 
 	[Fact]
-	public void PickUpsOpenTheDoorAndSpikesKill()
+	public void PickUpsOpenTheDoorAndPoisonKills()
 	{
 		using (var run = new GameRun())
 		{
@@ -33,6 +33,7 @@ public class GimmickTests
 			Assert.True(pm.IsAchievedMission(0));
 		}
 	}
+
 	[Fact]
 	public void TapGimmicksGorgonWarpPropellerSwitchBreakHand()
 	{
@@ -42,7 +43,7 @@ public class GimmickTests
 			run.PlayStage(3, 2);
 			run.StartPlay();
 			var player = Stage.GetPlayerData();
-			// the gorgon's gaze petrifies the hero; a second tap closes its eye
+			// the gorgon's gaze petrifies the hero and closes its eye; opened again, it frees the hero
 			run.TapArea(0, 9);
 			run.WaitIdle();
 			Assert.True(player.IsPetrified);
@@ -78,6 +79,7 @@ public class GimmickTests
 			Assert.Equal(6, PuzzleManager.GetInstance().CountGimmick);
 		}
 	}
+
 	// taps the item bar's button of a puzzle item (named by the item, as the bar's copies share one name)
 	static void TapItem(GameRun _run, int _id)
 	{
@@ -139,6 +141,7 @@ public class GimmickTests
 			Assert.Equal(200 - 80 - 4 * 8 - 2 * 10, run.Server.Users.Values.Single().stone);
 		}
 	}
+
 	[Fact]
 	public void SubmissionItemsTakeEffectAtTheStart()
 	{
@@ -225,6 +228,7 @@ public class GimmickTests
 			Assert.Equal(0, pm.CountTurn);
 		}
 	}
+
 	[Fact]
 	public void DragGimmicksBallCarriesTheRiderMakerStretchesSwipeSlides()
 	{
@@ -250,6 +254,7 @@ public class GimmickTests
 			Assert.Equal(3, PuzzleManager.GetInstance().CountGimmick);
 		}
 	}
+
 	[Fact]
 	public void AreaEffectsShockIceFlameWaterCountdown()
 	{
@@ -296,6 +301,7 @@ public class GimmickTests
 			Assert.Equal(before - 2, countdown.GetParamInt(PuzzleConfig.PuzzleObjectType.BlockCowntDown, GimmickEvent.GimmickCreateCountDown.PRM_BGN_COUNT));
 		}
 	}
+
 	[Fact]
 	public void AutoClearPlaysTheSolutionAndClearsTheStage()
 	{
@@ -310,6 +316,7 @@ public class GimmickTests
 			run.WaitFor(() => run.Server.Users.Values.Single().clears.ContainsKey(8), "the clear recorded");
 		}
 	}
+
 	[Fact]
 	public void ReplayOfTheTopEventPlayFromItsText()
 	{
@@ -333,6 +340,7 @@ public class GimmickTests
 			Assert.Equal(1, pm.CountMove);
 		}
 	}
+
 	[Fact]
 	public void ItemPurchaseWithoutSapphiresAsksForSapphiresAndBuysNothing()
 	{
