@@ -213,7 +213,7 @@ public class GimmickTests
 	}
 
 	[Fact]
-	public void ExamplePlaysTheStagesSolutionToTheDoor()
+	public void ExamplePlaysTheStagesSolutionToTheDoorWithPause()
 	{
 		using (var run = new GameRun())
 		{
@@ -222,7 +222,15 @@ public class GimmickTests
 			var pm = PuzzleManager.GetInstance();
 			Assert.Equal(PuzzleConfig.eMode.HELP, pm.Mode);
 			run.ClosePlate();
-			// the editor solution's three walks, one after the other, without a tap
+			// the editor solution's three walks, one after the other, without a tap; its pause button stops it after
+			// the walk under way until the pause menu closes
+			run.WaitFor(() => pm.CountMove == 1, "the first walk");
+			run.Tap("ButtonPauseAS");
+			run.WaitFor(() => GameRun.Find<MenuPuzzlePause>() != null && !pm.IsRunningPuzzleTask, "the pause");
+			int moves = pm.CountMove;
+			run.Do("frames 120");
+			Assert.Equal(moves, pm.CountMove);
+			run.Tap("ButtonClose");
 			run.WaitFor(() => pm.GetState() == PuzzleManager.State.Clear, "the clear");
 			Assert.Equal(3, pm.CountMove);
 			Assert.Equal(0, pm.CountTurn);
