@@ -40,11 +40,11 @@ public class TaskManager
 	}
 
 	/// <summary>
-	/// 直列タスクが存在するか
+	/// 直列タスクが存在するか(実行中のタスクの後に待機しているもの)
 	/// </summary>
 	public bool IsExistSeriesTask
 	{
-		get { return IsRunning; }
+		get { return m_wait_list.Count > 0; }
 	}
 
 	/// <summary>
