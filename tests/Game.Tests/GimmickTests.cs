@@ -197,6 +197,8 @@ public class GimmickTests
 			run.Tap("ButtonOK");
 			run.WaitFor(() => PuzzleManager.GetInstance() != null && PuzzleManager.GetInstance().IsTutorialPlay, "the prologue's stage");
 			run.ClosePlate();
+			run.Tap("ButtonYes"); // the new gimmick: the ball, its page
+			run.Tap("ButtonOK");
 			run.WaitForScreen("TutorialPage_10040_01");
 			run.Tap("ButtonOK");
 			var pm = PuzzleManager.GetInstance();
@@ -209,6 +211,29 @@ public class GimmickTests
 			Assert.Equal(start, Stage.GetPlayerData().CurrentArea);
 			Assert.Equal(0, Stage.TurnNum);
 			Assert.Equal(0, pm.CountMoves);
+			// following the guide, each step once the guide asks for it (its pages closed as they come): two walks, a right
+			// turn, the jewel, two left turns, the door
+			IntVector2 move = new IntVector2(5, 5);
+			var turn = PuzzleConfig.TurnDirection.None;
+			pm.ChangeMoveConditonEvent += a => move = a;
+			pm.ChangeTurnConditonEvent += d => turn = d;
+			foreach (string step in new[] { "5 5", "1 5", "R", "3 5", "L", "L", "3 5" })
+			{
+				var dir = step == "R" ? PuzzleConfig.TurnDirection.Right : PuzzleConfig.TurnDirection.Left;
+				run.WaitFor(() => { run.StartPlay(false); return step.Length == 1 ? turn == dir : move == new IntVector2(step[0] - '0', step[2] - '0'); }, "the guide to " + step);
+				run.WaitIdle();
+				if (step.Length == 1) run.TurnStage(dir);
+				else run.TapArea(step[0] - '0', step[2] - '0');
+				run.WaitIdle();
+			}
+			run.WaitFor(() => pm.GetState() == PuzzleManager.State.Clear, "the clear");
+			Assert.DoesNotContain(Stage.PuzzleObjectList, x => x.ObjType == PuzzleConfig.PuzzleObjectType.Jewel);
+			// Next: the Field with stage 1 cleared, the hero walks to stage 2 and its stage map opens
+			run.Tap("ButtonNext");
+			run.WaitForField();
+			Assert.True(PlayData.StageStatus.IsClearNormalStage(1));
+			run.Tap("ButtonOK"); // the stars' page
+			run.WaitForScreen("win_stg_map(Clone)/Root/StageNo \"2\"");
 		}
 	}
 

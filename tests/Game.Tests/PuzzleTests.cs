@@ -44,14 +44,14 @@ public class PuzzleTests
 			Assert.Contains("Mission0/Icon sprite=mission_icon_01", screen);
 			Assert.Contains("Mission0/Label \"2\"", screen);
 			Assert.Contains("Mission1/Label \"10\"", screen);
-			Assert.Contains("UI/TurnLimit \"3\"", screen);
+			Assert.Contains("UI/TurnLimit \"4\"", screen);
 			Assert.Contains("UI/Life \"3\"", screen);
-			Assert.Equal(43, PSC.PuzzleObjectList.Count());
-			Assert.Equal(new IntVector2(2, 9), PlayerArea);
-			Assert.Equal(PuzzleConfig.PuzzleObjectType.Goal, PSC.GetPuzzleObjectDataArea(new IntVector2(8, 9), PuzzleConfig.Layer.Back).ObjType);
+			Assert.Equal(55, PSC.PuzzleObjectList.Count());
+			Assert.Equal(new IntVector2(4, 6), PlayerArea);
+			Assert.Equal(PuzzleConfig.PuzzleObjectType.Goal, PSC.GetPuzzleObjectDataArea(new IntVector2(5, 3), PuzzleConfig.Layer.Back).ObjType);
 			Assert.Equal(PuzzleManager.State.Ready, PM.GetState());
 			run.Tap("PlateOpening");
-			run.WaitFor(() => PM.GetState() == PuzzleManager.State.Play, "the play");
+			run.StartPlay(false); // after the ball's new gimmick pages
 		}
 	}
 
@@ -62,10 +62,10 @@ public class PuzzleTests
 		{
 			run.TapArea(5, 3);
 			run.WaitIdle();
-			Assert.Equal(new IntVector2(2, 9), PlayerArea);
+			Assert.Equal(new IntVector2(4, 6), PlayerArea);
 			Assert.Equal(0, PM.CountMove);
-			run.TapArea(7, 9);
-			run.WaitFor(() => PlayerArea == new IntVector2(7, 9), "the chara at (7,9)");
+			run.TapArea(1, 5);
+			run.WaitFor(() => PlayerArea == new IntVector2(1, 5), "the chara at (1,5)");
 			run.WaitIdle();
 			Assert.Equal(1, PM.CountMove);
 			Assert.Contains("Count/Move \"1\"", run.Player.Screen());
@@ -80,16 +80,16 @@ public class PuzzleTests
 			// a drag round the centre past the threshold turns left; the chara falls to the new floor
 			Turn(run, true);
 			Assert.Equal(1, PSC.TurnNum);
-			Assert.Equal(new IntVector2(9, 9), PlayerArea);
+			Assert.Equal(new IntVector2(6, 7), PlayerArea);
 			string screen = run.Player.Screen();
-			Assert.Contains("UI/TurnLimit \"2\"", screen);
+			Assert.Contains("UI/TurnLimit \"3\"", screen);
 			Assert.Contains("Count/Turn \"1\"", screen);
 			Assert.Contains("Mission0/Label \"1\"", screen);
 			// a short fast flick the other way turns right
 			run.Do("drag UI/Input 0 -250 620 568");
 			run.WaitIdle();
 			Assert.Equal(0, PSC.TurnNum);
-			Assert.Equal(new IntVector2(1, 9), PlayerArea);
+			Assert.Equal(new IntVector2(3, 6), PlayerArea);
 			Assert.Equal(2, PM.CountTurn);
 			Assert.Contains("Mission0/Label \"0\"", run.Player.Screen());
 			Assert.True(PM.IsAchievedMission(0));
@@ -140,6 +140,7 @@ public class PuzzleTests
 			Turn(run, true);
 			Turn(run, false);
 			Turn(run, true);
+			Turn(run, false);
 			run.WaitForScreen("ContinueConfirm/Root/ButtonSapphire [tap]");
 			Assert.Equal(PuzzleManager.State.TurnOver, PM.GetState());
 			run.Tap("ButtonSapphire");
@@ -167,6 +168,7 @@ public class PuzzleTests
 			Turn(run, true);
 			Turn(run, false);
 			Turn(run, true);
+			Turn(run, false);
 			run.Tap("ButtonSapphire");
 			run.WaitForScreen("Use 10 sapphires");
 			run.Tap("ButtonYes");
@@ -214,8 +216,8 @@ public class PuzzleTests
 	{
 		using (var run = Play(1))
 		{
-			run.TapArea(7, 9);
-			run.WaitFor(() => PlayerArea == new IntVector2(7, 9), "the chara at (7,9)");
+			run.TapArea(1, 5);
+			run.WaitFor(() => PlayerArea == new IntVector2(1, 5), "the chara at (1,5)");
 			run.WaitIdle();
 			run.Tap("ButtonPause");
 			run.WaitFor(() => GameRun.Find<MenuPuzzlePause>() != null, "the pause menu");
@@ -228,7 +230,7 @@ public class PuzzleTests
 			run.Tap("ButtonSelect");
 			run.Tap("ButtonPlay");
 			run.WaitFor(() => PM.GetState() == PuzzleManager.State.Play && !PM.IsRunningPuzzleTask && PM.CountMove == 0, "the stage again");
-			Assert.Equal(new IntVector2(2, 9), PlayerArea);
+			Assert.Equal(new IntVector2(4, 6), PlayerArea);
 			Assert.Equal(3, PlayData.PlayerData.NowStamina);
 			Assert.Null(GameRun.Find<MenuPuzzlePause>());
 			run.Tap("ButtonPause");
@@ -244,8 +246,8 @@ public class PuzzleTests
 	{
 		using (var run = Play(1))
 		{
-			run.TapArea(7, 9);
-			run.WaitFor(() => PlayerArea == new IntVector2(7, 9), "the chara at (7,9)");
+			run.TapArea(1, 5);
+			run.WaitFor(() => PlayerArea == new IntVector2(1, 5), "the chara at (1,5)");
 			run.WaitIdle();
 			Turn(run, true);
 			IntVector2 area = PlayerArea;
@@ -258,7 +260,7 @@ public class PuzzleTests
 			Assert.Equal(1, PSC.TurnNum);
 			Assert.Equal(1, PM.CountTurn);
 			Assert.Equal(1, PM.CountMove);
-			Assert.Contains("UI/TurnLimit \"2\"", run.Player.Screen());
+			Assert.Contains("UI/TurnLimit \"3\"", run.Player.Screen());
 			Turn(run, false);
 			Assert.Equal(2, PM.CountTurn);
 			Assert.Equal(0, PSC.TurnNum);
@@ -268,7 +270,7 @@ public class PuzzleTests
 	[Fact]
 	public void ResultRetryPlaysTheStageAgainThroughStageSelect()
 	{
-		using (var run = Play(1))
+		using (var run = Play(2))
 		{
 			run.TapArea(8, 9);
 			run.Tap("ButtonRetry");
