@@ -330,7 +330,19 @@ namespace GameServer
 				"user_puzzle_item_list", Items(u),
 				"user_stage_progress", Progress(u),
 				"login_bonus", Obj("bonus_flag", bonus_flag, "login_count", u.login_count, "continuity_login_count", u.continuity, "reward_masters_id", reward),
-				"event_ranking_log_list", new List<object>());
+				"event_ranking_log_list", RankingLogs(u, q.Date));
+		}
+
+		/// <summary>The closed events (log_type 1-3 as get_event_list's) the user is ranked in, with the user's rank.</summary>
+		List<Dictionary<string, object>> RankingLogs(User _u, DateTime _date)
+		{
+			return PastEvents(_date).Take(3).Select((x, i) => Obj("log_type", i + 1, "read_flag", 0, "event_masters_id", N(x, "id"),
+				"order_no", EventRanking(m_users.Values, N(x, "id")).IndexOf(_u) + 1)).Where(x => (int)x["order_no"] > 0).ToList();
+		}
+
+		IEnumerable<JsonObject> PastEvents(DateTime _date)
+		{
+			return Table("event_stage_masters").Where(x => D(x, "close_datetime") <= _date).OrderByDescending(x => D(x, "close_datetime"));
 		}
 
 		/// <summary>Other users linked to the same kind of SNS account (the stand-in has no SNS friend graph).</summary>
@@ -648,7 +660,7 @@ namespace GameServer
 		{
 			User u = q.User;
 			List<JsonObject> events = Table("event_stage_masters");
-			var past = events.Where(x => D(x, "close_datetime") <= q.Date).OrderByDescending(x => D(x, "close_datetime"));
+			var past = PastEvents(q.Date);
 			int log = q.I("log_type");
 			JsonObject ev = log == 0 ? events.LastOrDefault(x => IsOpen(x, q.Date)) : past.Skip(log - 1).FirstOrDefault();
 			if (ev == null) return Obj("order_no", 0, "ranking_list", new List<object>());

@@ -310,6 +310,52 @@ public class FieldTests
 		}
 	}
 
+	[Fact]
+	public void RankingResultOfAClosedEventShowsOnceAndIsRemembered()
+	{
+		string from = System.IO.Path.Combine(AppContext.BaseDirectory, "GameServerData"), data = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "field-test-" + Guid.NewGuid().ToString("N"));
+		foreach (string file in System.IO.Directory.GetFiles(from, "*", System.IO.SearchOption.AllDirectories))
+		{
+			string to = System.IO.Path.Combine(data, System.IO.Path.GetRelativePath(from, file));
+			System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(to));
+			System.IO.File.Copy(file, to);
+		}
+		string master = System.IO.Path.Combine(data, "master.json");
+		System.IO.File.WriteAllText(master, System.IO.File.ReadAllText(master).Replace("@now+7d", "@now-1d"));	// the weekly event closed yesterday
+		var server = new GameServer.Server(data);
+		server.Start(0);
+		try
+		{
+			using (var run = new GameRun(server))
+			{
+				run.RegisterAndLogin();
+				run.WaitForScreen("TutorialPage_10010_01");
+				GameServer.User u = server.Users.Values.Single();
+				u.clears[u.latest_world = 1] = new GameServer.Clear();
+				u.events[1] = new GameServer.EventRecord { plays = 1, clears = 1, moves = 9, at = 1 };
+				Restart(run);
+				run.WaitFor(() => GameRun.Find<MenuNewsContent>() != null, "the notice");
+				run.Tap("ButtonYes");
+				run.Tap("PreAnnounce");
+				string screen = run.WaitForScreen("Announce/EventNo \"The results of event 1 are in!\"");
+				Assert.Contains("Announce/Rank \"1st\"", screen);
+				Assert.True(PlayData.StageStatus.IsReadEventRankingResult(1));
+				run.Tap("Announce");
+				run.WaitForScreen("win_cnt_ranking_event(Clone)/ButtonPlayer/Root/Rank \"1\"");
+				Restart(run);
+				run.WaitFor(() => AbstractManager<MenuStatusBar>.GetInstance().IsOpen, "the status bar");
+				run.Do("frames 60");
+				Assert.DoesNotContain("PreAnnounce", run.Player.Screen());
+				Assert.Equal(1, PlayData.StageStatus.EventRankingLogList.Single().EventMastersID);	// sent again, not taken up
+			}
+		}
+		finally
+		{
+			server.Stop();
+			System.IO.Directory.Delete(data, true);
+		}
+	}
+
 	// the server's requests of this run, in order
 	static ConcurrentQueue<string> Requests(GameRun _run)
 	{
