@@ -356,6 +356,37 @@ public class FieldTests
 		}
 	}
 
+	[Fact]
+	public void ClearingTheWorldsLastStageMovesTheHeroToTheGate()
+	{
+		using (var run = new GameRun())
+		{
+			run.RegisterOpenedTo(3);
+			run.PlayStage(1, 3);
+			run.StartPlay();
+			// stage 1-3: under the door, a block beside the hero (the item), two right turns: the hero falls up onto the door
+			// (held there by the block above it); Next: back on the Field the hero walks to the gate and its window opens
+			run.TapArea(5, 9);
+			run.WaitIdle();
+			foreach (UIItem item in FindAll<UIItem>()) item.gameObject.name = item.GetComponentInChildren<UISprite>().spriteName;
+			run.Tap("Button", b => b.transform.parent.name == "Item002");
+			run.TapArea(6, 9);
+			run.Tap("ButtonUseItem");
+			run.WaitIdle();
+			for (int i = 0; i < 2; i++)
+			{
+				run.WaitFor(() => AbstractManager<UIStateController>.GetInstance().IsPastClickInterval(), "the click interval");
+				run.TurnStage(PuzzleConfig.TurnDirection.Right);
+				run.WaitIdle();
+			}
+			run.Tap("ButtonNext");
+			run.WaitForField();
+			run.WaitFor(() => CharaAt(4), "the hero at the gate");
+			run.WaitForScreen("RemainStar");
+			Assert.True(PlayData.StageStatus.IsClearNormalStage(3));
+		}
+	}
+
 	// the server's requests of this run, in order
 	static ConcurrentQueue<string> Requests(GameRun _run)
 	{
