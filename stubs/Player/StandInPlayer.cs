@@ -119,6 +119,13 @@ public sealed class StandInPlayer : IDisposable
 		return !Quit;
 	}
 
+	// taps that object as the click command does (frames included); false once the player quits
+	public bool Click(GameObject target)
+	{
+		foreach (bool _ in Click(target, new string[0])) Frame();
+		return !Quit;
+	}
+
 	// reads commands a line at a time until quit or the end of input; in real-time mode frames keep running
 	// between commands, in fast mode frames run only inside commands
 	public void Run(TextReader commands)

@@ -11,14 +11,14 @@ public class FieldTests
 	{
 		using (var run = new GameRun())
 		{
-			var req = Requests(run);
+			var req = run.Requests();
 			run.RegisterAndLogin();
 			run.WaitFor(() => Find("Chara/c_0001(Clone)") && Find("World02/fld_cloud(Clone)") && AbstractManager<MenuStatusBar>.GetInstance().IsOpen, "the map and the status bar");
-			Assert.True(Requested(req, "user/get_playing_info.php"));
+			Assert.True(GameRun.Requested(req, "user/get_playing_info.php"));
 			string screen = run.Player.Screen();
 			Assert.Contains("World01/Buttons/fld_btn_stg(Clone) sprite=fld_btn_blue", screen);
-			Assert.Equal(3, FindAll<StageButton>().Count(b => b.transform.parent.parent.name == "World01"));
-			Assert.NotNull(FindAll<BarrierButton>().Single());
+			Assert.Equal(3, GameRun.FindAll<StageButton>().Count(b => b.transform.parent.parent.name == "World01"));
+			Assert.NotNull(GameRun.FindAll<BarrierButton>().Single());
 			Assert.False(Find("World01/fld_cloud(Clone)"));
 			Assert.Contains("Stamina/Label \"5\"", screen);
 			Assert.Contains("Coin/Label \"500\"", screen);
@@ -32,12 +32,12 @@ public class FieldTests
 	{
 		using (var run = new GameRun())
 		{
-			var req = Requests(run);
+			var req = run.Requests();
 			run.RegisterAndLogin();
 			run.WaitForScreen("TutorialPage_10010_01");
-			Assert.False(Requested(req, "stage/play.php"));
+			Assert.False(GameRun.Requested(req, "stage/play.php"));
 			run.Tap("ButtonOK");
-			run.WaitFor(PuzzleRequested, "the change to the Puzzle");
+			run.WaitFor(GameRun.PuzzleRequested, "the change to the Puzzle");
 			Assert.Contains(req, s => s.StartsWith("POST /stage/play.php") && s.Contains("stage_masters_id=1"));
 			Assert.Equal(4, PlayData.PlayerData.NowStamina);
 		}
@@ -46,21 +46,21 @@ public class FieldTests
 	[Fact]
 	public void StageSelectAndPlay()
 	{
-		using (var run = Revisit(1, 1))
+		using (var run = new GameRun())
 		{
-			var req = Requests(run);
-			run.WaitFor(() => GameRun.Find<MenuNewsContent>() != null, "the notice");
-			run.Tap("ButtonYes");
+			run.Revisit(1, new[] { 1 });
+			var req = run.Requests();
+			CloseNotice(run);
 			TapField(run, 2);
 			run.WaitFor(() => GameRun.Find<MenuStageSelectMap>() != null, "the mini-map");
-			Assert.True(Requested(req, "stage/get_stage_info.php"));
+			Assert.True(GameRun.Requested(req, "stage/get_stage_info.php"));
 			run.Tap("ButtonSelect");
 			run.WaitForScreen("Mission3/Label \"Clear within 90 seconds\"");
 			Assert.True(System.IO.File.Exists(System.IO.Path.Combine(run.Sandbox, "GameData/Puzzle/Stage/stg_001_0002.bytes")));
 			run.Tap("Item1");
 			Assert.Equal(100, PlayData.PurchaseStatus.UseReservedCoin);
 			run.Tap("ButtonPlay");
-			run.WaitFor(PuzzleRequested, "the change to the Puzzle");
+			run.WaitFor(GameRun.PuzzleRequested, "the change to the Puzzle");
 			Assert.Contains(req, s => s.StartsWith("POST /stage/play.php") && s.Contains("stage_masters_id=2"));
 			Assert.Equal(4, PlayData.PlayerData.NowStamina);
 			Assert.Equal(400, PlayData.PurchaseStatus.CoinNum);
@@ -70,15 +70,16 @@ public class FieldTests
 	[Fact]
 	public void StartTasksShowNoticesThenTheDaysLoginBonus()
 	{
-		using (var run = Revisit(0, 1))
+		using (var run = new GameRun())
 		{
-			var req = Requests(run);
-			GameServer.User u = run.Server.Users.Values.Single();
+			run.Revisit(0, new[] { 1 });
+			var req = run.Requests();
+			GameServer.User u = run.User;
 			u.last_login = DateTime.Parse(u.last_login).AddDays(-1).ToString("yyyy-MM-dd");
 			run.Reboot();
 			run.Tap("ButtonStart");
 			run.WaitFor(() => GameRun.Find<MenuNewsContent>() != null, "the notice");
-			Assert.True(Requested(req, "info/get_notice.php"));
+			Assert.True(GameRun.Requested(req, "info/get_notice.php"));
 			Assert.Null(GameRun.Find<MenuLoginBonusContent>());
 			run.Tap("ButtonHide");
 			run.Tap("ButtonYes");
@@ -87,7 +88,7 @@ public class FieldTests
 			Assert.Contains("Day1/Reward/Num", screen);
 			run.Tap("ButtonYes");
 			run.WaitFor(() => GameRun.Find<MenuLoginBonusContent>() == null, "the login bonus closed");
-			Restart(run);
+			run.Restart();
 			run.Do("frames 120");
 			Assert.Null(GameRun.Find<MenuNewsContent>());
 			Assert.Null(GameRun.Find<MenuLoginBonusContent>());
@@ -97,15 +98,16 @@ public class FieldTests
 	[Fact]
 	public void LinkedUserSendsAPresentToAFriend()
 	{
-		using (var run = Revisit(0, 1))
+		using (var run = new GameRun())
 		{
+			run.Revisit(0, new[] { 1 });
 			using (var http = new System.Net.Http.HttpClient())
 			{
 				foreach (string body in new[] { "user_masters_id=99&key=k", "user_masters_id=99&key=k&account_type=1&account_id=fb-2" })
 					http.PostAsync(run.Server.BaseUrl + (body.Length < 30 ? "user/login.php" : "user/link_other_account.php"),
 						new System.Net.Http.StringContent(body, System.Text.Encoding.UTF8, "application/x-www-form-urlencoded")).Result.EnsureSuccessStatusCode();
 			}
-			var req = Requests(run);
+			var req = run.Requests();
 			run.Reboot();
 			try
 			{
@@ -116,10 +118,9 @@ public class FieldTests
 				run.Tap("ButtonClose");
 				run.Tap("ButtonStart");
 				run.WaitForField();
-				run.WaitFor(() => GameRun.Find<MenuNewsContent>() != null, "the notice");
-				run.Tap("ButtonYes");
+				CloseNotice(run);
 				run.WaitForScreen("ConvObj00/Name \"Player\"");
-				Assert.True(Requested(req, "present/get_friend_list.php"));
+				Assert.True(GameRun.Requested(req, "present/get_friend_list.php"));
 				run.Tap("ButtonSend");
 				run.WaitForScreen("\"Send a heart to Player?\"");
 				run.Tap("ButtonYes");
@@ -134,17 +135,17 @@ public class FieldTests
 	[Fact]
 	public void BarrierOpensByStarsAndUnlocksTheNextWorld()
 	{
-		using (var run = Revisit(1, 1, 2, 3))
+		using (var run = new GameRun())
 		{
-			var req = Requests(run);
-			run.WaitFor(() => GameRun.Find<MenuNewsContent>() != null, "the notice");
-			run.Tap("ButtonYes");
+			run.Revisit(1, new[] { 1, 2, 3 });
+			var req = run.Requests();
+			CloseNotice(run);
 			TapField(run, 4);
 			string screen = run.WaitForScreen("RemainStar \"Open!\"");
 			Assert.Contains("ButtonStar/Need \"3 stars\"", screen);
 			run.Tap("ButtonStar");
 			run.WaitForScreen("The gate has opened!");
-			Assert.True(Requested(req, "stage/open_gate.php"));
+			Assert.True(GameRun.Requested(req, "stage/open_gate.php"));
 			run.Tap("ButtonYes");
 			run.WaitForScreen("PlateWorldOpen/Icon texture=world_icon_002");
 			Assert.Contains("PlateWorldOpen/WorldName \"Star Hill\"", run.Player.Screen());
@@ -159,10 +160,10 @@ public class FieldTests
 	[Fact]
 	public void WorldSelectListsOpenWorldsAndMovesTheMap()
 	{
-		using (var run = Revisit(1, 1, 2, 3, 4))
+		using (var run = new GameRun())
 		{
-			run.WaitFor(() => GameRun.Find<MenuNewsContent>() != null, "the notice");
-			run.Tap("ButtonYes");
+			run.Revisit(1, new[] { 1, 2, 3, 4 });
+			CloseNotice(run);
 			MenuConveyor map = GameObject.Find("SceneField(Clone)/UI/Map").GetComponent<MenuConveyor>();
 			Assert.True(map.Position.y < -300, "the map starts at world 2: " + map.Position);
 			run.Tap("ButtonWorldSelect");
@@ -180,10 +181,10 @@ public class FieldTests
 	[Fact]
 	public void StatusBarPlusButtonsOpenTheShopsAndTheHeartWindow()
 	{
-		using (var run = Revisit(0, 1))
+		using (var run = new GameRun())
 		{
-			run.WaitFor(() => GameRun.Find<MenuNewsContent>() != null, "the notice");
-			run.Tap("ButtonYes");
+			run.Revisit(0, new[] { 1 });
+			CloseNotice(run);
 			foreach (var plus in new[] { new[] { "Coin", "win_cnt_shop" }, new[] { "Stamina", "win_cnt_rcv_stam" }, new[] { "Sapphire", "win_cnt_AgeAuth" } })
 			{
 				run.WaitFor(() => CurrentMenuId() == null && AbstractManager<UIStateController>.GetInstance().IsPastClickInterval(), "no window");
@@ -197,13 +198,14 @@ public class FieldTests
 	[Fact]
 	public void StatusBarHeartsRecoverWithTheTimer()
 	{
-		using (var run = Revisit(0, 1))
+		using (var run = new GameRun())
 		{
-			GameServer.User u = run.Server.Users.Values.Single();
+			run.Revisit(0, new[] { 1 });
+			GameServer.User u = run.User;
 			u.heart = 4;
 			u.recovery_time = 3;
 			u.heart_at = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
-			Restart(run);
+			run.Restart();
 			run.WaitFor(() => AbstractManager<MenuStatusBar>.GetInstance().IsOpen, "the status bar");
 			string screen = run.Player.Screen();
 			Assert.Contains("Stamina/Label \"4\"", screen);
@@ -215,27 +217,29 @@ public class FieldTests
 	[Fact]
 	public void PlayWithoutHeartsIsRefused()
 	{
-		using (var run = Revisit(0, 1))
+		using (var run = new GameRun())
 		{
-			run.Server.Users.Values.Single().heart = 0;
-			Restart(run);
-			var req = Requests(run);
+			run.Revisit(0, new[] { 1 });
+			run.User.heart = 0;
+			run.Restart();
+			var req = run.Requests();
 			OpenStageSelect(run);
 			run.Tap("ButtonPlay");
 			run.WaitForScreen("\"No Hearts\"");
-			Assert.False(Requested(req, "stage/play.php"));
-			Assert.False(PuzzleRequested());
+			Assert.False(GameRun.Requested(req, "stage/play.php"));
+			Assert.False(GameRun.PuzzleRequested());
 		}
 	}
 
 	[Fact]
 	public void ItemBeyondTheCoinsShowsTheCoinWindowAndTheLayoutIsKept()
 	{
-		using (var run = Revisit(0, 1))
+		using (var run = new GameRun())
 		{
-			run.Server.Users.Values.Single().coin = 50;
-			Restart(run);
-			var req = Requests(run);
+			run.Revisit(0, new[] { 1 });
+			run.User.coin = 50;
+			run.Restart();
+			var req = run.Requests();
 			OpenStageSelect(run);
 			run.Tap("Item1");
 			run.WaitForScreen("\"Not Enough Coins\"");
@@ -254,17 +258,18 @@ public class FieldTests
 	[Fact]
 	public void ExampleShowsTheStageSolvedWithoutSpendingHearts()
 	{
-		using (var run = Revisit(0, 1))
+		using (var run = new GameRun())
 		{
-			var req = Requests(run);
+			run.Revisit(0, new[] { 1 });
+			var req = run.Requests();
 			OpenStageSelect(run);
 			run.Tap("ButtonExample");
 			run.Tap("ButtonFree");
-			run.WaitFor(PuzzleRequested, "the change to the Puzzle");
-			var param = (ChangeSceneParamField)ChangeParam();
+			run.WaitFor(GameRun.PuzzleRequested, "the change to the Puzzle");
+			var param = (ChangeSceneParamField)GameRun.ChangeParam();
 			Assert.Equal(PuzzleConfig.eMode.HELP, param.play_mode);
 			Assert.Equal(2, param.stg_id);
-			Assert.False(Requested(req, "stage/play.php"));
+			Assert.False(GameRun.Requested(req, "stage/play.php"));
 			Assert.Equal(5, PlayData.PlayerData.NowStamina);
 		}
 	}
@@ -286,10 +291,10 @@ public class FieldTests
 	{
 		using (var run = OpenGateWindowShortOfStars(5))
 		{
-			var req = Requests(run);
+			var req = run.Requests();
 			run.Tap("ButtonSapphire");
 			run.WaitForScreen("\"Not Enough Sapphires\"");
-			Assert.False(Requested(req, "stage/open_gate.php"));
+			Assert.False(GameRun.Requested(req, "stage/open_gate.php"));
 			Assert.False(PlayData.StageStatus.IsOpenedBarrier(4));
 		}
 	}
@@ -297,10 +302,10 @@ public class FieldTests
 	[Fact]
 	public void BottomMenuOpensAndClosesAgainAndAgain()
 	{
-		using (var run = Revisit(0, 1))
+		using (var run = new GameRun())
 		{
-			run.WaitFor(() => GameRun.Find<MenuNewsContent>() != null, "the notice");
-			run.Tap("ButtonYes");
+			run.Revisit(0, new[] { 1 });
+			CloseNotice(run);
 			Animator anim = AbstractManager<MenuSetting>.GetInstance().GetComponent<Animator>();
 			foreach (bool open in new[] { true, false, true })
 			{
@@ -310,36 +315,10 @@ public class FieldTests
 		}
 	}
 
-	// the server's requests of this run, in order
-	static ConcurrentQueue<string> Requests(GameRun _run)
-	{
-		var q = new ConcurrentQueue<string>();
-		_run.Server.Log = s => q.Enqueue(s);
-		return q;
-	}
-
-	static bool Requested(ConcurrentQueue<string> _q, string _path)
-	{
-		return _q.Any(s => s.StartsWith("POST /" + _path));
-	}
-
-	// the parameter of the last scene change the game asked for
-	static ChangeSceneParamBase ChangeParam()
-	{
-		var param = typeof(SceneManager).GetField("m_change_param", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
-		return param.GetValue(AbstractManager<SceneManager>.GetInstance()) as ChangeSceneParamBase;
-	}
-
-	static bool PuzzleRequested()
-	{
-		return ChangeParam() is ChangeSceneParamBase p && p.next_scene_type == SceneManager.eSceneType.Puzzle;
-	}
-
 	// from the field to the stage select of stage 1-2 (after the start's notice)
 	static void OpenStageSelect(GameRun _run)
 	{
-		_run.WaitFor(() => GameRun.Find<MenuNewsContent>() != null, "the notice");
-		_run.Tap("ButtonYes");
+		CloseNotice(_run);
 		TapField(_run, 2);
 		_run.WaitFor(() => GameRun.Find<MenuStageSelectMap>() != null, "the mini-map");
 		_run.Tap("ButtonSelect");
@@ -349,11 +328,11 @@ public class FieldTests
 	// from the field to the gate window of world 1 (after the start's notice); stars short
 	static GameRun OpenGateWindowShortOfStars(int _sapphires)
 	{
-		GameRun run = Revisit(0, 1, 2, 3);
-		run.Server.Users.Values.Single().stone_free = _sapphires;
-		Restart(run);
-		run.WaitFor(() => GameRun.Find<MenuNewsContent>() != null, "the notice");
-		run.Tap("ButtonYes");
+		var run = new GameRun();
+		run.Revisit(0, new[] { 1, 2, 3 });
+		run.User.stone_free = _sapphires;
+		run.Restart();
+		CloseNotice(run);
 		TapField(run, 4);
 		string screen = run.WaitForScreen("RemainStar \"3 more stars needed\"");
 		Assert.Contains("ButtonSapphire/Need \"10", screen);
@@ -361,36 +340,18 @@ public class FieldTests
 		return run;
 	}
 
-	// a user who has played before: registered (left at the prologue), given these clears on the server, then back
-	// from the title to the Field after a restart
-	static GameRun Revisit(int _mission_bits, params int[] _cleared_world_ids)
+	// the notice the Field shows on its start, closed by its Yes
+	static void CloseNotice(GameRun _run)
 	{
-		var run = new GameRun();
-		run.RegisterAndLogin();
-		run.WaitForScreen("TutorialPage_10010_01");
-		GameServer.User u = run.Server.Users.Values.Single();
-		foreach (int id in _cleared_world_ids)
-		{
-			u.clears[id] = new GameServer.Clear { moves = 10, bits = _mission_bits };
-			u.latest_world = Math.Max(u.latest_world, id);
-		}
-		Restart(run);
-		return run;
-	}
-
-	// the game started again, from the title to the Field
-	static void Restart(GameRun _run)
-	{
-		_run.Reboot();
-		_run.Tap("ButtonStart");
-		_run.WaitForField();
+		_run.WaitFor(() => GameRun.Find<MenuNewsContent>() != null, "the notice");
+		_run.Tap("ButtonYes");
 	}
 
 	// taps the field button of that world_masters id
 	static void TapField(GameRun _run, int _world_masters_id)
 	{
-		_run.WaitFor(() => FindAll<FieldButtonBase>().Any(b => b.ID == _world_masters_id), "field button " + _world_masters_id);
-		FindAll<FieldButtonBase>().First(b => b.ID == _world_masters_id).name = "Field" + _world_masters_id;
+		_run.WaitFor(() => GameRun.FindAll<FieldButtonBase>().Any(b => b.ID == _world_masters_id), "field button " + _world_masters_id);
+		GameRun.FindAll<FieldButtonBase>().First(b => b.ID == _world_masters_id).name = "Field" + _world_masters_id;
 		_run.Tap("Field" + _world_masters_id);
 	}
 
@@ -398,7 +359,7 @@ public class FieldTests
 	static bool CharaAt(int _world_masters_id)
 	{
 		GameObject chara = GameObject.Find("Scroll/Chara");
-		FieldButtonBase btn = FindAll<FieldButtonBase>().FirstOrDefault(b => b.ID == _world_masters_id);
+		FieldButtonBase btn = GameRun.FindAll<FieldButtonBase>().FirstOrDefault(b => b.ID == _world_masters_id);
 		return chara != null && btn != null && chara.transform.localScale.x == 58f
 			&& Mathf.Abs(chara.transform.position.x - btn.transform.position.x) < 1f && Mathf.Abs(chara.transform.position.y - btn.transform.position.y) < 50f;
 	}
@@ -408,11 +369,6 @@ public class FieldTests
 	{
 		var cur = typeof(MenuManager).GetField("m_cur_menu", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
 		return (cur.GetValue(AbstractManager<MenuManager>.GetInstance()) as MenuManager.MenuInfo)?.id;
-	}
-
-	static T[] FindAll<T>() where T : UnityEngine.Object
-	{
-		return UnityEngine.Object.FindObjectsOfType(typeof(T)).Cast<T>().ToArray();
 	}
 
 	static bool Find(string _path)

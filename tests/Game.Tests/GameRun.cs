@@ -1,5 +1,8 @@
 using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -59,23 +62,121 @@ public sealed class GameRun : IDisposable
 		return (T)UnityEngine.Object.FindObjectOfType(typeof(T));
 	}
 
+	// every object of that type
+	public static T[] FindAll<T>() where T : UnityEngine.Object
+	{
+		return UnityEngine.Object.FindObjectsOfType(typeof(T)).Cast<T>().ToArray();
+	}
+
+	// the path of the object from its root, as the Player's commands take it
+	static string PathOf(Transform _t)
+	{
+		return _t.parent == null ? _t.name : PathOf(_t.parent) + "/" + _t.name;
+	}
+
 	public string Tail(int _chars = 4000)
 	{
 		string s = Log.ToString();
 		return s.Length > _chars ? s.Substring(s.Length - _chars) : s;
 	}
 
-	// taps (by its path) the active CommonButton of that name, or the first one the test picks, once it takes taps
-	// (UI state, menu layer, fade and click interval)
+	// taps the active CommonButton at the end of that path (a name, or the end of its path: "Coin/ButtonPlus"), or the
+	// first one the test picks, once it takes taps (UI state, menu layer, fade and click interval)
 	public void Tap(string _name, Func<CommonButton, bool> _which = null)
 	{
 		CommonButton button = null;
-		WaitFor(() => AbstractManager<UIStateController>.GetInstance().IsPastClickInterval() && (button = Array.Find(
-			Array.ConvertAll(UnityEngine.Object.FindObjectsOfType(typeof(CommonButton)), o => (CommonButton)o), b => (_name == null || b.name == _name)
-			&& b.gameObject.activeInHierarchy && b.IsEnableControl() && (_which == null || _which(b)))) != null, "button " + _name);
-		string path = button.name;
-		for (Transform t = button.transform.parent; t != null; t = t.parent) path = t.name + "/" + path;
-		Do("click " + path);
+		WaitFor(() => AbstractManager<UIStateController>.GetInstance().IsPastClickInterval() && (button = Array.Find(FindAll<CommonButton>(), b => (_name == null
+			|| ("/" + PathOf(b.transform)).EndsWith("/" + _name)) && b.gameObject.activeInHierarchy && b.IsEnableControl() && (_which == null || _which(b)))) != null, "button " + _name);
+		Player.Click(button.gameObject);
+	}
+
+	// taps the list row whose label shows the text, or the button of that name in it (the label's nearest holder of it)
+	public void TapRow(string _text, string _button = null)
+	{
+		UILabel label = null;
+		WaitFor(() => (label = Array.Find(FindAll<UILabel>(), l => l.text == _text)) != null, "the row " + _text);
+		Transform row = label.transform;
+		while (_button == null ? !row.name.StartsWith("ConvObj") : row.Find(_button) == null) row = row.parent;
+		Tap(row.name + (_button == null ? "" : "/" + _button));
+	}
+
+	// the active list rows (MenuConveyor's) of that type in order, each the given parts as the screen shows them (text or sprite name)
+	public static string[] Rows<T>(params string[] _parts) where T : Component
+	{
+		return FindAll<T>().Where(x => x.gameObject.activeInHierarchy && x.name.StartsWith("ConvObj"))
+			.Select(x => string.Join(" ", _parts.Select(p => x.transform.Find(p)).Select(t => t.GetComponent<UILabel>() != null ? t.GetComponent<UILabel>().text : t.GetComponent<UISprite>().spriteName)))
+			.OrderBy(r => r).ToArray();
+	}
+
+	// the server's record of the game's user
+	public GameServer.User User { get { return Server.Users[PlayData.NetworkStatus.UserID]; } }
+
+	// the server's requests ("METHOD /path ...") from now on, in order
+	public ConcurrentQueue<string> Requests()
+	{
+		var q = new ConcurrentQueue<string>();
+		Server.Log = q.Enqueue;
+		return q;
+	}
+
+	// a POST or GET of that path is among the requests
+	public static bool Requested(IEnumerable<string> _requests, string _path)
+	{
+		return _requests.Any(s => s.StartsWith("POST /" + _path) || s.StartsWith("GET /" + _path));
+	}
+
+	// the parameter of the last scene change the game asked for
+	public static ChangeSceneParamBase ChangeParam()
+	{
+		var param = typeof(SceneManager).GetField("m_change_param", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+		return param.GetValue(AbstractManager<SceneManager>.GetInstance()) as ChangeSceneParamBase;
+	}
+
+	// the game asked to change to the Puzzle
+	public static bool PuzzleRequested()
+	{
+		return ChangeParam() is ChangeSceneParamBase p && p.next_scene_type == SceneManager.eSceneType.Puzzle;
+	}
+
+	// a user who has played before: a new user registered (left at the prologue's first tutorial page), given these
+	// stage clears (10 moves, those mission bits) and what _record sets on the server, then the game started again
+	public void Revisit(int _mission_bits, int[] _cleared_world_ids, Action<GameServer.User> _record = null)
+	{
+		RegisterAndLogin();
+		WaitForScreen("TutorialPage_10010_01");
+		GameServer.User u = User;
+		foreach (int id in _cleared_world_ids)
+		{
+			u.clears[id] = new GameServer.Clear { moves = 10, bits = _mission_bits };
+			u.latest_world = Math.Max(u.latest_world, id);
+		}
+		if (_record != null) _record(u);
+		Restart();
+	}
+
+	// the game started again, from the title to the Field
+	public void Restart()
+	{
+		Reboot();
+		Tap("ButtonStart");
+		WaitForField();
+	}
+
+	// closes the windows the Field opens on its start (notices, login bonus, tutorial...) by their OK, Yes or Close,
+	// until none comes for a while
+	public void CloseStartWindows()
+	{
+		int quiet = 0;
+		WaitFor(() =>
+		{
+			CommonButton button = null;
+			foreach (string name in new[] { "ButtonOK", "ButtonYes", "ButtonClose" })
+				button = button ?? Array.Find(FindAll<CommonButton>(), b => b.name == name && b.gameObject.activeInHierarchy && b.IsEnableControl());
+			if (button == null && Find<CommonWindow>() == null) return ++quiet > 120;
+			quiet = 0;
+			if (button != null && AbstractManager<UIStateController>.GetInstance().IsPastClickInterval()) Player.Click(button.gameObject);
+			return false;
+		}, "the Field's start windows closed");
 	}
 
 	// a new boot of the game on the same server and sandbox
@@ -86,8 +187,7 @@ public sealed class GameRun : IDisposable
 		Player.Start();
 	}
 
-	// a new user from the title: Start, master download (then the name entry opens), name entry, avatar, register and login, until the scene
-	// changes to the Field (the Field open when its scene prefab is there, else its load requested)
+	// a new user from the title: Start, master download (then the name entry opens), name entry, avatar, register and login, until the Field
 	public void RegisterAndLogin(string _name = "Tester")
 	{
 		Tap("ButtonStart");
@@ -101,17 +201,11 @@ public sealed class GameRun : IDisposable
 		WaitForField();
 	}
 
-	// the scene changes to the Field: open if its prefab is there, else its load requested
+	// the scene changes to the Field, open and faded in
 	public void WaitForField()
 	{
 		var scenes = AbstractManager<SceneManager>.GetInstance();
-		if (Resources.Load("English/Scene/SceneField") != null)
-			WaitFor(() => scenes.CurrentScene == SceneManager.eSceneType.Field && !FadeManager.IsFading() && !FadeManager.IsFadedOut(), "the Field");
-		else
-		{
-			var param = typeof(SceneManager).GetField("m_change_param", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
-			WaitFor(() => Find<TitleManager>() == null && param.GetValue(scenes) is ChangeSceneParamBase p && p.next_scene_type == SceneManager.eSceneType.Field, "the change to the Field");
-		}
+		WaitFor(() => scenes.CurrentScene == SceneManager.eSceneType.Field && !FadeManager.IsFading() && !FadeManager.IsFadedOut(), "the Field");
 	}
 
 	public void Dispose()

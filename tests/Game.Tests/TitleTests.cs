@@ -1,4 +1,3 @@
-using System.Collections.Concurrent;
 using System.IO;
 using System.Linq;
 using Xunit;
@@ -27,8 +26,7 @@ public class TitleTests
 			run.Tap("ButtonYes");
 			run.WaitFor(Shows<MenuNameEntryContent>, "the name entry");
 			Assert.True(GameDataManager.IsExistsAllMasters());
-			var requests = new ConcurrentQueue<string>();
-			run.Server.Log = requests.Enqueue;
+			var requests = run.Requests();
 			run.Reboot();
 			run.Tap("ButtonStart");
 			run.WaitFor(Shows<MenuNameEntryContent>, "the name entry");
@@ -104,9 +102,7 @@ public class TitleTests
 			GameServer.User user = run.Server.Users.Values.Single();
 			user.stone = 7; user.stone_free = 3; user.items[2] = 4;
 			user.clears[1] = new GameServer.Clear { moves = 5, bits = 1 }; user.latest_world = 1;
-			run.Reboot();
-			run.Tap("ButtonStart");
-			run.WaitForField();
+			run.Restart();
 			Assert.Equal(10, PlayData.PurchaseStatus.SapphireNum);
 			Assert.Equal(4, PlayData.ItemInventory.GetItemNum(2));
 			Assert.True(PlayData.StageStatus.IsClearNormalStage(1));
