@@ -187,8 +187,8 @@ public class FieldTests
 			CloseNotice(run);
 			foreach (var plus in new[] { new[] { "Coin", "win_cnt_shop" }, new[] { "Stamina", "win_cnt_rcv_stam" }, new[] { "Sapphire", "win_cnt_AgeAuth" } })
 			{
-				run.WaitFor(() => CurrentMenuId() == null && AbstractManager<UIStateController>.GetInstance().IsPastClickInterval(), "no window");
-				run.Do("click " + plus[0] + "/ButtonPlus");
+				run.WaitFor(() => CurrentMenuId() == null, "no window");
+				run.Tap(plus[0] + "/ButtonPlus");
 				run.WaitFor(() => CurrentMenuId() == plus[1], plus[1]);
 				run.Tap("ButtonClose");
 			}

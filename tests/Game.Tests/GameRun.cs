@@ -100,7 +100,7 @@ public sealed class GameRun : IDisposable
 		Tap(row.name + (_button == null ? "" : "/" + _button));
 	}
 
-	// the active list rows (MenuConveyor's) of that type in order, each the given parts as the screen shows them (text or sprite name)
+	// the active list rows (MenuConveyor's) of that type, sorted, each the given parts as the screen shows them (text or sprite name)
 	public static string[] Rows<T>(params string[] _parts) where T : Component
 	{
 		return FindAll<T>().Where(x => x.gameObject.activeInHierarchy && x.name.StartsWith("ConvObj"))

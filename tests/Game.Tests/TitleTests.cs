@@ -69,7 +69,7 @@ public class TitleTests
 			run.Tap("ButtonOK");
 			run.WaitFor(() => run.Player.Screen().Split("texture=avatar_icon_").Length - 1 == 8, "the icons of the 8 owned avatars");
 			run.Tap(null, b => b.GetComponent<UITexture>()?.mainTexture?.name == "avatar_icon_2003");
-			run.WaitFor(() => UnityEngine.Object.FindObjectsOfType(typeof(UITexture)).Cast<UITexture>().Any(t =>
+			run.WaitFor(() => GameRun.FindAll<UITexture>().Any(t =>
 				t.mainTexture?.name == "avatar_icon_2003" && t.transform.Find("Check").gameObject.activeSelf), "the check on the chosen avatar");
 			run.Tap("ButtonOK");
 			run.WaitForField();
