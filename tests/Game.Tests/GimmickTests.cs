@@ -1,0 +1,227 @@
+using System.Linq;
+using Xunit;
+
+// Gimmicks and items in play, each in a stage of the Gimmick Garden (world 3) made for it
+public class GimmickTests
+{
+	static PuzzleStageController Stage { get { return AbstractManager<PuzzleStageController>.GetInstance(); } }
+
+	static PuzzleStageController.PuzzleObjectData At(int _x, int _y, PuzzleConfig.Layer _layer = PuzzleConfig.Layer.Front)
+	{
+		return Stage.GetPuzzleObjectDataArea(new IntVector2(_x, _y), _layer);
+	}
+
+	[Fact]
+	public void PickUpsOpenTheDoorAndSpikesKill()
+	{
+		using (var run = new GameRun())
+		{
+			run.RegisterOpenedTo(8);
+			run.PlayStage(3, 1);
+			run.StartPlay();
+			var pm = PuzzleManager.GetInstance();
+			// a right turn drops the hero through the poison apple onto the spike: a life lost, the turn undone
+			run.TurnStage(PuzzleConfig.TurnDirection.Right);
+			run.WaitFor(() => pm.IsDeath(), "the death");
+			run.WaitIdle();
+			Assert.Equal(new IntVector2(7, 9), Stage.GetPlayerData().CurrentArea);
+			Assert.Equal("2", run.Player.Screen().Split('\n').First(l => l.Contains("UI/Life")).Split('"')[1]);
+			// key, jewel, apple, numbers 1 and 2 in order, the flower: the door opens and the walk ends in it
+			run.TapArea(0, 9);
+			run.WaitFor(() => pm.GetState() == PuzzleManager.State.Clear, "the clear");
+			Assert.True(pm.IsAchievedMission(0));
+		}
+	}
+	[Fact]
+	public void TapGimmicksGorgonWarpPropellerSwitchBreakHand()
+	{
+		using (var run = new GameRun())
+		{
+			run.RegisterOpenedTo(9);
+			run.PlayStage(3, 2);
+			run.StartPlay();
+			var player = Stage.GetPlayerData();
+			// the gorgon's gaze petrifies the hero; a second tap closes its eye
+			run.TapArea(0, 9);
+			run.WaitIdle();
+			Assert.True(player.IsPetrified);
+			run.TapArea(0, 9);
+			run.WaitIdle();
+			Assert.False(player.IsPetrified);
+			// the warp under the hero takes it in, the other warp puts it out
+			run.TapArea(2, 10);
+			run.WaitIdle();
+			Assert.Null(At(2, 9));
+			run.TapArea(7, 10);
+			run.WaitIdle();
+			Assert.Equal(new IntVector2(7, 9), player.CurrentArea);
+			// the propeller lifts itself
+			run.TapArea(4, 9);
+			run.WaitIdle();
+			Assert.Equal(PuzzleConfig.PuzzleObjectType.BlockPropeller, At(4, 8).ObjType);
+			// the switch puts a block on the empty mark of its colour and takes the block off the other
+			run.TapArea(5, 9);
+			run.WaitIdle();
+			Assert.Equal(PuzzleConfig.PuzzleObjectType.BlockSwitchHard, At(6, 9).ObjType);
+			Assert.Null(At(8, 9));
+			// the breakable block asks first, then breaks
+			run.TapArea(9, 9);
+			run.Tap("ButtonUseItem");
+			run.WaitIdle();
+			Assert.Null(At(9, 9));
+			// the hand grabs the block it looks at and pulls it down to itself
+			run.TapArea(10, 9);
+			run.WaitIdle();
+			Assert.Null(At(10, 5));
+			Assert.Equal(PuzzleConfig.PuzzleObjectType.BlockNormal, At(10, 8).ObjType);
+			Assert.Equal(6, PuzzleManager.GetInstance().CountGimmick);
+		}
+	}
+	// taps the item bar's button of a puzzle item (named by the item, as the bar's copies share one name)
+	static void TapItem(GameRun _run, int _id)
+	{
+		foreach (UIItem item in UnityEngine.Object.FindObjectsOfType(typeof(UIItem)))
+			if (item.GetComponentInChildren<UISprite>().spriteName == "Item" + _id.ToString("D3")) item.gameObject.name = "Item" + _id;
+		_run.Tap("Button", b => b.transform.parent.name == "Item" + _id);
+	}
+
+	// an item with none left: the purchase window first, then the bought item's confirm and area selection
+	static void BuyAndUseItem(GameRun _run, int _id, params int[] _areas)
+	{
+		TapItem(_run, _id);
+		_run.Tap("ButtonBuy");
+		_run.WaitFor(() => PlayData.ItemInventory.GetItemNum(_id) == 3 && PuzzleManager.GetInstance().IsUsingItem, "the bought item in use");
+		for (int i = 0; i < _areas.Length; i += 2) _run.TapArea(_areas[i], _areas[i + 1]);
+		_run.Tap("ButtonUseItem");
+		_run.WaitIdle();
+	}
+
+	[Fact]
+	public void ItemsFromTheBarWithTheirPurchase()
+	{
+		using (var run = new GameRun())
+		{
+			run.RegisterOpenedTo(13, u => { u.stone = 200; u.items[1] = 0; });
+			run.PlayStage(3, 6);
+			run.StartPlay();
+			var pm = PuzzleManager.GetInstance();
+			// a block where the player chooses
+			TapItem(run, 2);
+			run.TapArea(2, 9);
+			run.Tap("ButtonUseItem");
+			run.WaitIdle();
+			Assert.Equal(21, At(2, 9).ID);
+			// no undo left: the window sells more undo for good, then undo takes the block away
+			TapItem(run, 1);
+			run.Tap("ButtonBuyUndo");
+			run.WaitFor(() => pm.GetExtendPuzzleItemNum(1) == 5, "the undo extension");
+			TapItem(run, 1);
+			run.Tap("ButtonUseItem");
+			run.WaitIdle();
+			Assert.Null(At(2, 9));
+			Assert.Equal(4, pm.GetExtendPuzzleItemNum(1));
+			// bought items: the spare key, an apple, a flower in bloom, the next number ball
+			BuyAndUseItem(run, 4);
+			Assert.Null(At(6, 7, PuzzleConfig.Layer.Back));
+			BuyAndUseItem(run, 6, 7, 5);
+			Assert.Null(At(7, 5, PuzzleConfig.Layer.Back));
+			BuyAndUseItem(run, 5, 8, 5);
+			Assert.True(((GimmickEvent.GimmickCollidePlayerFlower)At(8, 5, PuzzleConfig.Layer.Back).PuzzleObject.GetEvent(PuzzleConfig.GimmickEventType.OnSameAreaWithPlayer)).IsBlossom());
+			BuyAndUseItem(run, 7);
+			Assert.Null(At(4, 4, PuzzleConfig.Layer.Back));
+			// two blocks swapped, then a warp hole to the door, which is open now
+			BuyAndUseItem(run, 8, 10, 8, 10, 7);
+			Assert.Equal(PuzzleConfig.PuzzleObjectType.BlockIce, At(10, 8).ObjType);
+			Assert.Equal(PuzzleConfig.PuzzleObjectType.BlockNormal, At(10, 7).ObjType);
+			BuyAndUseItem(run, 3, 9, 9);
+			run.WaitFor(() => pm.GetState() == PuzzleManager.State.Clear, "the clear");
+			Assert.Equal(200 - 80 - 4 * 8 - 2 * 10, run.Server.Users.Values.Single().stone);
+		}
+	}
+	[Fact]
+	public void SubmissionItemsTakeEffectAtTheStart()
+	{
+		using (var run = new GameRun())
+		{
+			run.RegisterOpenedTo(13);
+			run.PlayStage(3, 6, () => { run.Tap("Item1"); run.Tap("Item2"); });
+			run.StartPlay();
+			// one of the two jewels is gone and the jewel mission is met; the step limit is 5 steps longer
+			Assert.Single(Stage.PuzzleObjectList, x => x.ObjType == PuzzleConfig.PuzzleObjectType.Jewel);
+			Assert.True(PuzzleManager.GetInstance().IsAchievedMission(0));
+			Assert.Contains("Mission1/Label \"25\"", run.Player.Screen());
+			Assert.Equal(500 - 150 - 100, run.Server.Users.Values.Single().coin);
+		}
+	}
+
+	[Fact]
+	public void NewGimmickAndItemWindowsShowOnce()
+	{
+		using (var run = new GameRun())
+		{
+			run.RegisterOpenedTo(8);
+			run.PlayStage(3, 1);
+			run.ClosePlate();
+			run.WaitForScreen("A new gimmick appears!");
+			run.Tap("ButtonYes");
+			run.WaitForScreen("TutorialPage_01");
+			run.StartPlay(false);
+			Assert.True(PlayData.FlagStatus.SearchFlag(11010) && PlayData.FlagStatus.SearchFlag(20004));
+			// quit, start the game again: the flags were saved, the stage opens without them
+			run.Tap("ButtonPause");
+			run.Tap("ButtonQuit");
+			run.Tap("ButtonYes");
+			run.WaitForField();
+			run.Reboot();
+			run.Tap("ButtonStart");
+			run.WaitForField();
+			run.WaitFor(() => GameRun.Find<MenuNewsContent>() != null, "the notice");
+			run.Tap("ButtonClose");
+			run.PlayStage(3, 1);
+			run.ClosePlate();
+			run.WaitFor(() => PuzzleManager.GetInstance().GetState() == PuzzleManager.State.Play, "play");
+			Assert.Null(GameRun.Find<CommonWindow>());
+		}
+	}
+
+	[Fact]
+	public void PrologueGuidedPlayRefusesOtherMovesAndTurns()
+	{
+		using (var run = new GameRun())
+		{
+			run.RegisterAndLogin();
+			run.Tap("ButtonOK");
+			run.WaitFor(() => PuzzleManager.GetInstance() != null && PuzzleManager.GetInstance().IsTutorialPlay, "the prologue's stage");
+			run.ClosePlate();
+			run.WaitForScreen("TutorialPage_10040_01");
+			run.Tap("ButtonOK");
+			var pm = PuzzleManager.GetInstance();
+			run.WaitFor(() => pm.GetState() == PuzzleManager.State.Play && GameRun.Find<CommonWindow>() == null && !pm.IsRunningPuzzleTask, "the guided play");
+			// the guide asks for a walk to (5,5): another walk and a turn are refused
+			IntVector2 start = Stage.GetPlayerData().CurrentArea;
+			run.TapArea(4, 9);
+			run.TurnStage(PuzzleConfig.TurnDirection.Right);
+			run.Do("frames 30");
+			Assert.Equal(start, Stage.GetPlayerData().CurrentArea);
+			Assert.Equal(0, Stage.TurnNum);
+			Assert.Equal(0, pm.CountMoves);
+		}
+	}
+
+	[Fact]
+	public void ExamplePlaysTheStagesSolutionToTheDoor()
+	{
+		using (var run = new GameRun())
+		{
+			run.RegisterOpenedTo(8);
+			run.PlayStage(3, 1, () => { run.Tap("ButtonExample"); run.Tap("ButtonFree"); run.WaitFor(() => GameRun.Find<MenuStageSelect>() == null, "the stage select closed"); });
+			var pm = PuzzleManager.GetInstance();
+			Assert.Equal(PuzzleConfig.eMode.HELP, pm.Mode);
+			run.ClosePlate();
+			// the editor solution's three walks, one after the other, without a tap
+			run.WaitFor(() => pm.GetState() == PuzzleManager.State.Clear, "the clear");
+			Assert.Equal(3, pm.CountMove);
+			Assert.Equal(0, pm.CountTurn);
+		}
+	}
+}
