@@ -220,9 +220,7 @@ public sealed class GameRun : IDisposable
 			u.latest_world = _world_masters_id - 1;
 			if (_edit != null) _edit(u);
 		}
-		Reboot();
-		Tap("ButtonStart");
-		WaitForField();
+		Restart();
 		WaitFor(() => Find<MenuNewsContent>() != null, "the notice");
 		Tap("ButtonClose");
 		WaitFor(() => Find<CommonContentWindow>() == null, "the notice closed");
@@ -244,7 +242,7 @@ public sealed class GameRun : IDisposable
 
 	static StageButton StageButtonOf(int _world, int _stage)
 	{
-		foreach (StageButton b in UnityEngine.Object.FindObjectsOfType(typeof(StageButton)))
+		foreach (StageButton b in FindAll<StageButton>())
 			if (b.transform.parent.parent.name == "World" + _world.ToString("D2") && Array.Exists(b.GetComponentsInChildren<UILabel>(), l => l.name == "Number" && l.text == _stage.ToString()))
 				return b;
 		return null;

@@ -80,7 +80,7 @@ public class GimmickTests
 	// taps the item bar's button of a puzzle item (named by the item, as the bar's copies share one name)
 	static void TapItem(GameRun _run, int _id)
 	{
-		foreach (UIItem item in UnityEngine.Object.FindObjectsOfType(typeof(UIItem)))
+		foreach (UIItem item in GameRun.FindAll<UIItem>())
 			if (item.GetComponentInChildren<UISprite>().spriteName == "Item" + _id.ToString("D3")) item.gameObject.name = "Item" + _id;
 		_run.Tap("Button", b => b.transform.parent.name == "Item" + _id);
 	}

@@ -9,7 +9,7 @@ public class PuzzleTests
 	// the Field's button of stage 1-N
 	static UnityEngine.GameObject StageButton(int _stage)
 	{
-		return UnityEngine.Object.FindObjectsOfType(typeof(StageButton)).Cast<StageButton>().Single(b => b.transform.parent.parent.name == "World01"
+		return GameRun.FindAll<StageButton>().Single(b => b.transform.parent.parent.name == "World01"
 			&& b.transform.Find("Number").GetComponent<UILabel>().text == _stage.ToString()).gameObject;
 	}
 
@@ -135,8 +135,7 @@ public class PuzzleTests
 	{
 		using (var run = Play(1))
 		{
-			var posts = new System.Collections.Concurrent.ConcurrentQueue<string>();
-			run.Server.Log = x => posts.Enqueue(x);
+			var posts = run.Requests();
 			Turn(run, true);
 			Turn(run, false);
 			Turn(run, true);
@@ -162,8 +161,7 @@ public class PuzzleTests
 	{
 		using (var run = Play(1, u => { u.stone = 0; u.stone_free = 5; }))
 		{
-			var posts = new System.Collections.Concurrent.ConcurrentQueue<string>();
-			run.Server.Log = x => posts.Enqueue(x);
+			var posts = run.Requests();
 			Turn(run, true);
 			Turn(run, false);
 			Turn(run, true);
@@ -189,8 +187,7 @@ public class PuzzleTests
 	{
 		using (var run = Play(2))
 		{
-			var posts = new System.Collections.Concurrent.ConcurrentQueue<string>();
-			run.Server.Log = x => posts.Enqueue(x);
+			var posts = run.Requests();
 			run.TapArea(8, 9);
 			string screen = run.WaitForScreen("win_cnt_pzl_rst(Clone)/ButtonNext [tap]");
 			string post = posts.Single(x => x.StartsWith("POST /stage/result.php"));
