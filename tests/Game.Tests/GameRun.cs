@@ -213,14 +213,7 @@ public sealed class GameRun : IDisposable
 	// registered, the game started again and logged in to the Field, the notice closed
 	public void RegisterOpenedTo(int _world_masters_id, Action<GameServer.User> _edit = null)
 	{
-		RegisterAndLogin();
-		foreach (GameServer.User u in Server.Users.Values)
-		{
-			for (int i = 1; i < _world_masters_id; i++) u.clears[i] = new GameServer.Clear();
-			u.latest_world = _world_masters_id - 1;
-			if (_edit != null) _edit(u);
-		}
-		Restart();
+		Revisit(0, Enumerable.Range(1, _world_masters_id - 1).ToArray(), _edit);
 		WaitFor(() => Find<MenuNewsContent>() != null, "the notice");
 		Tap("ButtonClose");
 		WaitFor(() => Find<CommonContentWindow>() == null, "the notice closed");
