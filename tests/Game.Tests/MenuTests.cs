@@ -114,7 +114,7 @@ public class MenuTests
 			run.Tap("ButtonOption");
 			foreach (string button in new[] { "ButtonRule", "ButtonPresentCode", "ButtonPurchaseInfo", "ButtonClose" }) run.Tap(button);
 			run.WaitForScreen("Subject \"How to Play\"");
-			Assert.Equal(new[] { "Doors", "How to Play", "Moving", "Pieces", "Spike", "Star Missions", "Stars", "Turn Count", "Turning", "Water" }, GameRun.Rows<MenuOptionHowToItem>("Subject"));
+			Assert.Equal(new[] { "Doors", "How to Play", "Moving", "Pieces", "Star Missions", "Stars", "Turn Count", "Turning", "Water" }, GameRun.Rows<MenuOptionHowToItem>("Subject"));
 			run.TapRow("How to Play");
 			string screen = run.WaitForScreen("TutorialPage_10035_01(Clone)/Text \"Turn the stage to move the hero.\"");
 			Assert.Contains("ButtonOK [tap]", screen);
