@@ -12,7 +12,7 @@ public class GimmickTests
 	}
 
 	[Fact]
-	public void PickUpsOpenTheDoorAndSpikesKill()
+	public void PickUpsOpenTheDoorAndPoisonKills()
 	{
 		using (var run = new GameRun())
 		{
@@ -23,6 +23,7 @@ public class GimmickTests
 			// a right turn drops the hero through the poison apple onto the spike: a life lost, the turn undone
 			run.TurnStage(PuzzleConfig.TurnDirection.Right);
 			run.WaitFor(() => pm.IsDeath(), "the death");
+			Assert.Equal(PuzzleManager.DeathType.DeathPoison, Stage.DeathType);
 			run.WaitIdle();
 			Assert.Equal(new IntVector2(7, 9), Stage.GetPlayerData().CurrentArea);
 			Assert.Equal("2", run.Player.Screen().Split('\n').First(l => l.Contains("UI/Life")).Split('"')[1]);
@@ -32,6 +33,7 @@ public class GimmickTests
 			Assert.True(pm.IsAchievedMission(0));
 		}
 	}
+
 	[Fact]
 	public void TapGimmicksGorgonWarpPropellerSwitchBreakHand()
 	{
@@ -41,7 +43,7 @@ public class GimmickTests
 			run.PlayStage(3, 2);
 			run.StartPlay();
 			var player = Stage.GetPlayerData();
-			// the gorgon's gaze petrifies the hero; a second tap closes its eye
+			// the gorgon's gaze petrifies the hero and closes its eye; opened again, it frees the hero
 			run.TapArea(0, 9);
 			run.WaitIdle();
 			Assert.True(player.IsPetrified);
@@ -77,6 +79,7 @@ public class GimmickTests
 			Assert.Equal(6, PuzzleManager.GetInstance().CountGimmick);
 		}
 	}
+
 	// taps the item bar's button of a puzzle item (named by the item, as the bar's copies share one name)
 	static void TapItem(GameRun _run, int _id)
 	{
@@ -138,6 +141,7 @@ public class GimmickTests
 			Assert.Equal(200 - 80 - 4 * 8 - 2 * 10, run.Server.Users.Values.Single().stone);
 		}
 	}
+
 	[Fact]
 	public void SubmissionItemsTakeEffectAtTheStart()
 	{
@@ -209,7 +213,7 @@ public class GimmickTests
 	}
 
 	[Fact]
-	public void ExamplePlaysTheStagesSolutionToTheDoor()
+	public void ExamplePlaysTheStagesSolutionToTheDoorWithPause()
 	{
 		using (var run = new GameRun())
 		{
@@ -218,10 +222,149 @@ public class GimmickTests
 			var pm = PuzzleManager.GetInstance();
 			Assert.Equal(PuzzleConfig.eMode.HELP, pm.Mode);
 			run.ClosePlate();
-			// the editor solution's three walks, one after the other, without a tap
+			// the editor solution's three walks, one after the other, without a tap; its pause button stops it after
+			// the walk under way until the pause menu closes
+			run.WaitFor(() => pm.CountMove == 1, "the first walk");
+			run.Tap("ButtonPauseAS");
+			run.WaitFor(() => GameRun.Find<MenuPuzzlePause>() != null && !pm.IsRunningPuzzleTask, "the pause");
+			int moves = pm.CountMove;
+			run.Do("frames 120");
+			Assert.Equal(moves, pm.CountMove);
+			run.Tap("ButtonClose");
 			run.WaitFor(() => pm.GetState() == PuzzleManager.State.Clear, "the clear");
 			Assert.Equal(3, pm.CountMove);
 			Assert.Equal(0, pm.CountTurn);
+		}
+	}
+
+	[Fact]
+	public void DragGimmicksBallCarriesTheRiderMakerStretchesSwipeSlides()
+	{
+		using (var run = new GameRun())
+		{
+			run.RegisterOpenedTo(10);
+			run.PlayStage(3, 3);
+			run.StartPlay();
+			// the ball rolls after the finger with the hero on it
+			run.DragArea(2, 9, 4, 9);
+			run.WaitIdle();
+			Assert.Equal(PuzzleConfig.PuzzleObjectType.Ball, At(3, 9).ObjType);
+			Assert.Equal(new IntVector2(3, 8), Stage.GetPlayerData().CurrentArea);
+			// the block maker stretches its three blocks upward
+			run.DragArea(5, 9, 5, 6);
+			run.WaitIdle();
+			Assert.All(new[] { At(5, 8), At(5, 7), At(5, 6) }, x => Assert.Equal(131, x.ID));
+			// the swipe block slides along
+			run.DragArea(9, 9, 7, 9);
+			run.WaitIdle();
+			Assert.Null(At(9, 9));
+			Assert.Equal(PuzzleConfig.PuzzleObjectType.BlockSwipe, At(8, 9).ObjType);
+			Assert.Equal(3, PuzzleManager.GetInstance().CountGimmick);
+		}
+	}
+
+	[Fact]
+	public void AreaEffectsShockIceFlameWaterCountdown()
+	{
+		using (var run = new GameRun())
+		{
+			run.RegisterOpenedTo(12);
+			run.PlayStage(3, 4);
+			run.StartPlay();
+			var pm = PuzzleManager.GetInstance();
+			// a right turn drops the hero onto the electric block: its shock kills, the turn is undone
+			run.TurnStage(PuzzleConfig.TurnDirection.Right);
+			run.WaitFor(() => pm.IsDeath(), "the shock");
+			Assert.Equal(PuzzleManager.DeathType.DeathElectric, Stage.DeathType);
+			run.WaitFor(() => !pm.IsDeath() && !pm.IsRunningPuzzleTask, "the undo");
+			// the ice floor is no stop: the hero slides over it to the block at its end
+			Assert.False(Stage.CanMoveArea(new IntVector2(7, 9)));
+			run.TapArea(9, 9);
+			run.WaitIdle();
+			Assert.Equal(new IntVector2(9, 9), Stage.GetPlayerData().CurrentArea);
+			// the fire block's flame burns the hero: a life lost, the walk undone
+			run.TapArea(3, 9);
+			run.WaitFor(() => pm.IsDeath(), "the burn");
+			run.WaitFor(() => !pm.IsDeath() && !pm.IsRunningPuzzleTask, "the undo");
+			Assert.Equal(new IntVector2(9, 9), Stage.GetPlayerData().CurrentArea);
+			// in the water stage the hero swims to a square with nothing under it
+			run.Tap("ButtonPause");
+			run.Tap("ButtonQuit");
+			run.Tap("ButtonYes");
+			run.WaitForField();
+			run.PlayStage(3, 5);
+			run.StartPlay();
+			Assert.True(Stage.CanMoveArea(new IntVector2(6, 8)));
+			run.TapArea(6, 8);
+			run.WaitIdle();
+			Assert.Equal(6, Stage.GetPlayerData().CurrentArea.x);
+			// the countdown block counts the turns down towards its own count of three
+			var countdown = Stage.PuzzleObjectList.Single(x => x.ObjType == PuzzleConfig.PuzzleObjectType.BlockCowntDown).PuzzleObject.LocalSharedParam;
+			int before = countdown.GetParamInt(PuzzleConfig.PuzzleObjectType.BlockCowntDown, GimmickEvent.GimmickCreateCountDown.PRM_BGN_COUNT);
+			Assert.True(before >= 10);
+			run.TurnStage(PuzzleConfig.TurnDirection.Right);
+			run.WaitIdle();
+			run.TurnStage(PuzzleConfig.TurnDirection.Left);
+			run.WaitIdle();
+			Assert.Equal(before - 2, countdown.GetParamInt(PuzzleConfig.PuzzleObjectType.BlockCowntDown, GimmickEvent.GimmickCreateCountDown.PRM_BGN_COUNT));
+		}
+	}
+
+	[Fact]
+	public void AutoClearPlaysTheSolutionAndClearsTheStage()
+	{
+		using (var run = new GameRun())
+		{
+			run.RegisterOpenedTo(8);
+			run.PlayStage(3, 1, () => { run.Tap("ButtonExample"); run.Tap("ButtonPay"); run.WaitFor(() => GameRun.Find<MenuStageSelect>() == null, "the stage select closed"); });
+			var pm = PuzzleManager.GetInstance();
+			Assert.Equal(PuzzleConfig.eMode.AUTO_CLEAR, pm.Mode);
+			run.ClosePlate();
+			run.WaitFor(() => pm.GetState() == PuzzleManager.State.Clear, "the clear");
+			run.WaitFor(() => run.Server.Users.Values.Single().clears.ContainsKey(8), "the clear recorded");
+		}
+	}
+
+	[Fact]
+	public void ReplayOfTheTopEventPlayFromItsText()
+	{
+		using (var run = MenuTests.FieldWithMenu())
+		{
+			GameServer.User rival = MenuTests.AddUser(run, "Rival");
+			rival.events[1] = new GameServer.EventRecord { moves = 1, move = 1, history = "PZL_SLN_DATA_BGN 1\nPZL_SLN_DATA 2 8 9\n", at = 1 };
+			run.Tap("ButtonRanking");
+			run.Tap("ButtonEvent");
+			run.Tap("ButtonToday");
+			run.WaitForScreen("Root/Name \"Rival\"");
+			run.Tap("ButtonReplay");
+			run.WaitForScreen("\"Watch this replay?\"");
+			run.Tap("cmn_tex_win(Clone)/Root/ButtonYes");
+			run.WaitFor(() => PuzzleManager.GetInstance() != null && PuzzleManager.GetInstance().GetState() == PuzzleManager.State.Ready, "the puzzle");
+			var pm = PuzzleManager.GetInstance();
+			Assert.Equal(PuzzleConfig.eMode.REPLAY, pm.Mode);
+			// the rival's one walk, over the blocks and the jewel, into the door
+			run.ClosePlate();
+			run.WaitFor(() => pm.GetState() == PuzzleManager.State.Clear, "the clear");
+			Assert.Equal(1, pm.CountMove);
+		}
+	}
+
+	[Fact]
+	public void ItemPurchaseWithoutSapphiresAsksForSapphiresAndBuysNothing()
+	{
+		using (var run = new GameRun())
+		{
+			run.RegisterOpenedTo(13, u => { u.stone = 0; u.stone_free = 5; });
+			run.PlayStage(3, 6);
+			run.StartPlay();
+			TapItem(run, 4);
+			run.Tap("ButtonBuy");
+			run.WaitFor(() => GameRun.Find<CommonTextWindow>() != null, "the missing sapphires window");
+			run.Tap("ButtonClose");
+			run.WaitFor(() => GameRun.Find<CommonTextWindow>() == null, "the window closed");
+			Assert.Equal(0, PlayData.ItemInventory.GetItemNum(4));
+			Assert.False(PuzzleManager.GetInstance().IsUsingItem);
+			Assert.Equal(5, run.Server.Users.Values.Single().stone_free);
 		}
 	}
 }

@@ -243,7 +243,7 @@ public class MenuTests
 	}
 
 	// another player, registered on the server
-	static GameServer.User AddUser(GameRun _run, string _name)
+	internal static GameServer.User AddUser(GameRun _run, string _name)
 	{
 		var form = new System.Net.Http.FormUrlEncodedContent(new System.Collections.Generic.Dictionary<string, string> { { "user_name", _name }, { "avatar_no", "2001" } });
 		using (var http = new System.Net.Http.HttpClient())
@@ -253,7 +253,7 @@ public class MenuTests
 
 	// a new user who has played the prologue (stage 1 cleared on the server), back on the Field with its bottom
 	// menu opened
-	static GameRun FieldWithMenu(GameServer.Server _server = null)
+	internal static GameRun FieldWithMenu(GameServer.Server _server = null)
 	{
 		var run = new GameRun(_server);
 		run.Revisit(0, new[] { 1 });
