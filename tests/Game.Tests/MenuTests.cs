@@ -107,6 +107,32 @@ public class MenuTests
 	}
 
 	[Fact]
+	public void OptionsChangeTheNameAndAvatarOnTopAndSendThemOnClose()
+	{
+		using (var run = FieldWithMenu())
+		{
+			run.Tap("ButtonOption");
+			run.Tap("ButtonNameEntry");
+			run.WaitForScreen("win_cnt_NameEntry(Clone)/Input input=\"Tester\"");
+			Assert.NotNull(GameRun.Find<MenuOptionContent>());
+			run.Do("input Input Neo");
+			run.Tap("ButtonOK");
+			run.Tap("ButtonAvatar");
+			run.Tap(null, b => b.GetComponent<UITexture>() != null && b.GetComponent<UITexture>().mainTexture.name == "avatar_icon_2003");
+			run.Tap("ButtonOK");
+			var requests = run.Requests();
+			run.Tap("ButtonClose");
+			run.WaitFor(() => GameRun.Find<MenuOptionContent>() == null, "the options closed");
+			Assert.True(GameRun.Requested(requests, "user/set_profile.php"));
+			Assert.Equal(("Neo", 2003), (run.User.name, run.User.avatar_no));
+			run.Tap("ButtonRanking");
+			run.Tap("ButtonCrown");
+			run.WaitForScreen("Root/Name \"Neo\"");
+			run.WaitForScreen("texture=avatar_icon_2003", 300);
+		}
+	}
+
+	[Fact]
 	public void HowToListsTheUnlockedTutorialsAndTurnsTheirPagesThenCodeAndPurchaseHistory()
 	{
 		using (var run = FieldWithMenu())

@@ -3,7 +3,7 @@ using UnityEngine;
 //=========================================================================================
 //  メニュー起動ボタン
 //  同じオブジェクトの CommonButton の送信先をこのオブジェクト(OnClickButton)にしておくと、
-//  押された時にインスペクタで設定したウィンドウ設定を作り、m_Receiver の m_FuncName に送る。
+//  押された時にインスペクタで設定したウィンドウ設定を作り、m_Receiver の m_FuncName に送る(送信先が無ければ自分で開く)。
 //=========================================================================================
 public class MenuLauncher : MonoBehaviour
 {
@@ -31,11 +31,6 @@ public class MenuLauncher : MonoBehaviour
 	//-----------------------------------------------------------------------------------------
 	private void OnClickButton( CommonButton.ClickArg _arg )
 	{
-		if( this.m_Receiver == null || string.IsNullOrEmpty( this.m_FuncName ) )
-		{
-			return;
-		}
-
 		AgentArg arg = new AgentArg();
 		if( _arg != null )
 		{
@@ -54,6 +49,12 @@ public class MenuLauncher : MonoBehaviour
 			text_id		= this.m_TextID,
 		};
 
+		//  送信先が無ければ設定のウィンドウを自分で開く
+		if( this.m_Receiver == null || string.IsNullOrEmpty( this.m_FuncName ) )
+		{
+			MenuUtil.ShowMenu( arg.Setting );
+			return;
+		}
 		this.m_Receiver.SendMessage( this.m_FuncName, arg, SendMessageOptions.DontRequireReceiver );
 	}
 	#endregion
