@@ -26,6 +26,7 @@ namespace UnityEngine
 
 	public static class Resources
 	{
+		static readonly string[] s_AudioExt = { ".ogg", ".wav", ".mp3" };
 		static readonly string[] s_TextExt = { ".txt", ".bytes", ".json", ".csv", ".xml", ".html", ".htm", ".yaml" };
 		static readonly Dictionary<string, Object> s_Cache = new Dictionary<string, Object>();
 
@@ -50,6 +51,12 @@ namespace UnityEngine
 				{
 					string f = FindFile(path, ext);
 					if (f != null) return Cached(f, () => new TextAsset { name = Path.GetFileNameWithoutExtension(f), m_Bytes = File.ReadAllBytes(f) });
+				}
+			if (type.IsAssignableFrom(typeof(AudioClip)))
+				foreach (string ext in s_AudioExt)
+				{
+					string f = FindFile(path, ext);
+					if (f != null) return Cached(f, () => new AudioClip { name = Path.GetFileNameWithoutExtension(f) });
 				}
 			if (type != typeof(Object) && typeof(Object).IsAssignableFrom(type) && !type.IsAbstract && !typeof(Component).IsAssignableFrom(type)
 				&& type != typeof(GameObject) && FindFile(path, ".*") is string any)
