@@ -83,7 +83,7 @@ public class GimmickTests
 	// taps the item bar's button of a puzzle item (named by the item, as the bar's copies share one name)
 	static void TapItem(GameRun _run, int _id)
 	{
-		foreach (UIItem item in UnityEngine.Object.FindObjectsOfType(typeof(UIItem)))
+		foreach (UIItem item in GameRun.FindAll<UIItem>())
 			if (item.GetComponentInChildren<UISprite>().spriteName == "Item" + _id.ToString("D3")) item.gameObject.name = "Item" + _id;
 		_run.Tap("Button", b => b.transform.parent.name == "Item" + _id);
 	}
@@ -357,13 +357,13 @@ public class GimmickTests
 		{
 			GameServer.User rival = MenuTests.AddUser(run, "Rival");
 			rival.events[1] = new GameServer.EventRecord { moves = 1, move = 1, history = "PZL_SLN_DATA_BGN 1\nPZL_SLN_DATA 2 8 9\n", at = 1 };
-			MenuTests.Tap(run, "ButtonRanking");
-			MenuTests.Tap(run, "ButtonEvent");
-			MenuTests.Tap(run, "ButtonToday");
+			run.Tap("ButtonRanking");
+			run.Tap("ButtonEvent");
+			run.Tap("ButtonToday");
 			run.WaitForScreen("Root/Name \"Rival\"");
-			MenuTests.Tap(run, "ButtonReplay");
+			run.Tap("ButtonReplay");
 			run.WaitForScreen("\"Watch this replay?\"");
-			MenuTests.Tap(run, "cmn_tex_win(Clone)/Root/ButtonYes");
+			run.Tap("cmn_tex_win(Clone)/Root/ButtonYes");
 			run.WaitFor(() => PuzzleManager.GetInstance() != null && PuzzleManager.GetInstance().GetState() == PuzzleManager.State.Ready, "the puzzle");
 			var pm = PuzzleManager.GetInstance();
 			Assert.Equal(PuzzleConfig.eMode.REPLAY, pm.Mode);
