@@ -189,7 +189,7 @@ public class GimmickTests
 	}
 
 	[Fact]
-	public void PrologueGuidedPlayRefusesOtherMovesAndTurns()
+	public void PrologueGuidedPlayRefusesOtherMovesThenFollowedEndsAtTheDoor()
 	{
 		using (var run = new GameRun())
 		{
