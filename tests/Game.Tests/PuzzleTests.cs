@@ -50,6 +50,7 @@ public class PuzzleTests
 			Assert.Equal(new IntVector2(4, 6), PlayerArea);
 			Assert.Equal(PuzzleConfig.PuzzleObjectType.Goal, PSC.GetPuzzleObjectDataArea(new IntVector2(5, 3), PuzzleConfig.Layer.Back).ObjType);
 			Assert.Equal(PuzzleManager.State.Ready, PM.GetState());
+			Assert.Contains(GameRun.FindAll<UnityEngine.AudioSource>(), s => s.clip != null && s.clip.name == "bgm_4001" && s.isPlaying);
 			run.Tap("PlateOpening");
 			run.StartPlay(false); // after the ball's new gimmick pages
 		}

@@ -275,6 +275,14 @@ public class PuzzleManager : SceneBase
 			if (IsTutorialPlay) { ui.SetTutorialPlayMode(); }
 		}
 
+		// BGM,SEの読み込みとステージのBGM
+		StageMastersBase stage_mst = GameDataManager.PuzzleStageConfig.SearchPuzzleStageData(StageMastersID, StageCategory);
+		SoundManager snd_mngr = SoundManager.GetInstance();
+		snd_mngr.Load("puzzle", (_result) =>
+		{
+			if (stage_mst != null) snd_mngr.PlayBGM(SoundConfig.GetPuzzleBGMSoundID(stage_mst.BGMAssetId), 0.5f);
+		});
+
 		AddTask(new PuzzleTask.PuzzleTaskLoad(World, Stage, ReturnData), PuzzleTask.Priority.Load);
 
 		// 盤面ができるまで待つ
@@ -289,6 +297,7 @@ public class PuzzleManager : SceneBase
 		SoundManager snd_mngr = SoundManager.GetInstance();
 		snd_mngr.StopBGM(0.5f);
 		while (snd_mngr.IsPlayingBGM) yield return null;
+		snd_mngr.Unload("puzzle");
 	}
 
 	//========================================
