@@ -11,7 +11,7 @@ static class Program
 		catch (ArgumentException e)
 		{
 			Console.Error.WriteLine(e.Message);
-			Console.Error.WriteLine("usage: Player [--sandbox DIR] [--fast] [--server-port N] [--resources DIR] [--resources-overlay DIR] [COMMANDS-FILE]");
+			Console.Error.WriteLine("usage: Player [--sandbox DIR] [--fast] [--server-port N] [--resources DIR] [--resources-overlay DIR] [--sns-account NAME] [COMMANDS-FILE]");
 			return 2;
 		}
 		using var player = new StandInPlayer(options, Console.Out);

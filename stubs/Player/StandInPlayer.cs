@@ -19,6 +19,7 @@ public sealed class PlayerOptions
 	public string ResourcesRoot;                // default: src/Assets/Resources found above the current or program folder
 	public string ResourcesOverlay;             // searched before ResourcesRoot
 	public string CommandsFile;                 // default: standard input
+	public string SnsAccount;                   // the account the Facebook and Twitter sign-ins answer as (default: cancelled)
 
 	public static PlayerOptions Parse(string[] args)
 	{
@@ -33,6 +34,7 @@ public sealed class PlayerOptions
 				case "--server-port": o.ServerPort = int.Parse(Next(), CultureInfo.InvariantCulture); break;
 				case "--resources": o.ResourcesRoot = Next(); break;
 				case "--resources-overlay": o.ResourcesOverlay = Next(); break;
+				case "--sns-account": o.SnsAccount = Next(); break;
 				default:
 					if (args[i].StartsWith("--") || o.CommandsFile != null) throw new ArgumentException("unknown option " + args[i]);
 					o.CommandsFile = args[i]; break;
@@ -80,6 +82,11 @@ public sealed class StandInPlayer : IDisposable
 		{
 			m_Server = new GameServer.Server();
 			m_Server.Start(Options.ServerPort);
+		}
+		if (Options.SnsAccount != null)
+		{
+			FB.SetAccountForTest("fb-" + Options.SnsAccount, Options.SnsAccount, "token-" + Options.SnsAccount, DateTime.UtcNow.AddDays(60));
+			Twitter.API.SetAccountForTest("tw-" + Options.SnsAccount, Options.SnsAccount, "token-" + Options.SnsAccount, "secret-" + Options.SnsAccount);
 		}
 		Assembly game = Assembly.Load("Game");
 		Type[] types;
@@ -336,7 +343,7 @@ public sealed class StandInPlayer : IDisposable
 		return sb.ToString();
 	}
 
-	// an active object by path (whole, or its end after a '/') or by name; a tappable one first
+	// an active object by path (whole, or its end after a '/') or by name; a tappable one first, or the n-th in screen order by NAME#N
 	(GameObject, string[]) FindTarget(string[] w, int fixedArgs)
 	{
 		if (w.Length < 2) return (null, null);
@@ -345,7 +352,10 @@ public sealed class StandInPlayer : IDisposable
 		if (fixedArgs == 1) nameWords = 1;
 		string name = string.Join(" ", w.Skip(1).Take(Math.Max(1, nameWords)));
 		string[] rest = w.Skip(1 + Math.Max(1, nameWords)).ToArray();
+		int hash = name.LastIndexOf('#'), nth = 0;
+		if (hash > 0 && int.TryParse(name.Substring(hash + 1), NumberStyles.None, CultureInfo.InvariantCulture, out nth)) name = name.Substring(0, hash);
 		var found = Active().Select(x => x.go).Where(go => go.activeInHierarchy && Matches(go, name)).ToList();
+		if (nth > 0) return (found.ElementAtOrDefault(nth - 1), rest);
 		return (found.FirstOrDefault(Tappable) ?? found.FirstOrDefault(), rest);
 	}
 

@@ -1,4 +1,4 @@
-// Stand-in of the Facebook SDK for Unity: FB, the sign-in state (no network; a login ends cancelled unless a test has set an account).
+// Stand-in of the Facebook SDK for Unity: FB, the sign-in state (no network; a login ends cancelled unless a test or the Player's --sns-account has set an account).
 using System;
 
 public static class FB

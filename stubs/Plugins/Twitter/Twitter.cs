@@ -1,4 +1,4 @@
-// Stand-in of the Twitter OAuth plug-in: the response types and the sign-in (no network; it ends cancelled unless a test has set an account).
+// Stand-in of the Twitter OAuth plug-in: the response types and the sign-in (no network; it ends cancelled unless a test or the Player's --sns-account has set an account).
 using System;
 
 namespace Twitter
