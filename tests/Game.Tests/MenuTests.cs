@@ -253,6 +253,7 @@ public class MenuTests
 			GameServer.User me = run.User;
 			Assert.Equal("fb-1", me.account_id);
 			me.present_send_type = 2;	// the day's present already sent
+			run.WaitForScreen("Body \"The account link has changed. Back to the title.\"");
 			run.Tap("ButtonYes");
 			run.WaitFor(() => GameRun.Find<TitleManager>() != null, "the title");
 			run.Tap("ButtonStart");
