@@ -23,9 +23,6 @@ namespace SNS
 		// ログイン結果（呼び出し側が毎回設定する）
 		public OnLoginSucceededEvent	OnLoginSucceeded;
 		public OnLoginFailedEvent		OnLoginFailed;
-		// ログアウト結果
-		public OnLogoutSucceededEvent	OnLogoutSucceeded;
-		public OnLogoutFailedEvent		OnLogoutFailed;
 
 		//============================================================
 		// 初期化
@@ -97,23 +94,6 @@ namespace SNS
 		private void Failed(eProvider _provider)
 		{
 			if( OnLoginFailed != null ) OnLoginFailed(_provider);
-		}
-
-		//============================================================
-		// ログアウト
-		//============================================================
-		public void Logout(eProvider _provider)
-		{
-			if( _provider == eProvider.FACEBOOK )
-			{
-				FB.Logout();
-			}
-			else if( _provider != eProvider.TWITTER )
-			{
-				if( OnLogoutFailed != null ) OnLogoutFailed(_provider);
-				return;
-			}
-			if( OnLogoutSucceeded != null ) OnLogoutSucceeded(_provider);
 		}
 
 		//============================================================

@@ -8,7 +8,6 @@ public static class FB
 	static string s_test_access_token;
 	static DateTime s_test_expires_at;
 
-	public static bool IsInitialized { get; private set; }
 	public static bool IsLoggedIn { get; private set; }
 	public static string UserId { get; private set; } = "";
 	public static string UserName { get; private set; } = "";
@@ -18,7 +17,6 @@ public static class FB
 
 	public static void Init(Action _on_init_complete)
 	{
-		IsInitialized = true;
 		if (_on_init_complete != null) {
 			_on_init_complete();
 		}
@@ -27,28 +25,16 @@ public static class FB
 	// Answers at once: the account a test has set, else cancelled by the user.
 	public static void Login(string _scope, Action<FBResult> _callback)
 	{
-		FBResult result = new FBResult();
-		if (s_test_user_id == null) {
-			result.Cancelled = true;
-			result.Error = "cancelled";
-		} else {
+		if (s_test_user_id != null) {
 			IsLoggedIn = true;
 			UserId = s_test_user_id;
 			UserName = s_test_user_name;
 			AccessToken = s_test_access_token;
 			AccessTokenExpiresAt = s_test_expires_at;
-			result.Text = "{\"user_id\":\"" + UserId + "\",\"access_token\":\"" + AccessToken + "\"}";
 		}
 		if (_callback != null) {
-			_callback(result);
+			_callback(new FBResult());
 		}
-	}
-
-	public static void Logout()
-	{
-		IsLoggedIn = false;
-		UserId = UserName = AccessToken = "";
-		AccessTokenExpiresAt = DateTime.MinValue;
 	}
 
 	// For tests only: the account the next logins sign in to (null id: logins are cancelled again).
@@ -61,9 +47,4 @@ public static class FB
 	}
 }
 
-public class FBResult
-{
-	public string Error;
-	public string Text;
-	public bool Cancelled;
-}
+public class FBResult { }

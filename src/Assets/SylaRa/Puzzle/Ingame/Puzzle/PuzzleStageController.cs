@@ -124,7 +124,6 @@ public class PuzzleStageController : AbstractManager<PuzzleStageController>
 	// 死亡状態
 	public bool IsDead { get; private set; }
 	public PuzzleManager.DeathType DeathType { get; private set; }
-	public event Action<PuzzleObjectData, PuzzleManager.DeathType> DeathEvent;
 
 	public State GetState() { return m_state; }
 
@@ -242,15 +241,6 @@ public class PuzzleStageController : AbstractManager<PuzzleStageController>
 		foreach (PuzzleObjectData pod in pod_list) {
 			SetupEternalEffect(pod);
 			if (_is_create_event) { RunGimmick(pod, PuzzleConfig.GimmickEventType.OnCreate, null); }
-		}
-		UpdateAreaEffect();
-	}
-
-	// 全オブジェクトの Undo イベントを実行する
-	public void RunUndoEvent()
-	{
-		foreach (PuzzleObjectData pod in PuzzleObjectList) {
-			RunGimmick(pod, PuzzleConfig.GimmickEventType.OnUndo, null);
 		}
 		UpdateAreaEffect();
 	}
@@ -843,7 +833,6 @@ public class PuzzleStageController : AbstractManager<PuzzleStageController>
 			if (!_is_out_of_stage) { chara.PlayMissAnim(_anim); }
 		}
 		HideReachableArea(true);
-		if (DeathEvent != null) { DeathEvent(_pod, _type); }
 		PuzzleManager pm = PuzzleManager.GetInstance();
 		if (pm != null) { pm.SetDeath(_type); }
 	}
