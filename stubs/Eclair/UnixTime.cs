@@ -5,8 +5,6 @@ namespace Eclair
 {
 	public static class UnixTime
 	{
-		static readonly TimeSpan JST_OFFSET = TimeSpan.FromHours(9);
-
 		// 1970-01-01 00:00:00 UTC
 		public static readonly DateTime UnixEpoch = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
 

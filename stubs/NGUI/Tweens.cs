@@ -17,9 +17,6 @@ public class TweenPosition : UITweener
 		comp.to = pos;
 		return Finish(comp);
 	}
-
-	public override void SetStartToCurrentValue() { from = value; }
-	public override void SetEndToCurrentValue() { to = value; }
 }
 
 /// <summary>Tweens the alpha of the UIRect on the object (or else the first one below it).</summary>
@@ -55,9 +52,6 @@ public class TweenAlpha : UITweener
 		comp.to = alpha;
 		return Finish(comp);
 	}
-
-	public override void SetStartToCurrentValue() { from = value; }
-	public override void SetEndToCurrentValue() { to = value; }
 }
 
 public class TweenScale : UITweener
@@ -76,9 +70,6 @@ public class TweenScale : UITweener
 		comp.to = scale;
 		return Finish(comp);
 	}
-
-	public override void SetStartToCurrentValue() { from = value; }
-	public override void SetEndToCurrentValue() { to = value; }
 }
 
 /// <summary>Tweens the colour of the UIWidget on the object (or else the first one below it).</summary>
@@ -110,9 +101,6 @@ public class TweenColor : UITweener
 		value = new Color(from.r + (to.r - from.r) * factor, from.g + (to.g - from.g) * factor,
 			from.b + (to.b - from.b) * factor, from.a + (to.a - from.a) * factor);
 	}
-
-	public override void SetStartToCurrentValue() { from = value; }
-	public override void SetEndToCurrentValue() { to = value; }
 }
 
 /// <summary>Tweens the local rotation through Euler angles (so -360 turns a full circle).</summary>
@@ -132,9 +120,6 @@ public class TweenRotation : UITweener
 		comp.to = rot.eulerAngles;
 		return Finish(comp);
 	}
-
-	public override void SetStartToCurrentValue() { from = value.eulerAngles; }
-	public override void SetEndToCurrentValue() { to = value.eulerAngles; }
 }
 
 public class TweenWidth : UITweener
@@ -159,7 +144,4 @@ public class TweenWidth : UITweener
 		comp.to = width;
 		return Finish(comp);
 	}
-
-	public override void SetStartToCurrentValue() { from = value; }
-	public override void SetEndToCurrentValue() { to = value; }
 }

@@ -3,10 +3,7 @@ using System;
 
 namespace UnityEngine
 {
-	public class AndroidJavaException : Exception
-	{
-		public AndroidJavaException(string _message) : base(_message) { }
-	}
+	public class AndroidJavaException : Exception { }
 
 	public class AndroidJavaObject : IDisposable
 	{

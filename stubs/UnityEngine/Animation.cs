@@ -42,12 +42,7 @@ namespace UnityEngine
 	public struct AnimatorStateInfo
 	{
 		internal float m_NormalizedTime;
-		internal int m_Hash;
 		public float normalizedTime => m_NormalizedTime;
-		public float length => 1f;
-		public int shortNameHash => m_Hash;
-		public int fullPathHash => m_Hash;
-		public bool IsName(string name) { return Animator.StringToHash(name) == m_Hash; }
 	}
 
 	public class Animator : Behaviour
@@ -56,14 +51,12 @@ namespace UnityEngine
 		internal Dictionary<int, object> m_Params = new Dictionary<int, object>();
 		static readonly Dictionary<int, string> s_Names = new Dictionary<int, string>();
 		internal float m_StateTime;
-		internal int m_StateHash;
 
 		public float speed { get; set; } = 1f;
-		public bool applyRootMotion { get; set; }
 
 		internal override void EngineEnable() { m_StateTime = 0f; AnimEvent.Fire(this, m_Events, "enable", null); }
 		// as Unity 5 does, a disabled Animator starts again from its defaults
-		internal override void EngineDisable() { m_Params.Clear(); m_StateHash = 0; }
+		internal override void EngineDisable() { m_Params.Clear(); }
 
 		public static int StringToHash(string name)
 		{
@@ -79,7 +72,6 @@ namespace UnityEngine
 		{
 			if (text != null && (m_Params.TryGetValue(hash, out object old) ? old.Equals(value) : value.Equals(Activator.CreateInstance(value.GetType())))) return;
 			m_Params[hash] = value;
-			m_StateHash = hash;
 			m_StateTime = 0f;
 			AnimEvent.Fire(this, m_Events, NameOf(hash), text);
 		}
@@ -87,26 +79,12 @@ namespace UnityEngine
 		public void SetInteger(string name, int value) { SetInteger(StringToHash(name), value); }
 		public void SetBool(int id, bool value) { Set(id, value, value ? "true" : "false"); }
 		public void SetBool(string name, bool value) { SetBool(StringToHash(name), value); }
-		public void SetFloat(int id, float value) { Set(id, value, value.ToString(CultureInfo.InvariantCulture)); }
-		public void SetFloat(string name, float value) { SetFloat(StringToHash(name), value); }
 		public void SetTrigger(int id) { Set(id, true, null); }
 		public void SetTrigger(string name) { SetTrigger(StringToHash(name)); }
-		public void ResetTrigger(int id) { m_Params.Remove(id); }
-		public void ResetTrigger(string name) { ResetTrigger(StringToHash(name)); }
-		public int GetInteger(int id) { return m_Params.TryGetValue(id, out object v) && v is int i ? i : 0; }
-		public int GetInteger(string name) { return GetInteger(StringToHash(name)); }
 		public bool GetBool(int id) { return m_Params.TryGetValue(id, out object v) && v is bool b && b; }
 		public bool GetBool(string name) { return GetBool(StringToHash(name)); }
-		public float GetFloat(int id) { return m_Params.TryGetValue(id, out object v) && v is float f ? f : 0f; }
-		public float GetFloat(string name) { return GetFloat(StringToHash(name)); }
-		public void Play(string stateName, int layer = -1, float normalizedTime = 0f) { Play(StringToHash(stateName), layer, normalizedTime); }
-		public void Play(int stateNameHash, int layer = -1, float normalizedTime = 0f)
-		{
-			m_StateHash = stateNameHash; m_StateTime = normalizedTime;
-			AnimEvent.Fire(this, m_Events, "play " + NameOf(stateNameHash), null);
-		}
 		// time since the last change of state, in clip lengths of one second
-		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo { m_NormalizedTime = m_StateTime, m_Hash = m_StateHash }; }
+		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo { m_NormalizedTime = m_StateTime }; }
 		public void Update(float deltaTime) { m_StateTime += deltaTime * speed; }
 		internal void Tick() { m_StateTime += Time.deltaTime * speed; }
 	}
@@ -115,13 +93,9 @@ namespace UnityEngine
 	{
 		public bool legacy { get; set; }
 		public float length { get; set; } = 1f;
-		public float frameRate { get; set; } = 60f;
-		public WrapMode wrapMode { get; set; }
 		// poses the object at that time of the clip; there are no curves here
 		public void SampleAnimation(GameObject go, float time) { }
 	}
-
-	public enum WrapMode { Default = 0, Once = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
 
 	public class Animation : Behaviour, System.Collections.IEnumerable
 	{
@@ -133,7 +107,6 @@ namespace UnityEngine
 
 		public AnimationClip clip { get; set; }
 		public bool playAutomatically { get; set; } = true;
-		public WrapMode wrapMode { get; set; }
 		public bool isPlaying => m_Playing != null && Time.frameCount <= m_PlayFrame;
 
 		internal override void EngineEnable()
@@ -153,12 +126,6 @@ namespace UnityEngine
 			for (int i = m_Clips.Count - 1; i >= 0; i--)
 				if (m_Clips[i] == clip) { m_Clips.RemoveAt(i); m_ClipNames.RemoveAt(i); }
 		}
-		public void RemoveClip(string clipName)
-		{
-			int i = m_ClipNames.IndexOf(clipName);
-			if (i >= 0) { m_Clips.RemoveAt(i); m_ClipNames.RemoveAt(i); }
-		}
-		public int GetClipCount() { return m_Clips.Count; }
 		// the clips a placeholder prefab gives (`clips = [in, out]`), each under its own name
 		internal AnimationClip[] clips
 		{
@@ -186,7 +153,6 @@ namespace UnityEngine
 		}
 		public bool IsPlaying(string name) { return isPlaying && m_Playing == name; }
 		public void Stop() { m_Playing = null; }
-		public void Stop(string name) { if (m_Playing == name) m_Playing = null; }
 		public System.Collections.IEnumerator GetEnumerator() { return m_Clips.GetEnumerator(); }
 	}
 }

@@ -33,18 +33,6 @@ namespace UnityEngine
 			}
 		}
 
-		// position in the clip, in seconds
-		public float time
-		{
-			get
-			{
-				if (!m_playing || clip == null) return 0f;
-				float t = Position;
-				return loop && clip.length > 0f ? t % clip.length : System.Math.Min(t, clip.length);
-			}
-			set { if (m_paused) m_pausedAt = value; else m_start = Time.time - value / (pitch != 0f ? pitch : 1f); }
-		}
-
 		public void Play()
 		{
 			m_playing = clip != null;

@@ -1,7 +1,7 @@
 // Stand-in of the Unity engine: Camera and CameraClearFlags (an orthographic camera mapping screen to world linearly).
 namespace UnityEngine
 {
-	public enum CameraClearFlags { Skybox = 1, Color = 2, SolidColor = 2, Depth = 3, Nothing = 4 }
+	public enum CameraClearFlags { Skybox = 1, Nothing = 4 }
 
 	public class Camera : Behaviour
 	{
@@ -9,7 +9,6 @@ namespace UnityEngine
 		public float depth;
 		public CameraClearFlags clearFlags = CameraClearFlags.Skybox;
 		public Rect rect = new Rect(0f, 0f, 1f, 1f);
-		public bool orthographic = true;
 		// world units from the view's centre to its top edge (NGUI's cameras use 1)
 		public float orthographicSize = 1f;
 

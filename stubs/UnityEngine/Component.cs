@@ -14,25 +14,16 @@ namespace UnityEngine
 
 		public GameObject gameObject => m_GameObject;
 		public Transform transform => m_GameObject?.m_Transform;
-		public string tag { get { return m_GameObject.tag; } set { m_GameObject.tag = value; } }
-		public bool CompareTag(string t) { return m_GameObject.tag == t; }
 
 		public T GetComponent<T>() { return m_GameObject.GetComponent<T>(); }
-		public Component GetComponent(Type type) { return m_GameObject.GetComponent(type); }
-		public T[] GetComponents<T>() { return m_GameObject.GetComponents<T>(); }
 		public T GetComponentInChildren<T>() { return m_GameObject.GetComponentInChildren<T>(false); }
 		public T GetComponentInChildren<T>(bool includeInactive) { return m_GameObject.GetComponentInChildren<T>(includeInactive); }
-		public Component GetComponentInChildren(Type type) { return m_GameObject.GetComponentInChildren(type); }
 		public T[] GetComponentsInChildren<T>() { return m_GameObject.GetComponentsInChildren<T>(false); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive) { return m_GameObject.GetComponentsInChildren<T>(includeInactive); }
 		public T GetComponentInParent<T>() { return m_GameObject.GetComponentInParent<T>(); }
-		public T[] GetComponentsInParent<T>(bool includeInactive = false) { return m_GameObject.GetComponentsInParent<T>(includeInactive); }
 
-		public void SendMessage(string methodName) { m_GameObject.SendMessage(methodName); }
 		public void SendMessage(string methodName, object value) { m_GameObject.SendMessage(methodName, value); }
-		public void SendMessage(string methodName, object value, SendMessageOptions options) { m_GameObject.SendMessage(methodName, value, options); }
 		public void SendMessage(string methodName, SendMessageOptions options) { m_GameObject.SendMessage(methodName, options); }
-		public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) { m_GameObject.BroadcastMessage(methodName, parameter, options); }
 
 		// engine hooks, run when the component wakes, gets enabled/disabled in the live scene, or is destroyed
 		internal virtual void EngineAwake() { }
@@ -50,7 +41,6 @@ namespace UnityEngine
 			get { return m_Enabled; }
 			set { if (m_Enabled == value) return; m_Enabled = value; if (m_GameObject != null) Engine.RefreshComponent(this); }
 		}
-		public bool isActiveAndEnabled => m_Enabled && m_GameObject != null && m_GameObject.IsLive;
 	}
 
 	public class MonoBehaviour : Behaviour
@@ -68,14 +58,7 @@ namespace UnityEngine
 		{
 			foreach (Coroutine c in m_Coroutines.ToArray()) if (c.m_Name == methodName) Engine.StopCoroutine(c);
 		}
-		public void StopCoroutine(IEnumerator routine)
-		{
-			foreach (Coroutine c in m_Coroutines.ToArray()) if (c.m_Root == routine) Engine.StopCoroutine(c);
-		}
-		public void StopCoroutine(Coroutine routine) { if (routine != null) Engine.StopCoroutine(routine); }
 		public void StopAllCoroutines() { foreach (Coroutine c in m_Coroutines.ToArray()) Engine.StopCoroutine(c); }
-
-		public static void print(object message) { Debug.Log(message); }
 	}
 
 	public class YieldInstruction { }
@@ -83,7 +66,6 @@ namespace UnityEngine
 	public sealed class Coroutine : YieldInstruction
 	{
 		internal MonoBehaviour m_Owner;
-		internal IEnumerator m_Root;
 		internal readonly Stack<IEnumerator> m_Stack = new Stack<IEnumerator>();
 		internal object m_Wait;
 		internal int m_WaitFrame;
@@ -105,8 +87,6 @@ namespace UnityEngine
 		internal float m_Progress;
 		public virtual bool isDone => m_IsDone;
 		public virtual float progress => m_IsDone ? 1f : m_Progress;
-		public bool allowSceneActivation { get; set; } = true;
-		public int priority { get; set; }
 		public event Action<AsyncOperation> completed;
 		// marks the operation done (call it from a frame, never inside the call that started it)
 		internal void Complete() { m_IsDone = true; m_Progress = 1f; completed?.Invoke(this); }

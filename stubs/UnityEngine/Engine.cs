@@ -75,8 +75,7 @@ namespace UnityEngine
 			if (type == typeof(Transform)) return go.m_Transform;
 			if (type.IsDefined(typeof(DisallowMultipleComponent), true) && go.GetComponent(type) != null) return null;
 			foreach (RequireComponent rc in type.GetCustomAttributes(typeof(RequireComponent), true))
-				foreach (Type req in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
-					if (req != null && go.GetComponent(req) == null && !req.IsAbstract) AddComponent(go, req);
+				if (rc.m_Type0 != null && go.GetComponent(rc.m_Type0) == null && !rc.m_Type0.IsAbstract) AddComponent(go, rc.m_Type0);
 			Component c = Create(go, type);
 			if (c is RectTransform rt) { ReplaceTransform(go, rt); return rt; }
 			go.m_Components.Add(c);
@@ -232,7 +231,7 @@ namespace UnityEngine
 				Debug.LogError("Coroutine couldn't be started because the game object '" + owner.name + "' is inactive!");
 				return null;
 			}
-			var c = new Coroutine { m_Owner = owner, m_Root = routine, m_Name = NameOf(routine) };
+			var c = new Coroutine { m_Owner = owner, m_Name = NameOf(routine) };
 			c.m_Stack.Push(routine);
 			owner.m_Coroutines.Add(c);
 			s_Coroutines.Add(c);

@@ -16,8 +16,6 @@ namespace UnityEngine
 			set { if (this is Component c && (object)c.m_GameObject != null) c.m_GameObject.name = value; else m_Name = value ?? ""; }
 		}
 
-		public int GetInstanceID() { return m_InstanceId; }
-
 		static bool IsNull(Object o) { return (object)o == null || o.m_Destroyed; }
 		public static bool operator ==(Object a, Object b)
 		{
@@ -36,10 +34,7 @@ namespace UnityEngine
 		public static void Destroy(Object obj) { Engine.Destroy(obj, 0f); }
 		public static void Destroy(Object obj, float t) { Engine.Destroy(obj, t); }
 		public static void DestroyImmediate(Object obj) { Engine.DestroyNow(obj); }
-		public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) { Engine.DestroyNow(obj); }
-		public static void DontDestroyOnLoad(Object target) { }
 		public static Object FindObjectOfType(Type type) { return Engine.FindObjectOfType(type); }
-		public static T FindObjectOfType<T>() where T : Object { return (T)Engine.FindObjectOfType(typeof(T)); }
 		public static Object[] FindObjectsOfType(Type type) { return Engine.FindObjectsOfType(type); }
 	}
 }

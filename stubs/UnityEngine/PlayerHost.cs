@@ -8,7 +8,6 @@ namespace UnityEngine
 	public static class PlayerHost
 	{
 		internal static bool s_QuitRequested;
-		internal static int s_ExceptionCount;
 		static readonly List<(int frame, Action action)> s_Later = new List<(int, Action)>();
 		static readonly object s_Lock = new object();
 
@@ -20,9 +19,6 @@ namespace UnityEngine
 		public static bool QuitRequested => s_QuitRequested;
 		// HTTP requests in flight (WWW increments and decrements it with Interlocked)
 		public static int PendingIO;
-		// exceptions logged since Init: thrown by scripts into the engine (logged and swallowed, as Unity does) or by Debug.LogException
-		public static int ExceptionCount => s_ExceptionCount;
-		public static Exception LastException { get; internal set; }
 		// run by Init before anything else, so the other stand-ins can clear their static state
 		public static event Action Resetting;
 
@@ -42,8 +38,6 @@ namespace UnityEngine
 			ResourcesRoot = resourcesRoot;
 			ResourcesOverlay = resourcesOverlay;
 			s_QuitRequested = false;
-			s_ExceptionCount = 0;
-			LastException = null;
 			PendingIO = 0;
 		}
 
@@ -76,17 +70,6 @@ namespace UnityEngine
 		public static void SetMousePosition(Vector3 position) { Input.s_MousePosFed = position; }
 		public static void SetMouseButton(int button, bool down) { Input.s_MouseFed[button] = down; }
 		public static void SetKey(KeyCode key, bool down) { if (down) Input.s_KeysFed.Add(key); else Input.s_KeysFed.Remove(key); }
-
-		// the application going to the background (true) or coming back (false): OnApplicationPause to every live script
-		public static void ApplicationPause(bool paused)
-		{
-			foreach (GameObject go in RootObjects())
-				foreach (MonoBehaviour mb in go.GetComponentsInChildren<MonoBehaviour>())
-				{
-					System.Reflection.MethodInfo m = Engine.FindMethod(mb.GetType(), "OnApplicationPause", true, typeof(bool));
-					if (m != null) Engine.Invoke(mb, m, paused, true);
-				}
-		}
 
 		// the live scene's root objects, in creation order
 		public static List<GameObject> RootObjects()

@@ -10,11 +10,5 @@ namespace UnityEngine
 		{
 			return _max > _min ? s_random.Next(_min, _max) : _min;
 		}
-
-		// both ends inclusive
-		public static float Range(float _min, float _max)
-		{
-			return _min + (float)s_random.NextDouble() * (_max - _min);
-		}
 	}
 }

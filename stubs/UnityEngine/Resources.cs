@@ -11,7 +11,6 @@ namespace UnityEngine
 		internal byte[] m_Bytes = Array.Empty<byte>();
 		public TextAsset() { }
 		public TextAsset(string text) { m_Bytes = Encoding.UTF8.GetBytes(text ?? ""); }
-		public byte[] bytes => m_Bytes;
 		public string text
 		{
 			get
@@ -33,7 +32,6 @@ namespace UnityEngine
 		internal static void Reset() { s_Cache.Clear(); }
 
 		public static Object Load(string path) { return Load(path, typeof(Object)); }
-		public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
 		public static Object Load(string path, Type systemTypeInstance)
 		{
 			Type type = systemTypeInstance ?? typeof(Object);
@@ -107,7 +105,6 @@ namespace UnityEngine
 
 		// completes on a later frame, never inside the call
 		public static ResourceRequest LoadAsync(string path) { return LoadAsync(path, typeof(Object)); }
-		public static ResourceRequest LoadAsync<T>(string path) where T : Object { return LoadAsync(path, typeof(T)); }
 		public static ResourceRequest LoadAsync(string path, Type type)
 		{
 			var req = new ResourceRequest { m_Progress = 0.5f };

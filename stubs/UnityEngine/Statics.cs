@@ -4,42 +4,33 @@ using System;
 namespace UnityEngine
 {
 	public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
-	public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
-	public enum SystemLanguage { Chinese = 6, English = 10, French = 14, German = 15, Japanese = 22, Korean = 23, Unknown = 42 }
+	public enum RuntimePlatform { IPhonePlayer = 8, Android = 11 }
+	public enum SystemLanguage { English = 10, Japanese = 22 }
 	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
-	public enum KeyCode { None = 0, Backspace = 8, Return = 13, Escape = 27, Space = 32, Menu = 319, Mouse0 = 323 }
+	public enum KeyCode { Escape = 27 }
 
 	public static class Time
 	{
-		internal static float s_Time, s_DeltaTime, s_Unscaled;
+		internal static float s_Time, s_DeltaTime;
 		internal static int s_FrameCount;
-		internal static System.Diagnostics.Stopwatch s_Clock = System.Diagnostics.Stopwatch.StartNew();
 		public static float deltaTime => s_DeltaTime * timeScale;
 		public static float unscaledDeltaTime => s_DeltaTime;
 		public static float time { get { return s_Time; } }
-		public static float unscaledTime => s_Unscaled;
-		// the frames' own time (so fast runs see the same durations), moving on within a frame by the real time spent
-		public static float realtimeSinceStartup => s_Unscaled + (float)Math.Min(s_Clock.Elapsed.TotalSeconds, 1.0 / 60.0);
 		public static int frameCount => s_FrameCount;
 		public static float timeScale { get; set; } = 1f;
-		internal static void Reset() { s_Time = s_DeltaTime = s_Unscaled = 0; s_FrameCount = 0; timeScale = 1f; s_Clock.Restart(); }
+		internal static void Reset() { s_Time = s_DeltaTime = 0; s_FrameCount = 0; timeScale = 1f; }
 		internal static void NextFrame(float dt)
 		{
 			s_FrameCount++;
 			s_DeltaTime = dt;
 			s_Time += dt * timeScale;
-			s_Unscaled += dt;
-			s_Clock.Restart();
 		}
 	}
 
 	public struct Touch
 	{
-		public int fingerId { get; set; }
 		public Vector2 position { get; set; }
-		public Vector2 deltaPosition { get; set; }
 		public TouchPhase phase { get; set; }
-		public int tapCount { get; set; }
 	}
 
 	public static class Input
@@ -52,11 +43,8 @@ namespace UnityEngine
 		public static bool GetMouseButton(int button) => s_Mouse[button];
 		public static bool GetMouseButtonDown(int button) => s_Mouse[button] && !s_MousePrev[button];
 		public static bool GetMouseButtonUp(int button) => !s_Mouse[button] && s_MousePrev[button];
-		public static bool GetKey(KeyCode key) => s_Keys.Contains(key);
 		public static bool GetKeyDown(KeyCode key) => s_Keys.Contains(key) && !s_KeysPrev.Contains(key);
-		public static bool GetKeyUp(KeyCode key) => !s_Keys.Contains(key) && s_KeysPrev.Contains(key);
 		public static bool multiTouchEnabled { get; set; } = true;
-		public static bool touchSupported => true;
 		// the mouse stands for the one finger of a touch screen
 		public static int touchCount => s_Mouse[0] || s_MousePrev[0] ? 1 : 0;
 		public static Touch GetTouch(int index)
@@ -64,7 +52,7 @@ namespace UnityEngine
 			if (index != 0 || touchCount == 0) throw new ArgumentException("Index out of bounds.");
 			TouchPhase phase = GetMouseButtonDown(0) ? TouchPhase.Began : GetMouseButtonUp(0) ? TouchPhase.Ended
 				: s_MousePos != s_MousePosPrev ? TouchPhase.Moved : TouchPhase.Stationary;
-			return new Touch { fingerId = 0, position = s_MousePos, deltaPosition = s_MousePos - s_MousePosPrev, phase = phase, tapCount = 1 };
+			return new Touch { position = s_MousePos, phase = phase };
 		}
 
 		// called by PlayerHost at the start of every frame
@@ -87,23 +75,16 @@ namespace UnityEngine
 	{
 		public static int width => 640;
 		public static int height => 1136;
-		public static float dpi => 326f;
-		public static int sleepTimeout { get; set; }
 	}
 
 	public static class Application
 	{
 		internal static string s_PersistentDataPath = "", s_DataPath = "";
 		public static string persistentDataPath => s_PersistentDataPath;
-		public static string temporaryCachePath => System.IO.Path.Combine(s_PersistentDataPath, "cache");
 		public static string dataPath => s_DataPath;
 		public static SystemLanguage systemLanguage => SystemLanguage.English;
 		public static RuntimePlatform platform => RuntimePlatform.Android;
 		public static int targetFrameRate { get; set; } = -1;
-		public static bool isPlaying => true;
-		public static bool isEditor => false;
-		public static bool isMobilePlatform => true;
-		public static string version => "1.0";
 		public static void OpenURL(string url) { PlayerHost.Out.WriteLine("OpenURL: " + url); }
 		public static void Quit() { PlayerHost.s_QuitRequested = true; }
 	}
@@ -112,18 +93,12 @@ namespace UnityEngine
 	{
 		public static bool isDebugBuild => false;
 		public static void Log(object message) { PlayerHost.Out.WriteLine(message); }
-		public static void LogFormat(string format, params object[] args) { Log(string.Format(format, args)); }
 		public static void LogWarning(object message) { PlayerHost.Out.WriteLine("Warning: " + message); }
 		public static void LogError(object message) { PlayerHost.Out.WriteLine("Error: " + message); }
-		public static void LogErrorFormat(string format, params object[] args) { LogError(string.Format(format, args)); }
 		public static void LogException(Exception e)
 		{
-			System.Threading.Interlocked.Increment(ref PlayerHost.s_ExceptionCount);
-			PlayerHost.LastException = e;
 			PlayerHost.Out.WriteLine("Exception: " + e);
 		}
 		public static void Break() { }
-		public static void Assert(bool condition) { if (!condition) LogError("Assertion failed"); }
-		public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
 	}
 }

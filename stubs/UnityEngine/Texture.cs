@@ -1,7 +1,7 @@
 // Stand-in of the Unity engine: Texture, Texture2D and TextureFormat (pixels kept in memory, nothing is drawn).
 namespace UnityEngine
 {
-	public enum TextureFormat { Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
+	public enum TextureFormat { RGBA32 = 4, ARGB32 = 5 }
 
 	public class Texture : Object
 	{

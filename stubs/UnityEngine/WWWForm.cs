@@ -15,8 +15,6 @@ namespace UnityEngine
 			m_body.Append(WebUtility.UrlEncode(_fieldName)).Append('=').Append(WebUtility.UrlEncode(_value ?? string.Empty));
 		}
 
-		public void AddField(string _fieldName, int _i) { AddField(_fieldName, _i.ToString()); }
-
 		public byte[] data { get { return Encoding.UTF8.GetBytes(m_body.ToString()); } }
 
 		public Dictionary<string, string> headers

@@ -3,11 +3,7 @@ using System;
 
 namespace Twitter
 {
-	public class RequestTokenResponse
-	{
-		public string Token;
-		public string TokenSecret;
-	}
+	public class RequestTokenResponse { }
 
 	public class AccessTokenResponse
 	{
@@ -17,12 +13,7 @@ namespace Twitter
 		public string ScreenName;
 	}
 
-	public class UserShowResponse
-	{
-		public string Id;
-		public string Name;
-		public string ScreenName;
-	}
+	public class UserShowResponse { }
 
 	public static class API
 	{
