@@ -256,25 +256,6 @@ public class FieldTests
 	}
 
 	[Fact]
-	public void ExampleShowsTheStageSolvedWithoutSpendingHearts()
-	{
-		using (var run = new GameRun())
-		{
-			run.Revisit(0, new[] { 1 });
-			var req = run.Requests();
-			OpenStageSelect(run);
-			run.Tap("ButtonExample");
-			run.Tap("ButtonFree");
-			run.WaitFor(GameRun.PuzzleRequested, "the change to the Puzzle");
-			var param = (ChangeSceneParamField)GameRun.ChangeParam();
-			Assert.Equal(PuzzleConfig.eMode.HELP, param.play_mode);
-			Assert.Equal(2, param.stg_id);
-			Assert.False(GameRun.Requested(req, "stage/play.php"));
-			Assert.Equal(5, PlayData.PlayerData.NowStamina);
-		}
-	}
-
-	[Fact]
 	public void GateOpensBySapphiresWhenStarsAreShort()
 	{
 		using (var run = OpenGateWindowShortOfStars(30))

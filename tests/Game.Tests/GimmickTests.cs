@@ -246,6 +246,7 @@ public class GimmickTests
 			run.PlayStage(3, 1, () => { run.Tap("ButtonExample"); run.Tap("ButtonFree"); run.WaitFor(() => GameRun.Find<MenuStageSelect>() == null, "the stage select closed"); });
 			var pm = PuzzleManager.GetInstance();
 			Assert.Equal(PuzzleConfig.eMode.HELP, pm.Mode);
+			Assert.Equal(5, PlayData.PlayerData.NowStamina);	// no heart spent
 			run.ClosePlate();
 			// the editor solution's three walks, one after the other, without a tap; its pause button stops it after
 			// the walk under way until the pause menu closes

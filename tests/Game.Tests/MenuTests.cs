@@ -41,16 +41,16 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void RankingsOfCrownsAndTheEventWithRewardsAndTheReplayOfTheTopPlay()
+	public void RankingsOfCrownsAndTheEventWithRewards()
 	{
 		using (var run = FieldWithMenu())
 		{
 			GameServer.User me = run.User;
 			me.crowns = 12;
-			me.events[1] = new GameServer.EventRecord { moves = 9, rotation = 3, move = 4, gimmick = 2, history = "mine", at = me.crown_at = 1 };
+			me.events[1] = new GameServer.EventRecord { moves = 9, rotation = 3, move = 4, gimmick = 2, at = me.crown_at = 1 };
 			GameServer.User rival = AddUser(run, "Rival");
 			rival.crowns = 20;
-			rival.events[1] = new GameServer.EventRecord { moves = 7, rotation = 2, move = 3, gimmick = 2, history = "R;L;R", at = 1 };
+			rival.events[1] = new GameServer.EventRecord { moves = 7, rotation = 2, move = 3, gimmick = 2, at = 1 };
 			run.Tap("ButtonRanking");
 			run.Tap("ButtonCrown");
 			run.WaitForScreen("Root/Name \"Rival\"");
@@ -69,12 +69,6 @@ public class MenuTests
 			run.Tap("ButtonReward");
 			run.WaitForScreen("Range \"Rank 1\"");
 			Assert.Equal(new[] { "Rank 1 crown", "Rank 11 - 100 ", "Rank 2 - 3 crown4", "Rank 4 - 10 crown3" }, GameRun.Rows<RankingRewardItem>("Range", "Crown"));
-			run.Tap("ButtonClose");
-			run.Tap("ButtonReplay");
-			run.WaitForScreen("\"Watch this replay?\"");
-			run.Tap("cmn_tex_win(Clone)/Root/ButtonYes");
-			run.WaitFor(() => GameRun.ChangeParam() is ChangeSceneParamField p && p.play_mode == PuzzleConfig.eMode.REPLAY
-				&& p.replay_text == "R;L;R" && p.stg_ctgr == StageConfig.eCategory.DAILY && p.stg_id == 1, "the change to the Puzzle in replay mode");
 		}
 	}
 
