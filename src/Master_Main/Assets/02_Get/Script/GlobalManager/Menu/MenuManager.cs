@@ -502,7 +502,7 @@ public class MenuManager : AbstractManager<MenuManager>
         for(int i=1; i<_num; ++i)
         {
             close_info = PopMenu(true);
-            if (close_info == null) { _num = i; break; }   // paused menus fewer than asked
+            if (close_info == null) { _num = i; break; }   //  停止中のメニューが指定数より少ない
             close_info.state = eMenuState.CLOSING;
             close_info_ary[i] = close_info;
         }
