@@ -78,6 +78,24 @@ public class TitleTests
 	}
 
 	[Fact]
+	public void TheWindowsOwnOkTakesTheTypedNameAndTheChosenAvatar()
+	{
+		using (var run = new GameRun())
+		{
+			run.Tap("ButtonStart");
+			run.Tap("ButtonYes");
+			run.WaitFor(Shows<MenuNameEntryContent>, "the name entry");
+			run.Do("input Input Alice");
+			run.Tap("ButtonYes");
+			run.Tap(null, b => b.GetComponent<UITexture>()?.mainTexture?.name == "avatar_icon_2005");
+			run.Tap("ButtonYes");
+			run.WaitForField();
+			GameServer.User user = run.Server.Users.Values.Single();
+			Assert.Equal("Alice 2005", user.name + " " + user.avatar_no);
+		}
+	}
+
+	[Fact]
 	public void RegisterSavesTheUserAndTheNextBootShowsItsId()
 	{
 		using (var run = new GameRun())

@@ -126,6 +126,13 @@ public class MenuAvatarContent : MenuConveyorContentBase<MenuAvatarContent.Avata
 		Close(1);
 	}
 
+	public override bool OnSelectInterrupt(ref bool _sel)
+	{
+		// ウィンドウのOKでも選んだアバターにする
+		if (_sel) { PlayData.PlayerData.AvaterNo = m_selected_avatar_id; }
+		return true;
+	}
+
 	private void SelectAvatar(AvatarItem _avatar_item, int _avatar_id, int _icon_idx)
 	{
 		if (_avatar_item == null || _avatar_id < 0 || m_selected_avatar_id == _avatar_id){return;}

@@ -60,6 +60,16 @@ public class MenuNameEntryContent : MenuContentBase
 		return;
 
 	}
+
+	public override bool OnSelectInterrupt(ref bool _sel)
+	{
+		// ウィンドウのOKでも入力した名前で確定する(閉じるのはOKボタンの処理)
+		if (_sel)
+		{
+			OnClickButtonOK();
+		}
+		return !_sel;
+	}
 	#endregion
 
 
