@@ -142,7 +142,7 @@ public class FieldTests
 			CloseNotice(run);
 			TapField(run, 4);
 			string screen = run.WaitForScreen("RemainStar \"Open!\"");
-			Assert.Contains("ButtonStar/Need \"3 stars\"", screen);
+			Assert.Contains("ButtonStar/Need \"3\"", screen);
 			run.Tap("ButtonStar");
 			run.WaitForScreen("The gate has opened!");
 			Assert.True(GameRun.Requested(req, "stage/open_gate.php"));
@@ -162,19 +162,22 @@ public class FieldTests
 	{
 		using (var run = new GameRun())
 		{
-			run.Revisit(1, new[] { 1, 2, 3, 4 });
+			run.Revisit(1, new[] { 1, 2, 3, 4, 5, 6, 7 });
 			CloseNotice(run);
 			MenuConveyor map = GameObject.Find("SceneField(Clone)/UI/Map").GetComponent<MenuConveyor>();
-			Assert.True(map.Position.y < -300, "the map starts at world 2: " + map.Position);
+			Assert.True(map.Position.y < -300, "the map starts past world 1: " + map.Position);
 			run.Tap("ButtonWorldSelect");
-			string screen = run.WaitForScreen("World2/Name \"Star Hill\"");
+			string screen = run.WaitForScreen("World3/Name \"Gimmick Garden\"");
 			Assert.Contains("World1/Name \"First Forest\"", screen);
-			Assert.DoesNotContain("World2/Lock", screen);
+			Assert.DoesNotContain("World3/Lock", screen);
 			Assert.False(AbstractManager<MenuStatusBar>.GetInstance().IsOpen);
 			run.Tap("World1");
 			run.WaitFor(() => map.Position.y > -200 && !FadeManager.IsFading(), "the map at world 1");
 			Assert.DoesNotContain("World1/Name", run.Player.Screen());
 			run.WaitFor(() => AbstractManager<MenuStatusBar>.GetInstance().IsOpen, "the status bar back");
+			run.Tap("ButtonWorldSelect");
+			run.Tap("World3");
+			run.WaitFor(() => map.Position.y < -2000 && !FadeManager.IsFading(), "the map at world 3");
 		}
 	}
 
@@ -264,6 +267,7 @@ public class FieldTests
 			var req = run.Requests();
 			OpenStageSelect(run);
 			run.Tap("ButtonExample");
+			Assert.Contains("ButtonFree/Label \"Watch the example\"", run.WaitForScreen("ButtonPay/Label \"Auto clear\""));
 			run.Tap("ButtonFree");
 			run.WaitFor(GameRun.PuzzleRequested, "the change to the Puzzle");
 			var param = (ChangeSceneParamField)GameRun.ChangeParam();
@@ -406,7 +410,7 @@ public class FieldTests
 		CloseNotice(run);
 		TapField(run, 4);
 		string screen = run.WaitForScreen("RemainStar \"3 more stars needed\"");
-		Assert.Contains("ButtonSapphire/Need \"10", screen);
+		Assert.Contains("ButtonSapphire/Need \"10\"", screen);
 		Assert.False(GameObject.Find("ButtonStar").GetComponent<CommonButton>().IsTouchable);
 		return run;
 	}
