@@ -228,6 +228,7 @@ public class GimmickTests
 			}
 			run.WaitFor(() => pm.GetState() == PuzzleManager.State.Clear, "the clear");
 			Assert.DoesNotContain(Stage.PuzzleObjectList, x => x.ObjType == PuzzleConfig.PuzzleObjectType.Jewel);
+			Assert.True(pm.IsAchievedMission(0)); // the turn mission met by the guide's three turns
 			// Next: the Field with stage 1 cleared, the hero walks to stage 2 and its stage map opens
 			run.Tap("ButtonNext");
 			run.WaitForField();

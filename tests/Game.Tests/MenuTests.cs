@@ -32,7 +32,7 @@ public class MenuTests
 			run.Tap("ButtonYes");
 			run.Tap("ButtonAllSelect");
 			run.Tap("ButtonDelete");
-			run.WaitForScreen("\"Delete the selected mail?\"");
+			run.WaitForScreen("\"The selected mail was deleted.\"");
 			Assert.Empty(run.User.mails);
 			run.Tap("ButtonYes");
 			run.Tap("ButtonMail");

@@ -42,7 +42,7 @@ public class PuzzleTests
 			string screen = run.WaitForScreen("UI/PlateOpening [tap]");
 			Assert.Contains("PlateOpening/ClearCond \"Reach the door\"", screen);
 			Assert.Contains("Mission0/Icon sprite=mission_icon_01", screen);
-			Assert.Contains("Mission0/Label \"2\"", screen);
+			Assert.Contains("Mission0/Label \"3\"", screen);
 			Assert.Contains("Mission1/Label \"10\"", screen);
 			Assert.Contains("UI/TurnLimit \"4\"", screen);
 			Assert.Contains("UI/Life \"3\"", screen);
@@ -85,14 +85,14 @@ public class PuzzleTests
 			string screen = run.Player.Screen();
 			Assert.Contains("UI/TurnLimit \"3\"", screen);
 			Assert.Contains("Count/Turn \"1\"", screen);
-			Assert.Contains("Mission0/Label \"1\"", screen);
+			Assert.Contains("Mission0/Label \"2\"", screen);
 			// a short fast flick the other way turns right
 			run.Do("drag UI/Input 0 -250 620 568");
 			run.WaitIdle();
 			Assert.Equal(0, PSC.TurnNum);
 			Assert.Equal(new IntVector2(3, 6), PlayerArea);
 			Assert.Equal(2, PM.CountTurn);
-			Assert.Contains("Mission0/Label \"0\"", run.Player.Screen());
+			Assert.Contains("Mission0/Label \"1\"", run.Player.Screen());
 			Assert.True(PM.IsAchievedMission(0));
 		}
 	}
@@ -141,7 +141,9 @@ public class PuzzleTests
 			Turn(run, false);
 			Turn(run, true);
 			Turn(run, false);
-			run.WaitForScreen("ContinueConfirm/Root/ButtonSapphire [tap]");
+			string screen = run.WaitForScreen("ContinueConfirm/Root/ButtonSapphire [tap]");
+			Assert.Contains("ButtonSapphire/Label \"+5 turns\"", screen);
+			Assert.Contains("ButtonVideo/Label \"+3 turns\"", screen);
 			Assert.Equal(PuzzleManager.State.TurnOver, PM.GetState());
 			run.Tap("ButtonSapphire");
 			run.WaitForScreen("Use 10 sapphires to get 5 more turns?");
@@ -200,6 +202,7 @@ public class PuzzleTests
 			Assert.Equal(3, System.Text.RegularExpressions.Regex.Matches(screen, "/Star sprite=star_on").Count);
 			Assert.Contains("M0/Text \"Clear within 3 turns\"", screen);
 			Assert.Contains("Rewards/R0/Num \"1\"", screen);
+			Assert.Contains("ButtonRetry/Label \"Retry\"", screen);
 			// Back to the Field: the stage shows its perfect clear, the next one is open
 			run.Tap("ButtonClose");
 			run.WaitForField();
@@ -218,7 +221,7 @@ public class PuzzleTests
 			run.WaitFor(() => PlayerArea == new IntVector2(1, 5), "the chara at (1,5)");
 			run.WaitIdle();
 			run.Tap("ButtonPause");
-			run.WaitFor(() => GameRun.Find<MenuPuzzlePause>() != null, "the pause menu");
+			Assert.Contains("ButtonQuit/Label \"Quit\"", run.WaitForScreen("win_cnt_pzl_pause(Clone)/ButtonRetry/Label \"Retry\""));
 			float time = PM.PlayTime;
 			run.Do("frames 60");
 			Assert.Equal(time, PM.PlayTime);
