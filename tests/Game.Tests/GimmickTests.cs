@@ -132,7 +132,7 @@ public class GimmickTests
 			Assert.True(((GimmickEvent.GimmickCollidePlayerFlower)At(8, 5, PuzzleConfig.Layer.Back).PuzzleObject.GetEvent(PuzzleConfig.GimmickEventType.OnSameAreaWithPlayer)).IsBlossom());
 			BuyAndUseItem(run, 7);
 			Assert.Null(At(4, 4, PuzzleConfig.Layer.Back));
-			// two blocks swapped, then a warp hole to the door, which is open now
+			// two blocks swapped, then a warp hole to the door
 			BuyAndUseItem(run, 8, 10, 8, 10, 7);
 			Assert.Equal(PuzzleConfig.PuzzleObjectType.BlockIce, At(10, 8).ObjType);
 			Assert.Equal(PuzzleConfig.PuzzleObjectType.BlockNormal, At(10, 7).ObjType);

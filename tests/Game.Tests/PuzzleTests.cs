@@ -110,15 +110,17 @@ public class PuzzleTests
 			Assert.Contains("UI/Life \"2\"", run.Player.Screen());
 			Assert.Equal(new IntVector2(2, 9), PlayerArea);
 			Assert.Equal(0, PSC.TurnNum);
-			// a right turn drops it out of the open stage
+			// past the block, a right turn drops it out of the open stage
+			run.TapArea(5, 9);
+			run.WaitIdle();
 			run.Do("drag UI/Input 0 -400 520 568");
 			run.WaitFor(() => PM.IsDeath(), "the fall");
 			Assert.Equal(PuzzleManager.DeathType.DeathFall, PSC.DeathType);
 			run.WaitFor(() => !PM.IsDeath() && !PM.IsRunningPuzzleTask, "the undo");
 			Assert.Contains("UI/Life \"1\"", run.Player.Screen());
-			Assert.Equal(new IntVector2(2, 9), PlayerArea);
+			Assert.Equal(new IntVector2(5, 9), PlayerArea);
 			// the last life: the game-over menu
-			run.Do("drag UI/Input 0 400 520 568");
+			run.Do("drag UI/Input 0 -400 520 568");
 			string screen = run.WaitForScreen("win_cnt_GameOver(Clone)/ButtonRetry [tap]");
 			Assert.Contains("UI/Life \"0\"", screen);
 			Assert.Equal(PuzzleManager.State.EmptyLife, PM.GetState());
