@@ -242,14 +242,15 @@ public class GimmickTests
 	{
 		using (var run = new GameRun())
 		{
-			run.RegisterOpenedTo(8);
-			run.PlayStage(3, 1, () => { run.Tap("ButtonExample"); run.Tap("ButtonFree"); run.WaitFor(() => GameRun.Find<MenuStageSelect>() == null, "the stage select closed"); });
+			run.RegisterOpenedTo(9);
+			int hearts = PlayData.PlayerData.NowStamina;
+			run.PlayStage(3, 2, () => { run.Tap("ButtonExample"); run.Tap("ButtonFree"); run.WaitFor(() => GameRun.Find<MenuStageSelect>() == null, "the stage select closed"); });
 			var pm = PuzzleManager.GetInstance();
 			Assert.Equal(PuzzleConfig.eMode.HELP, pm.Mode);
 			run.ClosePlate();
-			// the editor solution's three walks, one after the other, without a tap; its pause button stops it after
-			// the walk under way until the pause menu closes
-			run.WaitFor(() => pm.CountMove == 1, "the first walk");
+			// the editor solution's steps, one after the other, without a tap (the hand pulls the block down, the walk
+			// onto it at the door); its pause button stops it after the step under way until the pause menu closes
+			run.WaitFor(() => pm.CountGimmick == 1, "the hand");
 			run.Tap("ButtonPauseAS");
 			run.WaitFor(() => GameRun.Find<MenuPuzzlePause>() != null && !pm.IsRunningPuzzleTask, "the pause");
 			int moves = pm.CountMove;
@@ -257,8 +258,9 @@ public class GimmickTests
 			Assert.Equal(moves, pm.CountMove);
 			run.Tap("ButtonClose");
 			run.WaitFor(() => pm.GetState() == PuzzleManager.State.Clear, "the clear");
-			Assert.Equal(3, pm.CountMove);
-			Assert.Equal(0, pm.CountTurn);
+			Assert.Equal(1, pm.CountMove);
+			Assert.Contains("AutoSolve/GaugeLabel \"2/2\"", run.Player.Screen());
+			Assert.Equal(hearts, PlayData.PlayerData.NowStamina);
 		}
 	}
 
