@@ -132,7 +132,7 @@ public class GimmickTests
 			Assert.True(((GimmickEvent.GimmickCollidePlayerFlower)At(8, 5, PuzzleConfig.Layer.Back).PuzzleObject.GetEvent(PuzzleConfig.GimmickEventType.OnSameAreaWithPlayer)).IsBlossom());
 			BuyAndUseItem(run, 7);
 			Assert.Null(At(4, 4, PuzzleConfig.Layer.Back));
-			// two blocks swapped, then a warp hole to the door, which is open now
+			// two blocks swapped, then a warp hole to the door
 			BuyAndUseItem(run, 8, 10, 8, 10, 7);
 			Assert.Equal(PuzzleConfig.PuzzleObjectType.BlockIce, At(10, 8).ObjType);
 			Assert.Equal(PuzzleConfig.PuzzleObjectType.BlockNormal, At(10, 7).ObjType);
@@ -243,15 +243,16 @@ public class GimmickTests
 	{
 		using (var run = new GameRun())
 		{
-			run.RegisterOpenedTo(8);
-			run.PlayStage(3, 1, () => { run.Tap("ButtonExample"); run.Tap("ButtonFree"); run.WaitFor(() => GameRun.Find<MenuStageSelect>() == null, "the stage select closed"); });
+			run.RegisterOpenedTo(9);
+			int hearts = PlayData.PlayerData.NowStamina;
+			run.PlayStage(3, 2, () => { run.Tap("ButtonExample"); run.Tap("ButtonFree"); run.WaitFor(() => GameRun.Find<MenuStageSelect>() == null, "the stage select closed"); });
 			var pm = PuzzleManager.GetInstance();
 			Assert.Equal(PuzzleConfig.eMode.HELP, pm.Mode);
 			Assert.Equal(5, PlayData.PlayerData.NowStamina);	// no heart spent
 			run.ClosePlate();
-			// the editor solution's three walks, one after the other, without a tap; its pause button stops it after
-			// the walk under way until the pause menu closes
-			run.WaitFor(() => pm.CountMove == 1, "the first walk");
+			// the editor solution's steps, one after the other, without a tap (the hand pulls the block down, the walk
+			// onto it at the door); its pause button stops it after the step under way until the pause menu closes
+			run.WaitFor(() => pm.CountGimmick == 1, "the hand");
 			run.Tap("ButtonPauseAS");
 			run.WaitFor(() => GameRun.Find<MenuPuzzlePause>() != null && !pm.IsRunningPuzzleTask, "the pause");
 			int moves = pm.CountMove;
@@ -259,8 +260,9 @@ public class GimmickTests
 			Assert.Equal(moves, pm.CountMove);
 			run.Tap("ButtonClose");
 			run.WaitFor(() => pm.GetState() == PuzzleManager.State.Clear, "the clear");
-			Assert.Equal(3, pm.CountMove);
-			Assert.Equal(0, pm.CountTurn);
+			Assert.Equal(1, pm.CountMove);
+			Assert.Contains("AutoSolve/GaugeLabel \"2/2\"", run.Player.Screen());
+			Assert.Equal(hearts, PlayData.PlayerData.NowStamina);
 		}
 	}
 
