@@ -54,6 +54,9 @@ public class GimmickTests
 			run.TapArea(2, 10);
 			run.WaitIdle();
 			Assert.Null(At(2, 9));
+			run.TurnStage(PuzzleConfig.TurnDirection.Right);	// no turn while the warp holds the hero
+			run.WaitIdle();
+			Assert.Equal(0, Stage.TurnNum);
 			run.TapArea(7, 10);
 			run.WaitIdle();
 			Assert.Equal(new IntVector2(7, 9), player.CurrentArea);
@@ -77,6 +80,9 @@ public class GimmickTests
 			Assert.Null(At(10, 5));
 			Assert.Equal(PuzzleConfig.PuzzleObjectType.BlockNormal, At(10, 8).ObjType);
 			Assert.Equal(6, PuzzleManager.GetInstance().CountGimmick);
+			run.TurnStage(PuzzleConfig.TurnDirection.Right);
+			run.WaitIdle();
+			Assert.Equal(1, PuzzleManager.GetInstance().CountTurn);
 		}
 	}
 
@@ -285,6 +291,13 @@ public class GimmickTests
 			Assert.Null(At(9, 9));
 			Assert.Equal(PuzzleConfig.PuzzleObjectType.BlockSwipe, At(8, 9).ObjType);
 			Assert.Equal(3, PuzzleManager.GetInstance().CountGimmick);
+			// the maker has no block left to make: that drag is no step, so undo takes back the swipe
+			run.DragArea(5, 9, 5, 6);
+			run.WaitIdle();
+			TapItem(run, 1);
+			run.Tap("ButtonUseItem");
+			run.WaitIdle();
+			Assert.Equal(PuzzleConfig.PuzzleObjectType.BlockSwipe, At(9, 9).ObjType);
 		}
 	}
 
@@ -369,8 +382,17 @@ public class GimmickTests
 			Assert.Equal(PuzzleConfig.eMode.REPLAY, pm.Mode);
 			// the rival's one walk, over the blocks and the jewel, into the door
 			run.ClosePlate();
-			run.WaitFor(() => pm.GetState() == PuzzleManager.State.Clear, "the clear");
+			string screen = run.WaitForScreen("win_cnt_pzl_eve_rst(Clone)/ButtonReplay [tap]");
 			Assert.Equal(1, pm.CountMove);
+			Assert.Contains("Moves/Count \"1\"", screen);
+			Assert.Contains("Ranking/Rank1/Name \"Rival\"", screen);
+			// Replay: the rival's walk again from the opening plate; the window's Close goes back to the Field
+			run.Tap("ButtonReplay");
+			run.ClosePlate();
+			run.WaitForScreen("win_cnt_pzl_eve_rst(Clone)/ButtonReplay [tap]");
+			Assert.Equal(PuzzleConfig.eMode.REPLAY, pm.Mode);
+			run.Tap("ButtonClose");
+			run.WaitForField();
 		}
 	}
 

@@ -79,6 +79,39 @@ public class MenuTests
 	}
 
 	[Fact]
+	public void EventStageClearShowsItsResultRetryShowsTheBestSoFarBackToTheField()
+	{
+		using (var run = FieldWithMenu())
+		{
+			AddUser(run, "Rival").events[1] = new GameServer.EventRecord { moves = 3, rotation = 2, move = 1, history = "L", at = 1 };
+			var pm = PuzzleManager.GetInstance;
+			run.Tap("ButtonEvent");
+			run.Tap("ButtonSelect");
+			run.Tap("ButtonPlay");
+			run.WaitFor(() => pm() != null && pm().GetState() == PuzzleManager.State.Ready, "the event stage");
+			run.StartPlay();
+			run.TapArea(8, 9);
+			string screen = run.WaitForScreen("win_cnt_pzl_eve_rst(Clone)/ButtonRetry [tap]");
+			Assert.Contains("Moves/Icon sprite=BestMove", screen);
+			Assert.Contains("Moves/Move/Label \"1\"", screen);
+			Assert.Contains("Rewards/R0/Num \"300\"", screen);
+			Assert.Contains("Ranking/Rank2/Name \"Rival\"", screen);
+			Assert.Contains("Ranking/Player/Rank \"1\"", screen);
+			// Retry: the event stage select, the stage again; its clear shows the best so far instead of the rewards
+			run.Tap("ButtonRetry");
+			run.Tap("ButtonSelect");
+			run.Tap("ButtonPlay");
+			run.WaitFor(() => pm().GetState() == PuzzleManager.State.Play && !pm().IsRunningPuzzleTask && pm().CountMove == 0, "the stage again");
+			run.TapArea(8, 9);
+			screen = run.WaitForScreen("win_cnt_pzl_eve_rst(Clone)/ButtonRetry [tap]");
+			Assert.Contains("PastMoves/Count \"1\"", screen);
+			Assert.DoesNotContain("Rewards/R0", screen);
+			run.Tap("ButtonClose");
+			run.WaitForField();
+		}
+	}
+
+	[Fact]
 	public void OptionsTurnSoundOffSavedAndAppliedOpenTheLinksAndGoBackToTheTitle()
 	{
 		using (var run = FieldWithMenu())

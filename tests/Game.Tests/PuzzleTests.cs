@@ -102,7 +102,8 @@ public class PuzzleTests
 	{
 		using (var run = Play(3))
 		{
-			// a left turn drops the chara onto the spike: a life is lost and the turn undone
+			// a left turn drops the chara onto the spike: a life is lost and the turn undone, not the play time
+			run.Do("wait 5");
 			run.Do("drag UI/Input 0 400 520 568");
 			run.WaitFor(() => PM.IsDeath(), "the death");
 			Assert.Equal(PuzzleManager.DeathType.DeathSpike, PSC.DeathType);
@@ -110,6 +111,7 @@ public class PuzzleTests
 			Assert.Contains("UI/Life \"2\"", run.Player.Screen());
 			Assert.Equal(new IntVector2(2, 9), PlayerArea);
 			Assert.Equal(0, PSC.TurnNum);
+			Assert.InRange(int.Parse(run.Player.Screen().Split('\n').First(l => l.Contains("Mission2/Label")).Split('"')[1]), 58.9f - PM.PlayTime, 60.1f - PM.PlayTime);
 			// a right turn drops it out of the open stage
 			run.Do("drag UI/Input 0 -400 520 568");
 			run.WaitFor(() => PM.IsDeath(), "the fall");
@@ -122,7 +124,11 @@ public class PuzzleTests
 			string screen = run.WaitForScreen("win_cnt_GameOver(Clone)/ButtonRetry [tap]");
 			Assert.Contains("UI/Life \"0\"", screen);
 			Assert.Equal(PuzzleManager.State.EmptyLife, PM.GetState());
-			// retry with a heart through the stage select: all lives back
+			Assert.DoesNotContain("Root/ButtonYes", screen);
+			// no video to watch: the window stays; retry with a heart through the stage select: all lives back
+			run.Tap("ButtonRetryVideo");
+			run.WaitForScreen("No video is available now.");
+			run.Tap("cmn_tex_win(Clone)/Root/ButtonYes");
 			run.Tap("ButtonRetry");
 			run.Tap("ButtonSelect");
 			run.Tap("ButtonPlay");

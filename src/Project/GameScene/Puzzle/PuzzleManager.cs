@@ -600,7 +600,7 @@ public class PuzzleManager : SceneBase
 	{
 		// 回せないとき、条件と違う方向には傾けない
 		PuzzleConfig.TurnDirection dir = _rot > 0f ? PuzzleConfig.TurnDirection.Left : PuzzleConfig.TurnDirection.Right;
-		if (!IsControllable() || m_move_condition != DEFAULT_MOVE_CONDITION || (StartTurnLimit > 0 && RemainTurn <= 0)
+		if (!IsControllable() || !AbstractManager<PuzzleStageController>.GetInstance().IsEnableTurn || m_move_condition != DEFAULT_MOVE_CONDITION || (StartTurnLimit > 0 && RemainTurn <= 0)
 			|| (m_turn_condition != PuzzleConfig.TurnDirection.None && dir != m_turn_condition))
 		{
 			return AbstractManager<PuzzleStageController>.GetInstance().TiltFrame(0f);
@@ -614,7 +614,7 @@ public class PuzzleManager : SceneBase
 	/// <summary>ステージを回す(受け付けたらtrue)</summary>
 	public bool TurnStage(PuzzleConfig.TurnDirection _dir, float _tilt_rot)
 	{
-		if (_dir == PuzzleConfig.TurnDirection.None || !IsControllable())
+		if (_dir == PuzzleConfig.TurnDirection.None || !IsControllable() || !AbstractManager<PuzzleStageController>.GetInstance().IsEnableTurn)
 		{
 			return false;
 		}
@@ -1380,6 +1380,8 @@ public class PuzzleManager : SceneBase
 		{
 			for (int i = 0; i < m_mission_status.Length && i < _info.mission_value_array.Length; ++i)
 			{
+				// 時間はプレイ時間と共に進むので戻さない
+				if (m_mission_status[i].Mission.type == PuzzleConfig.MissionType.TimeLimit) { continue; }
 				m_mission_status[i].SetValue(_info.mission_value_array[i]);
 			}
 			UpdateMissionUI();

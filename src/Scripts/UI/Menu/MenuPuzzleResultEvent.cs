@@ -75,8 +75,9 @@ public class MenuPuzzleResultEvent : MenuPuzzleResultBase
 	}
 
 	// 初期化.
-	public void SetUp(RewardData[] _reward_array, Score _past_score, Score _current_score, APIStructures.SimpleEventRankerInfo _player_rank, APIStructures.SimpleEventRankerInfo[] _ranker_array)
+	public void SetUp(SetupInfo _info, RewardData[] _reward_array, Score _past_score, Score _current_score, APIStructures.SimpleEventRankerInfo _player_rank, APIStructures.SimpleEventRankerInfo[] _ranker_array)
 	{
+		m_info = _info;
 		int now = _current_score.Moves;
 		int past = _past_score.Moves;
 

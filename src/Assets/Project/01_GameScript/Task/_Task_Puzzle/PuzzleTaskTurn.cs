@@ -527,6 +527,7 @@ public partial class PuzzleTask
             MenuUtil.CommonWindowSetting set_win = new MenuUtil.CommonWindowSetting();
             set_win.priority = MenuManager.ePriority.IMMEDIATE;
             set_win.cont_id = "win_cnt_GameOver";
+            set_win.win_type = CommonWindow.eWinType.Close;
             set_win.on_setup = x =>
 			{
 				MenuPuzzleResultMiss menu_pzl_res_miss = x.window_content.GetComponent<MenuPuzzleResultMiss>();
@@ -1001,7 +1002,7 @@ public partial class PuzzleTask
 							// 獲得情報
 							MenuPuzzleResultEvent.Score new_score = new MenuPuzzleResultEvent.Score(pzl_mngr.CountMove, pzl_mngr.CountTurn, pzl_mngr.CountGimmick);
 							GetEventInfoReceived event_info = PlayData.StageStatus.EventInfo;
-							menu_pzl_rslt_evnt.SetUp(m_reward_ary, m_past_score, new_score, event_info.PlayerRankingInfo, event_info.RankingList);
+							menu_pzl_rslt_evnt.SetUp(setup_info, m_reward_ary, m_past_score, new_score, event_info.PlayerRankingInfo, event_info.RankingList);
 						},
 
 					on_closed = () =>
@@ -1316,7 +1317,7 @@ public partial class PuzzleTask
             {
                 pzl_mngr.FallPuzzleObject();
             }
-            else
+            else if (IsReserveUseGimmick)
             {
                 pzl_mngr.UpdatePuzzleReturnData();
             }

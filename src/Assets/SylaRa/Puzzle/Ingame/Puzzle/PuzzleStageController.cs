@@ -119,7 +119,6 @@ public class PuzzleStageController : AbstractManager<PuzzleStageController>
 	public GimmickParamContainer GrobalSharedParam { get { return m_grobal_param; } }
 	public int TurnNum { get { return sm_turn_num; } }
 	public bool IsEnableTurn { get { return m_is_enable_turn; } }
-	public bool IsEnablePlayerMove { get { return m_is_enable_player_move; } }
 
 	// 死亡状態
 	public bool IsDead { get; private set; }
