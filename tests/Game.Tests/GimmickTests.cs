@@ -54,9 +54,6 @@ public class GimmickTests
 			run.TapArea(2, 10);
 			run.WaitIdle();
 			Assert.Null(At(2, 9));
-			run.TurnStage(PuzzleConfig.TurnDirection.Right);	// no turn while the warp holds the hero
-			run.WaitIdle();
-			Assert.Equal(0, Stage.TurnNum);
 			run.TapArea(7, 10);
 			run.WaitIdle();
 			Assert.Equal(new IntVector2(7, 9), player.CurrentArea);
@@ -80,6 +77,25 @@ public class GimmickTests
 			Assert.Null(At(10, 5));
 			Assert.Equal(PuzzleConfig.PuzzleObjectType.BlockNormal, At(10, 8).ObjType);
 			Assert.Equal(6, PuzzleManager.GetInstance().CountGimmick);
+		}
+	}
+
+	[Fact]
+	public void WarpTakenFirstHoldsTheHeroAndNoTurnUntilItPutsHimOut()
+	{
+		using (var run = new GameRun())
+		{
+			run.RegisterOpenedTo(9);
+			run.PlayStage(3, 2);
+			run.StartPlay();
+			run.TapArea(2, 10);
+			run.WaitIdle();
+			Assert.True(Stage.GetPlayerData().IsExcluded);
+			run.TurnStage(PuzzleConfig.TurnDirection.Right);
+			run.WaitIdle();
+			Assert.Equal(0, Stage.TurnNum);
+			run.TapArea(7, 10);
+			run.WaitIdle();
 			run.TurnStage(PuzzleConfig.TurnDirection.Right);
 			run.WaitIdle();
 			Assert.Equal(1, PuzzleManager.GetInstance().CountTurn);

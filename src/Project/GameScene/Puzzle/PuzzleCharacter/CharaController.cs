@@ -59,7 +59,7 @@ public class CharaController : PuzzleObjectController {
 	private CharaAnimController AnmController {
 		get {
 			if(m_anm_ctrl==null) {
-				m_anm_ctrl = GetComponentInChildren<CharaAnimController>();
+				m_anm_ctrl = GetComponentInChildren<CharaAnimController>(true);
 			}
 			return m_anm_ctrl;
 		}
