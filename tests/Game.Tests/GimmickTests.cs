@@ -80,6 +80,28 @@ public class GimmickTests
 		}
 	}
 
+	[Fact]
+	public void WarpTakenFirstHoldsTheHeroAndNoTurnUntilItPutsHimOut()
+	{
+		using (var run = new GameRun())
+		{
+			run.RegisterOpenedTo(9);
+			run.PlayStage(3, 2);
+			run.StartPlay();
+			run.TapArea(2, 10);
+			run.WaitIdle();
+			Assert.True(Stage.GetPlayerData().IsExcluded);
+			run.TurnStage(PuzzleConfig.TurnDirection.Right);
+			run.WaitIdle();
+			Assert.Equal(0, Stage.TurnNum);
+			run.TapArea(7, 10);
+			run.WaitIdle();
+			run.TurnStage(PuzzleConfig.TurnDirection.Right);
+			run.WaitIdle();
+			Assert.Equal(1, PuzzleManager.GetInstance().CountTurn);
+		}
+	}
+
 	// taps the item bar's button of a puzzle item (named by the item, as the bar's copies share one name)
 	static void TapItem(GameRun _run, int _id)
 	{
@@ -289,6 +311,13 @@ public class GimmickTests
 			Assert.Null(At(9, 9));
 			Assert.Equal(PuzzleConfig.PuzzleObjectType.BlockSwipe, At(8, 9).ObjType);
 			Assert.Equal(3, PuzzleManager.GetInstance().CountGimmick);
+			// the maker has no block left to make: that drag is no step, so undo takes back the swipe
+			run.DragArea(5, 9, 5, 6);
+			run.WaitIdle();
+			TapItem(run, 1);
+			run.Tap("ButtonUseItem");
+			run.WaitIdle();
+			Assert.Equal(PuzzleConfig.PuzzleObjectType.BlockSwipe, At(9, 9).ObjType);
 		}
 	}
 
@@ -373,8 +402,17 @@ public class GimmickTests
 			Assert.Equal(PuzzleConfig.eMode.REPLAY, pm.Mode);
 			// the rival's one walk, over the blocks and the jewel, into the door
 			run.ClosePlate();
-			run.WaitFor(() => pm.GetState() == PuzzleManager.State.Clear, "the clear");
+			string screen = run.WaitForScreen("win_cnt_pzl_eve_rst(Clone)/ButtonReplay [tap]");
 			Assert.Equal(1, pm.CountMove);
+			Assert.Contains("Moves/Count \"1\"", screen);
+			Assert.Contains("Ranking/Rank1/Name \"Rival\"", screen);
+			// Replay: the rival's walk again from the opening plate; the window's Close goes back to the Field
+			run.Tap("ButtonReplay");
+			run.ClosePlate();
+			run.WaitForScreen("win_cnt_pzl_eve_rst(Clone)/ButtonReplay [tap]");
+			Assert.Equal(PuzzleConfig.eMode.REPLAY, pm.Mode);
+			run.Tap("ButtonClose");
+			run.WaitForField();
 		}
 	}
 
