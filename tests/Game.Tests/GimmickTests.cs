@@ -267,7 +267,7 @@ public class GimmickTests
 		{
 			run.RegisterOpenedTo(9);
 			int hearts = PlayData.PlayerData.NowStamina;
-			run.PlayStage(3, 2, () => { run.Tap("ButtonExample"); run.Tap("ButtonFree"); run.WaitFor(() => GameRun.Find<MenuStageSelect>() == null, "the stage select closed"); });
+			run.PlayStage(3, 2, () => { run.Tap("ButtonExample"); Assert.Contains("ButtonFree/Label \"Watch the example\"", run.WaitForScreen("ButtonPay/Label \"Auto clear\"")); run.Tap("ButtonFree"); run.WaitFor(() => GameRun.Find<MenuStageSelect>() == null, "the stage select closed"); });
 			var pm = PuzzleManager.GetInstance();
 			Assert.Equal(PuzzleConfig.eMode.HELP, pm.Mode);
 			Assert.Equal(5, PlayData.PlayerData.NowStamina);	// no heart spent
