@@ -58,7 +58,7 @@ public class TitleTests
 	}
 
 	[Fact]
-	public void AvatarIsChosenFromTheOwnedOnesAndRegistered()
+	public void AvatarIsChosenFromTheOwnedOnesAndRegisteredThroughTheWindowsOwnOk()
 	{
 		using (var run = new GameRun())
 		{
@@ -66,32 +66,15 @@ public class TitleTests
 			run.Tap("ButtonYes");
 			run.WaitFor(Shows<MenuNameEntryContent>, "the name entry");
 			run.Do("input Input Alice");
-			run.Tap("ButtonOK");
+			run.Tap("ButtonYes");	// the window's OK takes the name, as the content's does
 			run.WaitFor(() => run.Player.Screen().Split("texture=avatar_icon_").Length - 1 == 8, "the icons of the 8 owned avatars");
 			run.Tap(null, b => b.GetComponent<UITexture>()?.mainTexture?.name == "avatar_icon_2003");
 			run.WaitFor(() => GameRun.FindAll<UITexture>().Any(t =>
 				t.mainTexture?.name == "avatar_icon_2003" && t.transform.Find("Check").gameObject.activeSelf), "the check on the chosen avatar");
-			run.Tap("ButtonOK");
-			run.WaitForField();
-			Assert.Equal(2003, run.Server.Users.Values.Single().avatar_no);
-		}
-	}
-
-	[Fact]
-	public void TheWindowsOwnOkTakesTheTypedNameAndTheChosenAvatar()
-	{
-		using (var run = new GameRun())
-		{
-			run.Tap("ButtonStart");
-			run.Tap("ButtonYes");
-			run.WaitFor(Shows<MenuNameEntryContent>, "the name entry");
-			run.Do("input Input Alice");
-			run.Tap("ButtonYes");
-			run.Tap(null, b => b.GetComponent<UITexture>()?.mainTexture?.name == "avatar_icon_2005");
 			run.Tap("ButtonYes");
 			run.WaitForField();
 			GameServer.User user = run.Server.Users.Values.Single();
-			Assert.Equal("Alice 2005", user.name + " " + user.avatar_no);
+			Assert.Equal("Alice 2003", user.name + " " + user.avatar_no);
 		}
 	}
 
