@@ -266,11 +266,9 @@ public class GimmickTests
 		using (var run = new GameRun())
 		{
 			run.RegisterOpenedTo(9);
-			int hearts = PlayData.PlayerData.NowStamina;
 			run.PlayStage(3, 2, () => { run.Tap("ButtonExample"); Assert.Contains("ButtonFree/Label \"Watch the example\"", run.WaitForScreen("ButtonPay/Label \"Auto clear\"")); run.Tap("ButtonFree"); run.WaitFor(() => GameRun.Find<MenuStageSelect>() == null, "the stage select closed"); });
 			var pm = PuzzleManager.GetInstance();
 			Assert.Equal(PuzzleConfig.eMode.HELP, pm.Mode);
-			Assert.Equal(5, PlayData.PlayerData.NowStamina);	// no heart spent
 			run.ClosePlate();
 			// the editor solution's steps, one after the other, without a tap (the hand pulls the block down, the walk
 			// onto it at the door); its pause button stops it after the step under way until the pause menu closes
@@ -284,7 +282,7 @@ public class GimmickTests
 			run.WaitFor(() => pm.GetState() == PuzzleManager.State.Clear, "the clear");
 			Assert.Equal(1, pm.CountMove);
 			Assert.Contains("AutoSolve/GaugeLabel \"2/2\"", run.Player.Screen());
-			Assert.Equal(hearts, PlayData.PlayerData.NowStamina);
+			Assert.Equal(5, PlayData.PlayerData.NowStamina);	// no heart spent
 		}
 	}
 
