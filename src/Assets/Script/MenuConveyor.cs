@@ -291,7 +291,7 @@ public class MenuConveyor : CustomMonoBehaviour
 
 	public void SetConveyorPos( float _rat )
 	{
-		float org_sign = ( this.m_Origin == eOrigin.TOP || this.m_Origin == eOrigin.LEFT ? 1 : -1 );
+		float org_sign = ( this.m_Origin == eOrigin.TOP || this.m_Origin == eOrigin.RIGHT ? 1 : -1 );
 		float pos = org_sign * _rat * CalculateMaxSize();
 		
 		SetConveyorPos( new Vector2( pos, pos ) );
