@@ -69,6 +69,6 @@ public class NetworkStatus : IPlayData
 		int id0 = _display_id / 1000000;
 		int id1 = (_display_id / 1000) % 1000;
 		int id2 = _display_id % 1000;
-		return string.Format("{0}-{1}-{2}", id0, id1, id2);
+		return string.Format("{0}-{1:D3}-{2:D3}", id0, id1, id2);
 	}
 }
