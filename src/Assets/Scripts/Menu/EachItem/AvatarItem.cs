@@ -76,6 +76,7 @@ public class AvatarItem : ConveyorItemBase<MenuAvatarContent.AvatarInfo>
         }
         else
         {
+            m_Objects[_idx].ParentObject.SetActive(true);
             m_resource_hdl_array[_idx] = GameResourceManager.LoadFromCacheOrDownload<Texture>(
             AssetVersionConfig.eAssetType.AVATAR_ICON,
             _avatar_id,
