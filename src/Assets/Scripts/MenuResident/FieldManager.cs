@@ -649,6 +649,8 @@ public class FieldManager : SceneBase
 
 		if (_world_object == null || _parent == null || m_world_info_dict.ContainsKey(_world_no))
 		{
+			m_is_setupped_scene = true;
+			m_Objects.MenuConveyor.Pause(false);
 			return;
 		}
 
