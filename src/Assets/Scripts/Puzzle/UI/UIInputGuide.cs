@@ -158,7 +158,7 @@ public class UIInputGuide : AbstractManager<UIInputGuide>
         m_anm_destination.SetTrigger(ANM_SCALE_HASH);
 
         // 円表示変更.
-        SetCircleType(Circle.DESTINATION);
+        SetDestinationType(Circle.DESTINATION);
 
         // 位置
         SetDestinationArea(_area);
