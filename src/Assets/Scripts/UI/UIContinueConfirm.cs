@@ -13,6 +13,7 @@ public class UIContinueConfirm : MonoBehaviour
     [SerializeField] UILabel m_LabelSapphireNum = null;             // サファイア使用数.
 
     bool m_is_showing;
+    bool m_is_enable_video;
     private Action<eContinueType> m_on_selected;
 
     public Action OnOpen;
@@ -63,6 +64,10 @@ public class UIContinueConfirm : MonoBehaviour
     /// <param name="_data"></param>
     private void OnClickButtonVideo(CommonButton.ClickArg _arg)
     {
+        if (!m_is_enable_video)
+        {
+            return;
+        }
         SelectContinueType(eContinueType.VIDEO);
     }
 
@@ -120,6 +125,8 @@ public class UIContinueConfirm : MonoBehaviour
 
         // コンテキスト保存.
         m_on_selected = _on_selected;
+        m_is_enable_video = _is_enable_video;
+        m_LabelVideo.gameObject.SetActive(_is_enable_video);
 
         // UI表示
         m_Root.SetActive(true);
