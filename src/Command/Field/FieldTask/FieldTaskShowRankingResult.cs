@@ -49,6 +49,7 @@ public class FieldTaskShowRankingResult : TaskBase {
 				PlayData.StageStatus.AddReadEventRankingResult(m_ranking_log.EventMastersID);
 
 				// ランキング結果プレートを使用してお知らせする.
+				m_phase = ePhase.SHOWING_RESULT;
 				m_plate.Setup(m_ranking_log.EventMastersID, m_ranking_log.OrderNo);
 				m_plate.Open(() => {
 					m_phase = ePhase.END;
