@@ -105,7 +105,7 @@ class SerializeHelper
         catch (Exception) {
             return false;
         }
-        byte[] bytes = ms.GetBuffer();
+        byte[] bytes = ms.ToArray();
         bytes = Sa1faEIE.Encrypt(bytes);
         using (FileStream stream = new FileStream(fileName, FileMode.Create)) {
             using (var bwriter = new BinaryWriter(stream, Encoding.UTF8)) {
