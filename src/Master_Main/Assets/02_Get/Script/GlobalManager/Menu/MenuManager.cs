@@ -424,7 +424,7 @@ public class MenuManager : AbstractManager<MenuManager>
     //-----------------------------------------------------------------------
     private void OnLoadFailed()
     {
-        m_cur_menu = null;
+        PopLayer();
         m_next_create_menu = null;
         
         CheckRemainMenu();
@@ -601,7 +601,7 @@ public class MenuManager : AbstractManager<MenuManager>
     //-----------------------------------------------------------------------
     private bool IsCreatable()
     {
-        return m_cur_menu == null || m_cur_menu.state == eMenuState.PRE_SHOW || m_cur_menu.state == eMenuState.SHOWING;
+        return m_next_create_menu == null && ( m_cur_menu == null || m_cur_menu.state == eMenuState.PRE_SHOW || m_cur_menu.state == eMenuState.SHOWING );
     }
     //-----------------------------------------------------------------------
     private void UpdateHalfBlack()
