@@ -58,6 +58,7 @@ public class MasterDownloader : MonoBehaviour
 		client.IsDontRetry		 = false;
 		client.IsDontCancel      = true;
 		client.OnSuccessEvent	 = MasterDownloadSuccess;
+		client.OnCancelEvent	 = (r) => Finish(false);
 		client.DontCheckMasterVersion = true;
 		post.OnReceivedResponseEvent = client.OnReceivedPostResult;
 		client.WWWPost( post, post, true, 0.0f );
