@@ -445,7 +445,9 @@ public class UIPuzzle : MonoBehaviour
 				delegate(PuzzleItemMasters x, PuzzleItemMasters y)
 				{
 					// ギミックが対象のやつは優先的に前に回す.
-					return (x.AppearanceConditionGimmick > 0 && y.AppearanceConditionGimmick == 0) ? -1 : x.Id - y.Id;
+					bool x_gmk = (x.AppearanceConditionGimmick > 0);
+					bool y_gmk = (y.AppearanceConditionGimmick > 0);
+					return (x_gmk != y_gmk) ? (x_gmk ? -1 : 1) : x.Id - y.Id;
 				}
 			);
 
