@@ -24,7 +24,7 @@ public class NameChecker
 
         foreach (var item in list)
         {
-            if (name.Contains(item))
+            if (!string.IsNullOrEmpty(item) && name.Contains(item))
             {
                 isNg = true;
                 break;
