@@ -38,6 +38,7 @@ public class SoundBus {
 		m_id = _id;
 		m_category = _ctgr;
 		m_is_static = _is_static;
+		m_ducking_data = _ducking;
 
 		m_volume = 1.0f;
 		m_pitch = 1.0f;
