@@ -93,7 +93,7 @@ public class CommonButtonAnimation : CustomMonoBehaviour {
     Vector3 end_scale = this.m_pre_pressed_scale;
     // 押されているかどうか
     if (_is_fwd){
-      end_scale = Vector3.one * this.m_AnimParam.PushScale;
+      end_scale = this.m_pre_pressed_scale * this.m_AnimParam.PushScale;
 
       // 再Pressのアニメ晒し済みなら、状態を戻しておきたい。
       if( m_IsPushRestart){
