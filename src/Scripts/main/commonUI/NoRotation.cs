@@ -27,6 +27,6 @@ public class NoRotation : CustomMonoBehaviour {
 	#endregion SerializeField
 
 	void LateUpdate(){
-    this.CachedTransform.rotation = this.m_quat;
+    this.CachedTransform.rotation = Quaternion.Euler(this.m_Offset);
 	}
 }
