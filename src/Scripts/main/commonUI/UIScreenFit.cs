@@ -67,7 +67,7 @@ public class UIScreenFit : CustomMonoBehaviour
 		if(this.m_IsFitHeight)
 		{
 			// いつでも、画面の縦が指定されたサイズになればいいので
-			int fit_height = UIUtility.NGUI_SCREEN_HEIGHT + m_OffsetScale.x;
+			int fit_height = UIUtility.NGUI_SCREEN_HEIGHT + m_OffsetScale.y;
 			
 			if(this.m_Widget != null)
 			{
