@@ -365,6 +365,10 @@ public class MenuUtil
 							{
 								ShowStaminaRecoveryWindow(_on_closed, MenuManager.ePriority.NEXT);
 							}
+							else if (_on_closed != null)
+							{
+								_on_closed(false);
+							}
 							return true;
 						}	});
 	}
