@@ -310,7 +310,8 @@ public class FieldTests
 			System.IO.File.Copy(file, to);
 		}
 		string master = System.IO.Path.Combine(data, "master.json");
-		System.IO.File.WriteAllText(master, System.IO.File.ReadAllText(master).Replace("@now+7d", "@now-1d"));	// the weekly event closed yesterday
+		System.IO.File.WriteAllText(master, System.IO.File.ReadAllText(master).Replace("@now+7d", "@now-1d")	// the weekly event closed yesterday
+			.Replace("\"Weekly challenge\"}", "\"Weekly challenge\"},\n{\"id\": 2, \"layout_no\": 990001, \"map_id\": 1001, \"reward_masters_id\": 7, \"spend_heart\": 1, \"open_datetime\": \"@now-9d\", \"close_datetime\": \"@now-2d\", \"reference_type\": 0, \"version\": 1, \"file_name\": \"stg_099_0001.bytes\", \"description\": \"Last week's challenge\"}"));
 		var server = new GameServer.Server(data);
 		server.Start(0);
 		try
@@ -330,6 +331,16 @@ public class FieldTests
 				run.Do("frames 60");
 				Assert.DoesNotContain("PreAnnounce", run.Player.Screen());
 				Assert.Equal(1, PlayData.StageStatus.EventRankingLogList.Single().EventMastersID);	// sent again, not taken up
+				// an unread result after the read one: its plate waits for the tap before the ranking opens
+				run.User.events[2] = new GameServer.EventRecord { plays = 1, clears = 1, moves = 9, at = 1 };
+				run.Restart();
+				CloseNotice(run);
+				run.Tap("PreAnnounce");
+				run.WaitForScreen("Announce/EventNo \"The results of event 2 are in!\"");
+				run.Do("frames 60");
+				Assert.Null(GameRun.Find<MenuRankingEventContent>());
+				run.Tap("Announce");
+				run.WaitFor(() => GameRun.Find<MenuRankingEventContent>() != null, "the event ranking");
 			}
 		}
 		finally
