@@ -88,7 +88,7 @@ public class TitleTests
 			Assert.Equal(user.id, PlayData.NetworkStatus.UserID);
 			Assert.Equal(user.key, PlayData.NetworkStatus.AuthKey);
 			string id = PlayData.NetworkStatus.DisplayUserIDWithHyphen;
-			Assert.Matches(@"^\d+-\d+-\d+$", id);
+			Assert.Matches(@"^\d+-\d{3}-\d{3}$", id);
 			run.Reboot();
 			run.WaitForScreen("/UserID/Label \"" + id + "\"");
 		}
