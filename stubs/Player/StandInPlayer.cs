@@ -319,7 +319,7 @@ public sealed class StandInPlayer : IDisposable
 	static object Prop(Component c, string name)
 	{
 		const BindingFlags f = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
-		try { return (object)c.GetType().GetProperty(name, f)?.GetValue(c) ?? c.GetType().GetField(name, f)?.GetValue(c); }
+		try { return c.GetType().GetProperty(name, f)?.GetValue(c) ?? c.GetType().GetField(name, f)?.GetValue(c); }
 		catch (Exception) { return null; }
 	}
 
