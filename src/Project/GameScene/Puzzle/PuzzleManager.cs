@@ -1391,9 +1391,9 @@ public class PuzzleManager : SceneBase
 		PuzzleSolutionConfig.SolutionInfo[] sln = m_sln_creater.GetSolutionInfoArray();
 		if (_info.solution_num < sln.Length)
 		{
-			GameSaveData.PuzzleReturnData tmp = new GameSaveData.PuzzleReturnData();
-			tmp.solution_info_array = sln.Take(_info.solution_num).ToArray();
-			m_sln_creater.SetReturnData(tmp);
+			GameSaveData.PuzzleReturnData return_data = new GameSaveData.PuzzleReturnData();
+			return_data.solution_info_array = sln.Take(_info.solution_num).ToArray();
+			m_sln_creater.SetReturnData(return_data);
 		}
 	}
 
