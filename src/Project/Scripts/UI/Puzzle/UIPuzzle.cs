@@ -424,9 +424,9 @@ public class UIPuzzle : MonoBehaviour
 
 
 		// マスタから使えるパズルアイテムを算出する.
-		PuzzleItemMasters[] prado = GameDataManager.PuzzleItemMaster.Table;
+		PuzzleItemMasters[] table = GameDataManager.PuzzleItemMaster.Table;
 
-		var tbl = (prado != null && prado.Count() > 0) ? prado.Where(
+		var tbl = (table != null && table.Count() > 0) ? table.Where(
 				delegate(PuzzleItemMasters x)
 				{
 					return x.IsUsable(_stage_id, _stg_ctgr, _gimmick_id_ary);
