@@ -246,8 +246,8 @@ public class FileDownloader : MonoBehaviour
 	static string GetFileName(string _url)
 	{
 		// http://* から / で分割した後、後ろからとってくる
-		string[] petition = _url.Split('/');
-		return petition[ petition.Length-1 ];
+		string[] split = _url.Split('/');
+		return split[ split.Length-1 ];
 	}
 
 	// 保存先のファイル名
