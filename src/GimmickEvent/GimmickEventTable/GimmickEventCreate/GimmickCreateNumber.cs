@@ -23,7 +23,7 @@ namespace GimmickEvent
             if( number != null )
             {
                 // オブジェクトの種類から数字を求める.
-                int num = (int)pod.LayoutInfo.PuzzleObjectType - 1040;
+                int num = (int)pod.LayoutInfo.PuzzleObjectType - (int)PuzzleObjectType.Number;
                 number.SetNumber( num );
                 number.ExecuteGetNumberEvent( pzd_mng.GetNextNumberBallNum() );
             }
