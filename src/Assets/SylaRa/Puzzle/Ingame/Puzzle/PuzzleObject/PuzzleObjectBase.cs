@@ -140,8 +140,8 @@ public abstract class PuzzleObjectBase : CustomMonoBehaviour
 			Vector2 resize = PuzzleConfig.AREA_SIZE;
 			if (spr != null)
 			{
-				resize.x = (float)PuzzleConfig.AREA_SIZE.x * spr.rect.width  / 128;
-				resize.y = (float)PuzzleConfig.AREA_SIZE.y * spr.rect.height / 128;
+				resize.x = PuzzleConfig.AREA_SIZE.x * spr.rect.width  / 128;
+				resize.y = PuzzleConfig.AREA_SIZE.y * spr.rect.height / 128;
 			}
 
 			image.CachedRectTransform.sizeDelta = resize;
