@@ -26,7 +26,11 @@ public class NoRotation : CustomMonoBehaviour {
   }
 	#endregion SerializeField
 
+  protected override void Awake(){
+    this.m_quat = Quaternion.Euler(this.m_Offset);
+  }
+
 	void LateUpdate(){
-    this.CachedTransform.rotation = Quaternion.Euler(this.m_Offset);
+    this.CachedTransform.rotation = this.m_quat;
 	}
 }
