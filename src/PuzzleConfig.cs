@@ -16,7 +16,6 @@ public class PuzzleConfig : IConfig
 	}
 
 	public static readonly int[] DEFAULT_SUBMISSION_ITEM_SELECT = new int[3];
-	public static readonly int WATER_HEIGHT_MAX = STAGE_LENGTH;
 	public static readonly int MISSION_NUM = 3;
 	public static readonly int REMAIN_LIFE_NUM = 3;
 	public static readonly byte MISSION_PERFECT_BIT = 7;
@@ -25,6 +24,7 @@ public class PuzzleConfig : IConfig
 	public static readonly int AREA_LENGTH_SQR = AREA_LENGTH * AREA_LENGTH;
 	public static readonly Vector2 AREA_SIZE = new Vector2((float)AREA_LENGTH, (float)AREA_LENGTH);
 	public static readonly int STAGE_LENGTH = 11;
+	public static readonly int WATER_HEIGHT_MAX = STAGE_LENGTH;
 	public static readonly IntVector2 STAGE_SIZE = new IntVector2(STAGE_LENGTH, STAGE_LENGTH);
 	public static readonly IntVector2 STAGE_CENTER = new IntVector2(STAGE_LENGTH / 2, STAGE_LENGTH / 2);
 	public static readonly float PLAYER_POS_Z = -100f;

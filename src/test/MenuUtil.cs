@@ -467,6 +467,10 @@ public class MenuUtil
 							{
 								ShowCoinShopMenu(_on_closed, MenuManager.ePriority.NEXT);
 							}
+							else if (_on_closed != null)
+							{
+								_on_closed();
+							}
 							return true;
 						}	});
 	}
